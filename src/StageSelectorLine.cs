@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+public class StageSelectorLine : MonoBehaviour
+{
+	public Text SetTitle;
+	public List<StageSelectorItem> Items;
+}

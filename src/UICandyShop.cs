@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UICandyShop : MonoBehaviour
+{
+    public UICandyShopItem[] Item;
+    public UICandyShopItem BuyBaseItem;
+}

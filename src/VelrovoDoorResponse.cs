@@ -1,0 +1,50 @@
+using UnityEngine;
+using System.Collections;
+
+public class VelrovoDoorResponse : MonoBehaviour
+{
+	App App;
+	const int velrovoGameID = 1279;
+
+	public System.Action OnResponseNotYet = delegate () { };
+	public System.Action<int> OnResponseReward = delegate (int rewardNum) { };
+	public System.Action OnReponseError = delegate () { };
+
+	void Awake()
+	{
+		App = App.Instance;
+	}
+
+	void Start ()
+	{
+		var uid = PhoneInfo.UID;
+		var lastTwoWord = uid.Substring(uid.Length - 12, 12);
+		lastTwoWord = lastTwoWord.ToUpper();
+
+		WWWForm form = new WWWForm();
+		form.AddField("idx", lastTwoWord);
+		form.AddField("gameid", velrovoGameID);
+		var www = new WWW("http://rewards.example:33364/VelrovoGameData/GameReward.aspx", form);
+		StartCoroutine(WaitForRequest(www));
+	}
+
+	IEnumerator WaitForRequest(WWW www)
+	{
+		yield return www;
+
+		if (www.error == null) {
+			var remainCount = int.Parse(www.text);
+			if (remainCount <= 0) {
+				OnResponseNotYet.Invoke();
+			} else {
+				var total = remainCount;
+				OnResponseReward.Invoke(total);
+			}
+		} else {
+			OnReponseError.Invoke();
+		}
+		www.Dispose();
+	    App.Blocker.SetActive(false);
+		Destroy(gameObject);
+	}
+}

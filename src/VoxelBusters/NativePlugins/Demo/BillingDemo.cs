@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace VoxelBusters.NativePlugins.Demo
+{
+	using Utility;
+
+	/// <summary>
+	/// Adds nothing to NPDisabledFeatureDemo beyond giving this demo its own type.
+	/// </summary>
+	public class BillingDemo : NPDisabledFeatureDemo 
+	{
+	}
+}
