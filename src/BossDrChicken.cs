@@ -11,6 +11,7 @@ using UniRx;
 public class BossDrChicken : Monster {
     public enum MoveType {
         NoMoveFaceDirChange = 0,
+        Idle = NoMoveFaceDirChange,
         RunTop = 1,
         RunLeft = 2,
         RunRight = 3

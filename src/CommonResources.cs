@@ -7,7 +7,6 @@ using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.UI;
 
-using ZombieConfig;
 
 /// <summary>
 /// Shared battle state and lookups; fields are static, so values persist across stages until

@@ -3,9 +3,6 @@ using UnityEngine.UI;
 using UniRx;
 using System;
 using System.Linq;
-using Eb;
-using App;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public partial class LobbyPage : App.Page
 {
@@ -221,7 +218,7 @@ public partial class LobbyPage : App.Page
                     // splash and the BGM pause.
                     Observable.Timer(TimeSpan.FromSeconds(0.5))
                               .Do(_ => {
-                                    App.Sound.Bgm.Change("OverClock", zeroExecute:true);
+                                    App.Sound.Bgm.Change("OverClock", ignoreEqualBgm: true);
                                     App.Sound.Bgm.Loop = false;
                                     SetZombieEnableTouch();
                                     up.OverloadRemainTime = App.GameData.WorkTimeOverload;

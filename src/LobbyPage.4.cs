@@ -693,6 +693,7 @@ public partial class LobbyPage : App.Page
 
         // Binding
         this.bindMainGUI();
+        this.setButtonEvents();
 
         // 진입
         var subs = Observable.FromCoroutine(lobbyLoading)

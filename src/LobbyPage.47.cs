@@ -9,21 +9,6 @@ using UnityEngine.UI;
 
 public partial class LobbyPage : App.Page
 {
-	private UnityEngine.GameObject zombieParent;
-	private float newbieProductSliderTic;
-	private float autoProductSliderTic;
-	private float autoCompositeSliderTic;
-	private System.IDisposable dispatchCancel;
-	private long startGold;
-	private bool inGoldChange;
-	private Scene_Lobby bind;
-	private UserProperty up;
-	private bool isDispatchWindowOpen;
-	private Broadcaster.MIC onAddMoney;
-	private List<Zombie> dispatchZombies;
-	private List<IDisposable> popupBttnCancelers;
-	private List<IDisposable> scrollviewBttnCancelers;
-
 	private void finishDispatch()
 	{
 		// Returns early so that a second call from the timer or elsewhere cannot grant the rewards
@@ -138,7 +123,7 @@ public partial class LobbyPage : App.Page
 
 			// First() limits this to one click. The subscription is also tracked so firmingUIClear
 			// can drop it.
-			IDisposable bttnCanceler = completeWindow.BackgroundBttn.OnClickAsObservable().First().Subscribe(_ => walker());
+			IDisposable bttnCanceler = completeWindow.BackgroundBttn.OnClickAsObservable().First().Subscribe(x => walker());
 			scrollviewBttnCancelers.Add (bttnCanceler);
 		});
 	}
@@ -626,7 +611,7 @@ public partial class LobbyPage : App.Page
 
 		Action<eCoolTime, UICandyShopItem> refresh = (coolType, item) => {
 			var errCode = App.TimeErrorCode;
-			if (errCode != GlobalEnums.eTimeErrorCode.None)
+			if (errCode != eErrorTime.Passed)
 			{
 				item.BuyButton.enabled = false;
 				item.BuyButton.image.color = Color.gray;

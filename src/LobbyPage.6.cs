@@ -2,19 +2,18 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using App;
 using UnityEngine.UI;
 using UniRx;
 
-public class LobbyPage : App.Page
+public partial class LobbyPage : App.Page
 {
     void setButtonEvents()
     {
         bool gpgsBttnOpen = false;
-        Button gsBttn = bind.GPGS_Button.button;
+        Button gsBttn = bind.GPGS_Button;
         Vector3 gpgsViewportOffset = bind.GPGSGroup.content.localPosition;
         
-        bind.ToBattleButton.onClick.AddListener(_ => 
+        bind.ToBattleButton.onClick.AddListener(() => 
         { 
             if (up.Dispatch.IsDispatched && App.GetCurrentZombies().Count == dispatchZombies.Count)
             {
@@ -137,7 +136,7 @@ public class LobbyPage : App.Page
             });
         });
 
-        bind.NewbieButton.onClick.AddListener(_ => 
+        bind.NewbieButton.onClick.AddListener(() => 
         {
             int maxCount = App.GameData.MaxZombieInvenCount;
             if(up.NewbieStackCount > 0 && up.ZombieList.Count < maxCount)
@@ -156,7 +155,7 @@ public class LobbyPage : App.Page
             }
         });
 
-        bind.RewardsNowButton.onClick.AddListener(_ => 
+        bind.RewardsNowButton.onClick.AddListener(() => 
         { 
             GameObject rewardGO = bind.RewardsParent;
             rewardGO.SetActive(true);
@@ -166,7 +165,7 @@ public class LobbyPage : App.Page
             App.BackKeyExecute.Push(()=>bind.RewardsBackButton.onClick.Invoke());
         });
 
-        bind.AchieveButton.onClick.AddListener(_ => 
+        bind.AchieveButton.onClick.AddListener(() => 
         { 
             if(bind.AchieveUI.gameObject.activeSelf == false)
             {
@@ -179,7 +178,7 @@ public class LobbyPage : App.Page
             }
         });
 
-        bind.LibraryZombieButton.onClick.AddListener(_ => 
+        bind.LibraryZombieButton.onClick.AddListener(() => 
         { 
             if(bind.LibraryZombieUI.gameObject.activeSelf == false)
             {
@@ -210,7 +209,7 @@ public class LobbyPage : App.Page
             }
         });
 
-        bind.LibraryMonsterButton.onClick.AddListener(_ => 
+        bind.LibraryMonsterButton.onClick.AddListener(() => 
         { 
             if(bind.LibraryMonsterUI.gameObject.activeSelf == false)
             {
@@ -241,7 +240,7 @@ public class LobbyPage : App.Page
             }
         });
 
-        bind.ShopButton.onClick.AddListener(_ => 
+        bind.ShopButton.onClick.AddListener(() => 
         { 
             if(bind.CandyShopUI.gameObject.activeSelf == false)
             {
@@ -258,7 +257,7 @@ public class LobbyPage : App.Page
 
     #if UNITY_EDITOR || UNITY_IOS || UNITY_ANDROID
 
-        bind.GPGS_Button.onClick.AddListener((_) =>
+        bind.GPGS_Button.onClick.AddListener(() =>
         {
 
             if(Application.internetReachability == NetworkReachability.NotReachable)
@@ -293,7 +292,7 @@ public class LobbyPage : App.Page
 
         });
         
-        bind.GPGS_Leaderboard_Button.onClick.AddListener(_=> 
+        bind.GPGS_Leaderboard_Button.onClick.AddListener(() => 
         {
             if(Application.internetReachability == NetworkReachability.NotReachable)
             {
@@ -304,7 +303,7 @@ public class LobbyPage : App.Page
             App.Sound.Fx.Play(eSFXType.UI, "UI_ListOpen");
             App.GameServiceMgr.OpenGameServiceUI(GameServiceManager.ServiceType.Leaderboard);
         });
-        bind.GPGS_Achievement_Button.onClick.AddListener(_=> 
+        bind.GPGS_Achievement_Button.onClick.AddListener(() => 
         {
             if(Application.internetReachability == NetworkReachability.NotReachable)
             {
@@ -316,7 +315,7 @@ public class LobbyPage : App.Page
             App.GameServiceMgr.OpenGameServiceUI(GameServiceManager.ServiceType.Acheivement);
         });
     #endif
-        bind.GPGS_CPI_More_Application_Button.onClick.AddListener(_=>
+        bind.GPGS_CPI_More_Application_Button.onClick.AddListener(() =>
         {
             if (App.IsLoadedCrossPromotion_MoreGame == true && App.CrossPromotionMoreWindow.IsConditionAllGreen == true)
             {
@@ -326,7 +325,7 @@ public class LobbyPage : App.Page
             App.OpenVelrovoMoreGames();
         });
 
-        bind.ConfigButton.onClick.AddListener(_=>
+        bind.ConfigButton.onClick.AddListener(() =>
         {
 
             App.Sound.Fx.Play(eSFXType.UI, "UI_ListOpen");
@@ -367,7 +366,7 @@ public class LobbyPage : App.Page
             };
         };
 
-        bind.ButtonAutoToggle.onClick.AddListener(_=>
+        bind.ButtonAutoToggle.onClick.AddListener(() =>
         {
             up.PauseAutoProduct = !up.PauseAutoProduct;
             autoProductBttn();
@@ -385,13 +384,13 @@ public class LobbyPage : App.Page
                 App.Sound.Fx.Play(eSFXType.UI, "UI_TurnOff");
             }
         };
-        bind.ButtonAutoCompositeToggle.onClick.AddListener((_)=>
+        bind.ButtonAutoCompositeToggle.onClick.AddListener(() =>
         {
             up.PauseAutoComposite = !up.PauseAutoComposite;
             autoCompBttn();
         });
 
-        bind.ResearchButton.onClick.AddListener(_=>
+        bind.ResearchButton.onClick.AddListener(() =>
         {
             bind.ResearchAnimation.playAutomatically = true;
             GameObject subWindow = bind.SubResearchButtonParent;
@@ -415,17 +414,17 @@ public class LobbyPage : App.Page
             App.UserProperty.SaveAllData();
         };
 
-        bind.RewardsBackButton.onClick.AddListener(_ => { backButton();});
-        bind.AchieveBackButton.onClick.AddListener(_ => { backButton(); });
-        bind.AchieveRestGemButton.onClick.AddListener(_ => { backButton(); 
+        bind.RewardsBackButton.onClick.AddListener(() => { backButton();});
+        bind.AchieveBackButton.onClick.AddListener(() => { backButton(); });
+        bind.AchieveRestGemButton.onClick.AddListener(() => { backButton(); 
         checkRewardNotice(); bind.RewardsParent.SetActive(false);});
-        bind.CandyBackButton.onClick.AddListener(_ => 
+        bind.CandyBackButton.onClick.AddListener(() => 
         {
             backButton(); 
             App.AdbricksMgr.SendPlayInfo(eAdbricksType.CloseShop);
         });
 
-        bind.FZombieLevelUpButton.onClick.AddListener(_=>
+        bind.FZombieLevelUpButton.onClick.AddListener(() =>
         {
             if(bind.FirmingZombieUI.gameObject.activeSelf == false)
             {
@@ -440,7 +439,7 @@ public class LobbyPage : App.Page
             }
         });
 
-        bind.FBattleLevelUpButton.onClick.AddListener(_=>
+        bind.FBattleLevelUpButton.onClick.AddListener(() =>
         {
             if(bind.FirmingBattleUI.gameObject.activeSelf == false)
             {
@@ -452,7 +451,7 @@ public class LobbyPage : App.Page
                 App.Sound.Fx.Play(eSFXType.UI, "UI_ListOpen");
             }
         });
-        bind.FProductLevelUpButton.onClick.AddListener(_=>
+        bind.FProductLevelUpButton.onClick.AddListener(() =>
         {
             if(bind.FirmingProductUI.gameObject.activeSelf == false)
             {
@@ -465,7 +464,7 @@ public class LobbyPage : App.Page
             }
         });
 
-        bind.InventionButton.onClick.AddListener(_ =>
+        bind.InventionButton.onClick.AddListener(() =>
         {
             if(bind.InventionUI.ScrollView.activeSelf == false)
             {
@@ -479,7 +478,7 @@ public class LobbyPage : App.Page
             }
         });
 
-        bind.DispatchButton.onClick.AddListener(_=>
+        bind.DispatchButton.onClick.AddListener(() =>
         {
             if(up.Dispatch.IsDispatched)
             {
@@ -544,22 +543,22 @@ public class LobbyPage : App.Page
             backButton(); 
             isDispatchWindowOpen = false;
         };
-        bind.DispatchBackButton.onClick.AddListener(_ => { quitDispatchUI();});
+        bind.DispatchBackButton.onClick.AddListener(() => { quitDispatchUI();});
 
 
-        bind.DropReportButton.onClick.AddListener(_ =>
+        bind.DropReportButton.onClick.AddListener(() =>
         {
             App.Sound.Fx.Play(eSFXType.UI, "UI_ListOpen");
             bind.ReportUI.Refresh();
         });
 
-        bind.DropTableButton.onClick.AddListener(_ =>
+        bind.DropTableButton.onClick.AddListener(() =>
         {
             App.Sound.Fx.Play(eSFXType.UI, "UI_ListOpen");
             App.ShowOneButtonPopup(App.Lang.Word(310001), App.Lang.Word(310002), App.Lang.Word(90004), ()=>{});
         });
 
-        bind.StandInLineButton.onClick.AddListener(_ => 
+        bind.StandInLineButton.onClick.AddListener(() => 
         {
             App.Sound.Fx.Play(eSFXType.UI, "UI_StandInLine");
             zombieStandInLine();

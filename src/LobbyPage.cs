@@ -601,7 +601,7 @@ public partial class LobbyPage : App.Page
     {
         // A clock error or a lost connection disables every ad button, whatever the cooldown,
         // because the cooldowns are compared against `App.CurrentTime`.
-        if (App.TimeErrorCode != eErrorTime.NONE)
+        if (App.TimeErrorCode != eErrorTime.Passed)
         {
             this.bind.CandyShopUI.Item[i].BuyButton.enabled = false;
             this.bind.CandyShopUI.Item[i].BuyButton.image.color = Color.gray;

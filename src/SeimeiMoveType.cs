@@ -5,4 +5,5 @@ public enum SeimeiMoveType
 {
 	Normal = 0,
 	Warp ,
+	Idle,
 }

@@ -661,7 +661,7 @@ public class SoundSystem : MonoBehaviour
             return system.Crossfading(bgmClip, duration, ignoreEqualBgm).Subscribe();
         }
 
-        public IDisposable Pause(float duration)
+        public IDisposable Pause(float duration = 0.5f)
         {
             if (!AllowBGM) return Disposable.Create(() => { });
 
@@ -671,7 +671,7 @@ public class SoundSystem : MonoBehaviour
             }).Subscribe();
         }
 
-        public IDisposable Resume(float duration)
+        public IDisposable Resume(float duration = 0.5f)
         {
             if (!AllowBGM) return Disposable.Create(() => { });
 

@@ -94,7 +94,7 @@ public class StageBonusItem : MonoBehaviour
     /// Nothing happens until subscription. Subscribing shows the effect, hides the item and runs
     /// ItemAction at once, then emits one value when the effect finishes.
     /// </summary>
-    public UniRx.IObservable<Unit> OnPickedBox()
+    public IObservable<Unit> OnPickedBox()
     {
         return Observable.Create<Unit>(observer =>
         {

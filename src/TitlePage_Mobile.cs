@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UniRx.Triggers;
-using SkyKingdom;
 using NorvonexData;
 
 public partial class TitlePage_Mobile : TitlePage

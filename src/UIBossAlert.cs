@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using System.Linq;
-using Broadcaster;
 
 public class UIBossAlert : MonoBehaviour
 {
@@ -14,9 +13,9 @@ public class UIBossAlert : MonoBehaviour
     /// <summary>
     /// Fires once the zoom back out has finished and the alert is hidden.
     /// </summary>
-    private MIC onZoomOutMIC = new MIC();
+    private Broadcaster.MIC onZoomOutMIC = new Broadcaster.MIC();
 
-    public Broadcaster.Broadcaster OnZoomOut { get { return onZoomOutMIC.Broadcaster; } }
+    public Broadcaster OnZoomOut { get { return onZoomOutMIC.Broadcaster; } }
 
     public GameObject borderObj;
     public GameObject AlertTextObj;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using System.Linq;
-using Broadcaster;
 
 public class UIBossClear : MonoBehaviour
 {

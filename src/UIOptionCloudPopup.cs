@@ -263,11 +263,11 @@ public class UIOptionCloudPopup
         }, (errorCode, msg) =>
         {
             isCloudLoadFinished = true;
-            if (errorCode == eCloudDataStoreValueChangeReason.ServerChange)
+            if (errorCode == eCloudDataStoreValueChangeReason.SERVER_CHANGE)
             {
                 App.ShowOneButtonPopup(App.Lang.Word(90090020), App.Lang.Word(90090023), App.Lang.Word(90000), () => { });
             }
-            else if (errorCode == eCloudDataStoreValueChangeReason.InitialSynchronization)
+            else if (errorCode == eCloudDataStoreValueChangeReason.INITIAL_SYNC_CHANGE)
             {
                 App.ShowOneButtonPopup(App.Lang.Word(90090020), App.Lang.Word(90090024), App.Lang.Word(90000), () => { });
             }

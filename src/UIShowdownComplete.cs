@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using DG.Tweening;
 
 /// <summary>
 /// Only holds inspector references to the exit button, countdown text and effect. It has no

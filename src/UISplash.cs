@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
-using Spine.Unity;
-using Spine;
 using UniRx;
 
 public class UISplashElement : MonoBehaviour

@@ -54,6 +54,21 @@ public class UIVerticalScroller : MonoBehaviour
 		defaultCameraPos = mainCamera.transform.position;
 	}
 
+	/// <summary>
+	/// Moves the camera to the other end of the scroll range: down to the lowest height, or back up
+	/// to the start.
+	/// </summary>
+	public void ChangeState()
+	{
+		if (!isAllowed)
+			return;
+
+		Vector3 moveTo = mainCamera.transform.position;
+		float middle = (scrollLimit[0] + scrollLimit[1]) * 0.5f;
+		moveTo.y = (moveTo.y > middle) ? scrollLimit[0] : scrollLimit[1];
+		mainCamera.transform.position = moveTo;
+	}
+
 	void OnMouseDown()
 	{
 		if (!isAllowed)

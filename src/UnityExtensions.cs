@@ -8,7 +8,7 @@ public static class UnityExtensions
 		return CreateSimple<T>(typeof(T).Name, null);
 	}
 
-	public static T CreateSimple<T>(Transform parent) where T : Component
+	public static T CreateSimple<T>(this Transform parent) where T : Component
 	{
 		T component = CreateSimple<T>();
 		component.transform.parent = parent;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace VoxelBusters.NativePlugins.Demo
 {
-	using Utility;
+	using VoxelBusters.Utility;
 
 	/// <summary>
 	/// It adds only fields and no methods, so its behaviour is whatever NPDisabledFeatureDemo

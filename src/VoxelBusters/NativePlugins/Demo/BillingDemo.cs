@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace VoxelBusters.NativePlugins.Demo
 {
-	using Utility;
+	using VoxelBusters.Utility;
 
 	/// <summary>
 	/// Adds nothing to NPDisabledFeatureDemo beyond giving this demo its own type.

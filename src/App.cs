@@ -1,0 +1,723 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.UI;
+using UniRx;
+
+/// <summary>
+/// The first scene's object: holds the camera, sound, platform managers, blockers, popups and the
+/// loading curtain, keeps the player's data and the current page, and offers the screen services
+/// every page calls.
+/// </summary>
+public class App : MonoBehaviour
+{
+	/// <summary>
+	/// A screen of the game. Creating one makes it the current page and disposes the one before.
+	/// </summary>
+	public abstract class Page
+	{
+		Broadcaster.MIC onDisposedMIC = new Broadcaster.MIC();
+
+		protected App App { get; private set; }
+
+		protected Broadcaster OnDisposed
+		{
+			get { return onDisposedMIC.Broadcaster; }
+		}
+
+		protected Page(App app)
+		{
+			App = app;
+			Page before = app.CurrentPage;
+			app.CurrentPage = this;
+			if (before != null)
+			{
+				before.onDisposedMIC.Say();
+			}
+		}
+
+		public abstract void OnApplicationWakeUp();
+
+		public abstract void OnApplicationFocusOut();
+
+		protected static UnityEngine.Object Instantiate(UnityEngine.Object original)
+		{
+			return UnityEngine.Object.Instantiate(original);
+		}
+
+		protected static void Destroy(UnityEngine.Object obj)
+		{
+			UnityEngine.Object.Destroy(obj);
+		}
+	}
+
+	/// <summary>
+	/// Places where an interstitial ad may be shown.
+	/// </summary>
+	public enum Intermezzo
+	{
+		EnterResearch,
+	}
+
+	public static App Instance { get; private set; }
+
+	[SerializeField] Camera mainCamera;
+	[SerializeField] SoundSystem sound;
+	[SerializeField] AdbricksManager adbricksMgr;
+	[SerializeField] ADsManager ads;
+	[SerializeField] InAppPurchaseManager inAppMgr;
+	[SerializeField] GameServiceManager gameServiceMgr;
+	[SerializeField] CloudSaveManager cloudSaveMgr;
+	[SerializeField] LocalPushManager localPushMgr;
+	[SerializeField] FBAppEventManager fbAppEventMgr;
+	[SerializeField] LoadingCurtain loadingCurtain;
+	[SerializeField] GameObject blocker;
+	[SerializeField] GameObject blockerNoIndicator;
+	[SerializeField] GameObject blackMask;
+	[SerializeField] UISplash uiSplash;
+	[SerializeField] UIPopMsg uiPopMsg;
+	[SerializeField] UIBlockMessage blockMsg;
+	[SerializeField] UIWindowElement popupWindow;
+	[SerializeField] UIWindowForCloud selectDataWindow;
+	[SerializeField] UIVerticalScroller verticalScroller;
+	[SerializeField] UICrossPromotion_MoreGame crossPromotionMoreWindow;
+	[SerializeField] UICrossPromotion_OneGame crossPromotionOneGame;
+	[SerializeField] UIElements uiElements;
+	[SerializeField] FXElements fxElements;
+	[SerializeField] ZombieElements zomElements;
+	[SerializeField] MonsterElements monsterElements;
+
+	public Camera MainCamera { get { return mainCamera; } }
+	public SoundSystem Sound { get { return sound; } }
+	public AdbricksManager AdbricksMgr { get { return adbricksMgr; } }
+	public ADsManager ADs { get { return ads; } }
+	public InAppPurchaseManager InAppMgr { get { return inAppMgr; } }
+	public GameServiceManager GameServiceMgr { get { return gameServiceMgr; } }
+	public CloudSaveManager CloudSaveMgr { get { return cloudSaveMgr; } }
+	public LocalPushManager LocalPushMgr { get { return localPushMgr; } }
+	public FBAppEventManager FBAppEventMgr { get { return fbAppEventMgr; } }
+	public LoadingCurtain LoadingCurtain { get { return loadingCurtain; } }
+	public GameObject Blocker { get { return blocker; } }
+	public GameObject BlockerNoIndicator { get { return blockerNoIndicator; } }
+	public GameObject BlackMask { get { return blackMask; } }
+	public UISplash UISplash { get { return uiSplash; } }
+	public UIBlockMessage BlockMsg { get { return blockMsg; } }
+	public UIWindowForCloud SelectDataWindow { get { return selectDataWindow; } }
+	public UIVerticalScroller VerticalScroller { get { return verticalScroller; } }
+	public UICrossPromotion_MoreGame CrossPromotionMoreWindow { get { return crossPromotionMoreWindow; } }
+	public UIElements UIElements { get { return uiElements; } }
+	public FXElements FXElements { get { return fxElements; } }
+	public ZombieElements ZomElements { get { return zomElements; } }
+	public MonsterElements MonsterElements { get { return monsterElements; } }
+
+	public GameData GameData { get; private set; }
+	public Lang Lang { get; private set; }
+	public UserProperty UserProperty { get; private set; }
+	public Page CurrentPage { get; private set; }
+	public eScene CurrentScene { get; set; }
+	public NativeInfo GetNativeInfo { get; private set; }
+
+	public Stack<Action> BackKeyExecute { get; private set; }
+	public int RequestWaitBackkey { get; set; }
+
+	public eErrorTime TimeErrorCode { get; private set; }
+	public bool IsPaused { get; private set; }
+	public bool IsAgreed { get; set; }
+	public bool NewGamePreserved { get; set; }
+	public bool TouchBlockInBattle { get; set; }
+	public bool RequestDontLockZombie { get; set; }
+
+	public bool IsLoadedCrossPromotion_MoreGame { get; set; }
+	public bool IsLoadedCrossPromotion_OneGame { get; set; }
+	public bool IsShowingCrossPromotion { get; set; }
+
+	public TimeSpan PlayDuration { get; set; }
+	public TimeSpan LastBattlePlayTime { get; set; }
+	public DateTime LastSeenInterstitialADTime { get; set; }
+
+	public Transform NewbieStartTransform { get; set; }
+	public Transform NewbieBlockTransform { get; set; }
+
+	public Action OnLobbyPageStarted = () => { };
+
+	Broadcaster<eLang>.MIC onChangeLangMIC = new Broadcaster<eLang>.MIC();
+	public Broadcaster<eLang> OnChangeLang { get { return onChangeLangMIC.Broadcaster; } }
+
+	Broadcaster<int>.MIC onUserLevelUpMIC = new Broadcaster<int>.MIC();
+	public Broadcaster<int> OnUserLevelUp { get { return onUserLevelUpMIC.Broadcaster; } }
+
+	Broadcaster<double>.MIC onUpdateUserRankMIC = new Broadcaster<double>.MIC();
+	public Broadcaster<double> OnUpdateUserRank { get { return onUpdateUserRankMIC.Broadcaster; } }
+
+	Broadcaster<CompositeInfo>.MIC onZombieCompositeMIC = new Broadcaster<CompositeInfo>.MIC();
+	public Broadcaster<CompositeInfo> OnZombieComposite { get { return onZombieCompositeMIC.Broadcaster; } }
+
+	Broadcaster<int>.MIC onNewZombieArrivedMIC = new Broadcaster<int>.MIC();
+	public Broadcaster<int> OnNewZombieArrived { get { return onNewZombieArrivedMIC.Broadcaster; } }
+
+	/// <summary>
+	/// Each language's own name, in eLang order without gaps.
+	/// </summary>
+	public Dictionary<eLang, string> LanguageWord { get; private set; }
+
+	UITutorial tutorial;
+	public UITutorial Tutorial
+	{
+		get
+		{
+			if (tutorial == null)
+			{
+				tutorial = Instantiate(uiElements.Tutorial);
+			}
+			return tutorial;
+		}
+	}
+
+	// The checked clock: the time read at the last check plus the frames' real time since then.
+	DateTime checkedTime;
+	float checkedRealtime;
+	DateTime recordStartTime;
+
+	Action windowBackAction;
+	UIWindowInfo currentWindowInfo;
+
+	public DateTime CurrentTime
+	{
+		get { return checkedTime.AddSeconds(Time.realtimeSinceStartup - checkedRealtime); }
+	}
+
+	void Awake()
+	{
+		Instance = this;
+		BackKeyExecute = new Stack<Action>();
+		TimeErrorCode = eErrorTime.Unknown;
+		checkedTime = DateTime.Now;
+		checkedRealtime = Time.realtimeSinceStartup;
+		recordStartTime = checkedTime;
+		mainCamera.tag = "MainCamera";
+		GetNativeInfo = new NativeInfo();
+		GetNativeInfo.CountryISOCode = RegionInfo.CurrentRegion.TwoLetterISORegionName;
+
+		LanguageWord = new Dictionary<eLang, string>
+		{
+			{ eLang.EN, "English" }, { eLang.JP, "日本語" }, { eLang.ZhHant, "繁體中文" },
+			{ eLang.KR, "한국어" }, { eLang.DE, "Deutsch" }, { eLang.FR, "Français" },
+			{ eLang.ZhHans, "简体中文" }, { eLang.ES, "Español" }, { eLang.HI, "हिन्दी" },
+			{ eLang.RU, "Русский" }, { eLang.TH, "ไทย" },
+		};
+
+		GameData = new GameData();
+		Lang = new Lang(PhoneInfo.Language);
+
+		Sound.Creation(this);
+
+		popupWindow.LButton.onClick.AddListener(() => onWindowButton(popupWindow.LBttnAction));
+		popupWindow.MButton.onClick.AddListener(() => onWindowButton(popupWindow.MBttnAction));
+		popupWindow.RButton.onClick.AddListener(() => onWindowButton(popupWindow.RBttnAction));
+		popupWindow.gameObject.SetActive(false);
+		blockMsg.gameObject.SetActive(false);
+		selectDataWindow.gameObject.SetActive(false);
+		blockerNoIndicator.SetActive(false);
+		blocker.SetActive(true);
+		blackMask.SetActive(true);
+	}
+
+	IEnumerator Start()
+	{
+		yield return StartCoroutine(loadingCurtain.LoadScreenFadeIn());
+		StartCoroutine(loadingCurtain.Loading());
+
+		if (PhoneInfo.Language == eLang.KR && !PhoneInfo.IsKRAgreementAccepted)
+		{
+			RequestWaitBackkey++;
+			Instantiate(uiElements.Agreement);
+			while (!IsAgreed)
+			{
+				yield return null;
+			}
+			RequestWaitBackkey--;
+		}
+
+		if (Application.isEditor)
+		{
+			new TitlePage_Unity(this);
+		}
+		else
+		{
+			new TitlePage_Mobile(this);
+		}
+	}
+
+	void Update()
+	{
+		if (!Input.GetKeyDown(KeyCode.Escape) || RequestWaitBackkey > 0)
+		{
+			return;
+		}
+		if (BackKeyExecute.Count > 0)
+		{
+			BackKeyExecute.Pop().Invoke();
+		}
+		else
+		{
+			ShowGameExitWindow(() => { });
+		}
+	}
+
+	void OnApplicationPause(bool paused)
+	{
+		if (paused)
+		{
+			if (UserProperty != null && UserProperty.IsLoadProcessFinished && !NewGamePreserved)
+			{
+				UserProperty.SaveAllData(true);
+				localPushMgr.RegisterNotification();
+			}
+			if (CurrentPage != null)
+			{
+				CurrentPage.OnApplicationFocusOut();
+			}
+		}
+		else
+		{
+			TimeErrorCode = eErrorTime.Unknown;
+			CheckTime();
+			if (CurrentPage != null)
+			{
+				CurrentPage.OnApplicationWakeUp();
+			}
+		}
+	}
+
+	#region User data and time
+
+	public void InitializeUserProperty()
+	{
+		UserProperty = new UserProperty();
+		UserProperty.LoadUserProperty();
+		Observable.EveryUpdate()
+			.Where(_ => UserProperty.IsLoadProcessFinished)
+			.First()
+			.Subscribe(_ => GameData.RefreshStatusValues());
+	}
+
+	/// <summary>
+	/// Checks the clock. Without network there is nothing to check against, so the check is
+	/// ignored and false is returned.
+	/// </summary>
+	public bool CheckTime()
+	{
+		checkedTime = CurrentTime;
+		checkedRealtime = Time.realtimeSinceStartup;
+		if (!PhoneInfo.IsEnableNetwork)
+		{
+			TimeErrorCode = eErrorTime.Ignored;
+			return false;
+		}
+		checkedTime = DateTime.Now;
+		TimeErrorCode = eErrorTime.Passed;
+		return true;
+	}
+
+	public void InitializeRecordTime()
+	{
+		recordStartTime = CurrentTime;
+		PlayDuration = TimeSpan.Zero;
+	}
+
+	/// <summary>
+	/// Adds the minutes played since the last record to the play-time achievements.
+	/// </summary>
+	public void AddAchieveValuePlayTime()
+	{
+		long minutes = (long)(CurrentTime - recordStartTime).TotalMinutes;
+		recordStartTime = recordStartTime.AddMinutes(minutes);
+		UserProperty.AchievementStatusDic[eAchieveItem.PlayTime_A] += minutes;
+		UserProperty.AchievementStatusDic[eAchieveItem.PlayTime_B] += minutes;
+		UserProperty.AchievementStatusDic[eAchieveItem.PlayTime_C] += minutes;
+	}
+
+	public void AddAchieveValueKillCount(int count)
+	{
+		UserProperty.AchievementStatusDic[eAchieveItem.Kill_A] += count;
+		UserProperty.AchievementStatusDic[eAchieveItem.Kill_B] += count;
+		UserProperty.AchievementStatusDic[eAchieveItem.Kill_C] += count;
+	}
+
+	public bool IsOverAchieveGoal(eAchieveItem type)
+	{
+		return UserProperty.AchievementStatusDic[type] >= GameData.AchieveDic[type].Count;
+	}
+
+	public void SubtractAchieveValueByGoal(eAchieveItem type)
+	{
+		UserProperty.AchievementStatusDic[type] -= GameData.AchieveDic[type].Count;
+	}
+
+	public void PauseApp()
+	{
+		IsPaused = true;
+	}
+
+	public void ResumeApp()
+	{
+		IsPaused = false;
+	}
+
+	public void ChangeLanguage(eLang lang)
+	{
+		PhoneInfo.Language = lang;
+		Lang.Current = lang;
+		onChangeLangMIC.Say(lang);
+	}
+
+	public void RequestLevelUpBroadcast()
+	{
+		onUserLevelUpMIC.Say(UserProperty.AccountLevel);
+		onUpdateUserRankMIC.Say(UserProperty.EXP);
+	}
+
+	#endregion
+
+	#region Screen services
+
+	public void SetUIRatio()
+	{
+		foreach (CanvasScaler scaler in FindObjectsOfType<CanvasScaler>())
+		{
+			scaler.matchWidthOrHeight = PhoneInfo.ScreenMatchValue;
+		}
+	}
+
+	public void ShowSplash(string text)
+	{
+		uiSplash.ShowSplash(text);
+	}
+
+	/// <summary>
+	/// Fades a window in and says once when the fade ends. With blockTouch the screen takes no
+	/// touch while the fade runs.
+	/// </summary>
+	public IObservable<Unit> FadeInWindow(GameObject window, float speed = 8.0f, bool blockTouch = false)
+	{
+		var fade = new global::FadeInWindow(window, speed);
+		return blockedWhile(fade.UIPlayFadeIn(), blockTouch);
+	}
+
+	public IObservable<Unit> FadeOutWindow(GameObject window, float speed = 16.0f, bool blockTouch = false)
+	{
+		var fade = new global::FadeOutWindow(window, speed);
+		return blockedWhile(fade.UIPlayFadeOut(), blockTouch);
+	}
+
+	IObservable<Unit> blockedWhile(IEnumerator routine, bool blockTouch)
+	{
+		return Observable.FromCoroutine(() => blockTouchRoutine(routine, blockTouch));
+	}
+
+	IEnumerator blockTouchRoutine(IEnumerator routine, bool blockTouch)
+	{
+		bool raised = blockTouch && !blockerNoIndicator.activeSelf;
+		if (raised)
+		{
+			blockerNoIndicator.SetActive(true);
+		}
+		yield return StartCoroutine(routine);
+		if (raised)
+		{
+			blockerNoIndicator.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// Shows the popup window; its buttons close it and run their actions, and the back key
+	/// closes it and runs the info's back action.
+	/// </summary>
+	public void ShowPopupWindow(UIWindowInfo info)
+	{
+		removeWindowBackAction();
+		currentWindowInfo = info;
+		popupWindow.SetText(info);
+		popupWindow.gameObject.SetActive(true);
+
+		windowBackAction = () =>
+		{
+			windowBackAction = null;
+			closeWindow();
+			if (info.BackAction != null)
+			{
+				info.BackAction();
+			}
+		};
+		BackKeyExecute.Push(windowBackAction);
+	}
+
+	/// <summary>
+	/// A popup with one button. With useBackKey the back key does what the button does.
+	/// </summary>
+	public void ShowOneButtonPopup(string title, string content, string buttonText, Action onClick, bool useBackKey = true, int heightSize = 100)
+	{
+		var info = new UIWindowInfo();
+		info.Title = title;
+		info.Content = content;
+		info.LBActive = false;
+		info.RBActive = false;
+		info.MBActive = true;
+		info.MBttnText = buttonText;
+		info.MBttnAction = onClick;
+		info.HeightSize = heightSize;
+		ShowPopupWindow(info);
+		if (!useBackKey)
+		{
+			removeWindowBackAction();
+		}
+		else
+		{
+			info.BackAction = onClick;
+		}
+	}
+
+	/// <summary>
+	/// Asks whether to quit. Quitting saves first when saveOnQuit is set and the data is loaded;
+	/// cancelling closes the window and runs onCancel.
+	/// </summary>
+	public void ShowGameExitWindow(Action onCancel, bool saveOnQuit = true)
+	{
+		var info = new UIWindowInfo();
+		info.IsQuitGameWindow = true;
+		info.Title = Lang.Word(90000020);
+		info.Content = Lang.Word(90000021);
+		info.LBttnText = Lang.Word(90000003);
+		info.LBttnAction = () =>
+		{
+			if (saveOnQuit && UserProperty != null && UserProperty.IsLoadProcessFinished && !NewGamePreserved)
+			{
+				UserProperty.SaveAllData();
+			}
+			Application.Quit();
+		};
+		info.RBttnText = Lang.Word(90002);
+		info.RBttnAction = onCancel;
+		info.BackAction = onCancel;
+		ShowPopupWindow(info);
+	}
+
+	public void CloseQuitGameWindow()
+	{
+		if (currentWindowInfo != null && currentWindowInfo.IsQuitGameWindow && popupWindow.gameObject.activeSelf)
+		{
+			removeWindowBackAction();
+			closeWindow();
+		}
+	}
+
+	/// <summary>
+	/// The network popup: retry runs onRetry once the network is back, otherwise it shows again.
+	/// </summary>
+	public void CheckNetwork(Action onRetry)
+	{
+		var info = new UIWindowInfo();
+		info.Title = Lang.Word(90000001);
+		info.Content = Lang.Word(90000031);
+		info.LBActive = false;
+		info.RBActive = false;
+		info.MBActive = true;
+		info.MBttnText = Lang.Word(90000005);
+		info.MBttnAction = () =>
+		{
+			if (PhoneInfo.IsEnableNetwork)
+			{
+				onRetry();
+			}
+			else
+			{
+				CheckNetwork(onRetry);
+			}
+		};
+		info.BackAction = () => { };
+		ShowPopupWindow(info);
+	}
+
+	void onWindowButton(Action action)
+	{
+		removeWindowBackAction();
+		closeWindow();
+		if (action != null)
+		{
+			action();
+		}
+	}
+
+	void closeWindow()
+	{
+		popupWindow.gameObject.SetActive(false);
+		currentWindowInfo = null;
+	}
+
+	void removeWindowBackAction()
+	{
+		if (windowBackAction != null && BackKeyExecute.Count > 0 && BackKeyExecute.Peek() == windowBackAction)
+		{
+			BackKeyExecute.Pop();
+		}
+		windowBackAction = null;
+	}
+
+	public void ShowPopMsg(string text, int fontSize, Color color, Vector3 worldPos, UIPopupMsgElement.eMoveType moveType, float moveSpeed, float lifeTime)
+	{
+		UIPopupMsgElement msg = uiPopMsg.ShowPopMsg(text);
+		msg.FontSize = fontSize;
+		msg.FontColor = color;
+		msg.MoveSpeed = moveSpeed;
+		msg.LifeTime = lifeTime;
+		msg.transform.position = worldPos;
+		msg.gameObject.SetActive(true);
+		msg.TextShowEvent(moveType).Subscribe(_ => uiPopMsg.PushPopMsg(msg));
+	}
+
+	public void ShowPopMsg(string text, eString style, Color color, Vector3 worldPos, UIPopupMsgElement.eMoveType moveType, float moveSpeed, float lifeTime)
+	{
+		ShowPopMsg(text, dmgFontSize, color, worldPos, moveType, moveSpeed, lifeTime);
+	}
+
+	const int dmgFontSize = 8;
+
+	public void ShowDmgPopMsg(float damage, Vector3 pos)
+	{
+		ShowPopMsg(Lang.Unit((long)damage), dmgFontSize, Color.white, pos, UIPopupMsgElement.eMoveType.Up, 0.3f, 0.5f);
+	}
+
+	public void ShowCriDmgPopMsg(float damage, Vector3 pos)
+	{
+		ShowPopMsg(Lang.Unit((long)damage), dmgFontSize + 4, Color.yellow, pos, UIPopupMsgElement.eMoveType.Up, 0.3f, 0.7f);
+	}
+
+	public void ShowTraitDmgPopMsg(float damage, Vector3 pos)
+	{
+		ShowPopMsg(Lang.Unit((long)damage), dmgFontSize, Color.magenta, pos, UIPopupMsgElement.eMoveType.Up, 0.3f, 0.5f);
+	}
+
+	#endregion
+
+	#region Camera
+
+	const float clipCropFar = 0.31f;
+	const float clipRestoreFar = 1000f;
+
+	/// <summary>
+	/// Stops drawing the world behind a full-screen window.
+	/// </summary>
+	public void SetCameraFarClipCrop()
+	{
+		mainCamera.farClipPlane = clipCropFar;
+	}
+
+	public void SetCameraFarClipRestore()
+	{
+		mainCamera.farClipPlane = clipRestoreFar;
+	}
+
+	/// <summary>
+	/// Gives the top banner its space: the share of the screen a 50 dp banner takes, when banners
+	/// are shown, and sizes the guide to it in canvas units.
+	/// </summary>
+	public void TopBannerControl(Canvas canvas, RectTransform topBannerGuide)
+	{
+		float bannerPixels = 50f * Screen.dpi / 160f;
+		CommonResources.BannerSpace = UserProperty.AllowADBanner ? bannerPixels / Screen.height : 0f;
+		float canvasHeight = ((RectTransform)canvas.transform).rect.height;
+		Vector2 size = topBannerGuide.sizeDelta;
+		size.y = CommonResources.BannerSpace * canvasHeight;
+		topBannerGuide.sizeDelta = size;
+	}
+
+	#endregion
+
+	#region Lobby zombies
+
+	List<Zombie> currentZombies = new List<Zombie>();
+
+	public List<Zombie> GetCurrentZombies()
+	{
+		return currentZombies;
+	}
+
+	public void SetCurrentZombies(List<Zombie> zombies)
+	{
+		currentZombies = zombies;
+	}
+
+	/// <summary>
+	/// Turns the lobby zombies' colliders off, so they can't be touched while a window is open.
+	/// </summary>
+	public void SetZombieDisableTouch()
+	{
+		setZombieTouch(false);
+	}
+
+	public void SetZombieEnableTouch()
+	{
+		setZombieTouch(true);
+	}
+
+	void setZombieTouch(bool enable)
+	{
+		foreach (Zombie zombie in currentZombies)
+		{
+			if (zombie != null && zombie.ZomCollider != null)
+			{
+				zombie.ZomCollider.enabled = enable;
+			}
+		}
+	}
+
+	#endregion
+
+	#region Lobby, battle and store (their issues)
+
+	public void ForceInsertCandy(int amount)
+	{
+		UserProperty.Gem.Value += amount;
+	}
+
+	public bool ChangeGold(long delta, bool playSound, bool splash) { throw new NotImplementedException(); }
+	public bool ChangeGem(long delta, bool playSound, bool splash) { throw new NotImplementedException(); }
+	public void AddExp(double exp, Action<int> onAccountLevelChanged) { throw new NotImplementedException(); }
+	public List<ZombieStatus> GetUserZombies() { throw new NotImplementedException(); }
+	public ZombieStatus GetNewbie() { throw new NotImplementedException(); }
+	public void AddUserZombies(Zombie zombie, ZombieStatus status) { throw new NotImplementedException(); }
+	public GameObject ZombieParent { get { throw new NotImplementedException(); } }
+	public GameObject SetZombieParent(GameObject parent) { throw new NotImplementedException(); }
+	public void AutoCompositeZombie(out int resultCode) { throw new NotImplementedException(); }
+	public bool LevelUpAddAttackPowerRatio() { throw new NotImplementedException(); }
+	public bool LevelUpCriticalChance() { throw new NotImplementedException(); }
+	public bool LevelUpCriticalRatio() { throw new NotImplementedException(); }
+	public bool LevelUpAddMoney() { throw new NotImplementedException(); }
+	public bool LevelUpAddAttackPowerRatioGem() { throw new NotImplementedException(); }
+	public bool LevelUpCriticalChanceGem() { throw new NotImplementedException(); }
+	public bool LevelUpCriticalRatioGem() { throw new NotImplementedException(); }
+	public bool LevelUpAddMoneyGem() { throw new NotImplementedException(); }
+	public bool LevelUpAutoAttackReduceRatio() { throw new NotImplementedException(); }
+	public bool LevelUpMaxZombieInvenCount() { throw new NotImplementedException(); }
+	public bool LevelUpNewbieReduceProductTime() { throw new NotImplementedException(); }
+	public bool LevelUpMaxNewbieStackCount() { throw new NotImplementedException(); }
+	public bool LevelUpAutoCompositeTime() { throw new NotImplementedException(); }
+	public bool LevelUpAutoProductTime() { throw new NotImplementedException(); }
+	public bool LevelUpDeadlyMachineGrade() { throw new NotImplementedException(); }
+	public bool LevelUpUpgradeChance() { throw new NotImplementedException(); }
+	public void RecoveryPurchase(string productID) { throw new NotImplementedException(); }
+	public void SetRemoveBannerAD() { throw new NotImplementedException(); }
+	public void RequestInterstitialAD(int count, Intermezzo where, Action onClosed) { throw new NotImplementedException(); }
+	public void RequestCrossPromotionMoreGame() { throw new NotImplementedException(); }
+	public void RequestCrossPromotionOneGame() { throw new NotImplementedException(); }
+	public void OpenVelrovoMoreGames() { throw new NotImplementedException(); }
+	public void ShowRatePopup() { throw new NotImplementedException(); }
+	public void ShowPushConsentResult() { throw new NotImplementedException(); }
+	public PositionObjectPool<UICandy> BattleCandy { get { throw new NotImplementedException(); } }
+	public PositionObjectPool<UIGoldCoin> BattleGoldCoin { get { throw new NotImplementedException(); } }
+	public PositionObjectPool<FXDeactiveSelf> BattleDmgFX { get { throw new NotImplementedException(); } }
+
+	#endregion
+}

@@ -1,0 +1,73 @@
+// Stand-in for Google Mobile Ads' RewardBasedVideoAd: no video is played; a shown ad opens, is watched to the end and closes over the next frames.
+using System;
+using StandIns;
+
+namespace GoogleMobileAds.Api
+{
+    public sealed class RewardBasedVideoAd
+    {
+        bool loaded;
+
+        RewardBasedVideoAd()
+        {
+        }
+
+        // One instance per run of the engine.
+        public static RewardBasedVideoAd Instance
+        {
+            get { return StandInRunner.Session<Holder>().Ad; }
+        }
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdStarted;
+        public event EventHandler<EventArgs> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            StandInRunner.NextFrame(() =>
+            {
+                loaded = true;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        // No mediation network served the ad.
+        public string MediationAdapterClassName()
+        {
+            return null;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            StandInRunner.NextFrame(() =>
+            {
+                OnAdOpening?.Invoke(this, EventArgs.Empty);
+                OnAdStarted?.Invoke(this, EventArgs.Empty);
+                StandInRunner.NextFrame(() =>
+                {
+                    OnAdRewarded?.Invoke(this, EventArgs.Empty);
+                    StandInRunner.NextFrame(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
+                });
+            });
+        }
+
+        sealed class Holder
+        {
+            public readonly RewardBasedVideoAd Ad = new RewardBasedVideoAd();
+        }
+    }
+}

@@ -1,0 +1,499 @@
+// The engine stand-in's asset side: blank objects built from a type (no scenes or prefabs exist) and Instantiate's cloning (stand-in only; no Unity here).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+    public static class AssetLoader
+    {
+        private const int MaxDepth = 8;
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        private static readonly Assembly StubAssembly = typeof(Object).Assembly;
+        private static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+        private static int building;
+
+        // While building, GameObjects made by constructors are dormant too.
+        internal static bool Building => building > 0;
+
+        // ---- which fields Unity would serialize ----
+
+        private static bool IsStub(Type t) => t.Assembly == StubAssembly;
+
+        private static bool IsPlainSerializable(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && !t.IsArray && HasSerializable(t) && !typeof(Object).IsAssignableFrom(t)
+                && !typeof(Delegate).IsAssignableFrom(t) && !IsFramework(t);
+        }
+
+#pragma warning disable SYSLIB0050 // Unity's rules are the [Serializable] / [NonSerialized] flags.
+        private static bool HasSerializable(Type t) => (t.Attributes & TypeAttributes.Serializable) != 0;
+
+        private static bool IsNonSerialized(FieldInfo f) => (f.Attributes & FieldAttributes.NotSerialized) != 0;
+#pragma warning restore SYSLIB0050
+
+        private static bool IsFramework(Type t) => t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal);
+
+        private static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
+
+        private static Type ElementType(Type t) => t.IsArray && t.GetArrayRank() == 1 ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
+
+        private static bool IsSerializableType(Type t, bool asElement = false)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || typeof(Object).IsAssignableFrom(t))
+            {
+                return true;
+            }
+            var element = ElementType(t);
+            if (element != null)
+            {
+                return !asElement && IsSerializableType(element, true);
+            }
+            if (t.IsValueType)
+            {
+                return !t.IsGenericType && HasSerializable(t) && !IsFramework(t);
+            }
+            return IsPlainSerializable(t);
+        }
+
+        // Game types: Unity's rules. Stub types: every instance field but [NonSerialized], readonly and delegate ones.
+        internal static FieldInfo[] SerializedFields(Type type)
+        {
+            if (!fieldCache.TryGetValue(type, out var found))
+            {
+                var list = new List<FieldInfo>();
+                for (var t = type; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    foreach (var f in t.GetFields(Fields))
+                    {
+                        if (IsNonSerialized(f) || f.IsInitOnly || f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        {
+                            continue;
+                        }
+                        if (IsStub(t) || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializableType(f.FieldType)))
+                        {
+                            list.Add(f);
+                        }
+                    }
+                }
+                found = list.ToArray();
+                fieldCache[type] = found;
+            }
+            return found;
+        }
+
+        // A new instance made with its constructor (null, logged, when the constructor throws).
+        private static object New(Type t)
+        {
+            try
+            {
+                return Activator.CreateInstance(t, true);
+            }
+            catch (MissingMethodException)
+            {
+                return RuntimeHelpers.GetUninitializedObject(t);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e);
+                return null;
+            }
+        }
+
+        // ---- blank objects ----
+
+        // A blank object of that type: a GameObject carrying the component (whose serialized fields are
+        // filled with blank objects), a shared ScriptableObject, or a named placeholder asset.
+        public static Object Build(Type type, string name, bool live)
+        {
+            building++;
+            Object result;
+            try
+            {
+                result = BuildAsset(type, name);
+            }
+            finally
+            {
+                building--;
+            }
+            var go = result as GameObject ?? (result as Component)?.gameObject;
+            if (live && go != null)
+            {
+                Engine.MakeLive(go, Engine.W.ActiveScene);
+            }
+            return result;
+        }
+
+        private static Object BuildAsset(Type type, string name)
+        {
+            if (type == typeof(GameObject) || type == typeof(Object))
+            {
+                return NewGameObject(name, null);
+            }
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                return NewGameObject(name, null).transform;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                return type.IsAbstract ? null : AttachFilled(NewGameObject(name, null), type, new List<object>(), 0);
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return type.IsAbstract ? null : Shared(type);
+            }
+            return Placeholder(type, name);
+        }
+
+        private static GameObject NewGameObject(string name, GameObject parent, bool rect = true)
+        {
+            var go = new GameObject(name, false, rect);
+            if (parent != null)
+            {
+                go.transformField.parentField = parent.transformField;
+                parent.transformField.children.Add(go.transformField);
+            }
+            return go;
+        }
+
+        private static Object Placeholder(Type type, string name)
+        {
+            if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type))
+            {
+                return null;
+            }
+            var o = (Object)New(type);
+            if (o != null)
+            {
+                o.name = name;
+            }
+            return o;
+        }
+
+        // One instance per type in a world, filled as an asset of its own.
+        private static ScriptableObject Shared(Type type)
+        {
+            var shared = Engine.W.SharedAssets;
+            if (!shared.TryGetValue(type, out var so))
+            {
+                so = (ScriptableObject)New(type);
+                shared[type] = so;
+                if (so != null)
+                {
+                    so.name = type.Name;
+                    Fill(so, null, new List<object> { so }, 0);
+                }
+            }
+            return so;
+        }
+
+        // Adds the component (and those it requires) and fills the serialized fields of the new ones.
+        private static Component AttachFilled(GameObject go, Type type, List<object> ancestors, int depth)
+        {
+            var before = go.components.Count;
+            var c = Engine.AddComponent(go, type, false);
+            foreach (var added in go.components.Skip(before).ToArray())
+            {
+                Fill(added, go, new List<object>(ancestors) { added }, depth + 1);
+            }
+            return c;
+        }
+
+        private static void Fill(object target, GameObject owner, List<object> ancestors, int depth)
+        {
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                if (!IsStub(f.DeclaringType))
+                {
+                    f.SetValue(target, Value(f.FieldType, f.Name, f.GetValue(target), owner, ancestors, depth));
+                }
+            }
+        }
+
+        private static object Value(Type type, string name, object current, GameObject owner, List<object> ancestors, int depth)
+        {
+            if (type == typeof(string))
+            {
+                return current ?? "";
+            }
+            if (type.IsPrimitive || type.IsEnum || type == typeof(decimal))
+            {
+                return current;
+            }
+            var element = ElementType(type);
+            if (element != null)
+            {
+                return Collection(type, element, name, current, owner, ancestors, depth);
+            }
+            if (type.IsValueType)
+            {
+                if (!IsStub(type))
+                {
+                    Fill(current, owner, ancestors, depth);
+                }
+                return current;
+            }
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                return EngineObject(type, name, owner, ancestors, depth);
+            }
+            if (!IsPlainSerializable(type))
+            {
+                return current;
+            }
+            var ancestor = ancestors.LastOrDefault(a => type.IsInstanceOfType(a));
+            if (ancestor != null || depth >= MaxDepth)
+            {
+                return ancestor ?? current;
+            }
+            var instance = current ?? New(type);
+            if (instance != null)
+            {
+                Fill(instance, owner, new List<object>(ancestors) { instance }, depth + 1);
+            }
+            return instance;
+        }
+
+        private static bool Buildable(Type t) => (typeof(Object).IsAssignableFrom(t) || IsPlainSerializable(t)) && !t.IsAbstract;
+
+        // One element for each value of the element type's first enum field (set to that value), else 4.
+        private static object Collection(Type type, Type element, string name, object current, GameObject owner, List<object> ancestors, int depth)
+        {
+            var items = new List<object>();
+            if (Buildable(element))
+            {
+                var key = typeof(Object).IsAssignableFrom(element) && !typeof(Component).IsAssignableFrom(element) && !typeof(ScriptableObject).IsAssignableFrom(element)
+                    ? null
+                    : SerializedFields(element).FirstOrDefault(f => f.FieldType.IsEnum && !IsStub(f.DeclaringType));
+                var values = key != null ? Enum.GetValues(key.FieldType) : null;
+                var count = values?.Length ?? 4;
+                for (var i = 0; i < count; i++)
+                {
+                    var item = Value(element, name, null, owner, ancestors, depth);
+                    if (key != null && item != null && !ancestors.Exists(a => ReferenceEquals(a, item)) && !(item is ScriptableObject))
+                    {
+                        key.SetValue(item, values.GetValue(i));
+                    }
+                    items.Add(item);
+                }
+            }
+            else if (current != null)
+            {
+                return current;
+            }
+            return MakeCollection(type, element, items);
+        }
+
+        private static object MakeCollection(Type type, Type element, List<object> items)
+        {
+            if (type.IsArray)
+            {
+                var array = Array.CreateInstance(element, items.Count);
+                for (var i = 0; i < items.Count; i++)
+                {
+                    array.SetValue(items[i], i);
+                }
+                return array;
+            }
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (var item in items)
+            {
+                list.Add(item);
+            }
+            return list;
+        }
+
+        private static object EngineObject(Type type, string name, GameObject owner, List<object> ancestors, int depth)
+        {
+            if (type.IsAbstract || type == typeof(Object) || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
+            {
+                return null;
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return Shared(type);
+            }
+            var isGo = type == typeof(GameObject);
+            if (!isGo && !typeof(Component).IsAssignableFrom(type))
+            {
+                return type == typeof(TextAsset) ? new TextAsset(new byte[0]) { name = name } : Placeholder(type, name);
+            }
+            if (!isGo && !typeof(Transform).IsAssignableFrom(type))
+            {
+                var existing = Ancestor(type, owner, ancestors);
+                if (existing != null)
+                {
+                    return existing;
+                }
+            }
+            if (depth >= MaxDepth)
+            {
+                return null;
+            }
+            var child = NewGameObject(name, owner);
+            if (isGo)
+            {
+                return child;
+            }
+            return typeof(Transform).IsAssignableFrom(type) ? (object)child.transformField : AttachFilled(child, type, ancestors, depth);
+        }
+
+        // The nearest component of that type on the objects this build is inside of.
+        private static object Ancestor(Type type, GameObject owner, List<object> ancestors)
+        {
+            for (var t = owner?.transformField; t != null; t = t.parentField)
+            {
+                var c = t.go.components.FirstOrDefault(type.IsInstanceOfType);
+                if (c != null)
+                {
+                    return c;
+                }
+            }
+            return ancestors.LastOrDefault(type.IsInstanceOfType);
+        }
+
+        // ---- Instantiate ----
+
+        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        {
+            if (Object.IsNull(original))
+            {
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            }
+            var source = original as GameObject ?? (original as Component)?.gameObject;
+            if (source == null)
+            {
+                var copy = (Object)New(original.GetType()) ?? throw new InvalidOperationException($"{original.GetType().Name} can't be made.");
+                CopyFields(original, copy, new Dictionary<object, object>(ReferenceEqualityComparer.Instance), 0);
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+            var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            var clone = CloneTree(source, null, map);
+            foreach (var pair in map.ToArray())
+            {
+                if (pair.Key is Component)
+                {
+                    CopyFields(pair.Key, pair.Value, map, 0);
+                }
+            }
+            foreach (var c in map.Values.OfType<Component>().Where(c => !(c is Transform)))
+            {
+                c.OnEngineAdded();
+            }
+            clone.name = source.name + "(Clone)";
+            var t = clone.transformField;
+            if (parent != null)
+            {
+                t.parentField = parent;
+                parent.children.Add(t);
+            }
+            if (position.HasValue)
+            {
+                t.position = position.Value;
+                t.rotation = rotation ?? Quaternion.identity;
+            }
+            else if (parent == null || worldPositionStays)
+            {
+                t.position = source.transformField.position;
+                t.rotation = source.transformField.rotation;
+                t.localScale = Transform.Divide(source.transformField.lossyScale, parent != null ? parent.lossyScale : Vector3.one);
+            }
+            if (parent == null || parent.go.IsLive)
+            {
+                Engine.MakeLive(clone, Engine.W.ActiveScene);
+            }
+            return original is Component ? (Object)map[original] : clone;
+        }
+
+        private static GameObject CloneTree(GameObject source, GameObject parent, Dictionary<object, object> map)
+        {
+            var go = NewGameObject(source.name, parent, source.transformField is RectTransform);
+            go.activeSelfField = source.activeSelfField;
+            go.tag = source.tag;
+            go.layer = source.layer;
+            map[source] = go;
+            map[source.transformField] = go.transformField;
+            foreach (var c in source.components)
+            {
+                if (c is Transform || c.destroyed)
+                {
+                    continue;
+                }
+                var copy = (Component)New(c.GetType());
+                if (copy == null)
+                {
+                    continue;
+                }
+                copy.go = go;
+                go.components.Add(copy);
+                map[c] = copy;
+            }
+            foreach (var child in source.transformField.children)
+            {
+                if (!child.go.destroyed)
+                {
+                    CloneTree(child.go, go, map);
+                }
+            }
+            return go;
+        }
+
+        private static void CopyFields(object from, object to, Dictionary<object, object> map, int depth)
+        {
+            foreach (var f in SerializedFields(from.GetType()))
+            {
+                f.SetValue(to, Copy(f.GetValue(from), map, depth));
+            }
+        }
+
+        // Deep copies of serializable classes, arrays and lists; engine objects inside the clone remapped.
+        private static object Copy(object value, Dictionary<object, object> map, int depth)
+        {
+            if (value == null || value is string)
+            {
+                return value;
+            }
+            if (value is Object o)
+            {
+                return map.TryGetValue(o, out var mapped) ? mapped : o;
+            }
+            var type = value.GetType();
+            if (type.IsPrimitive || type.IsEnum || depth > 10)
+            {
+                return value;
+            }
+            var element = ElementType(type);
+            if (element != null)
+            {
+                var items = new List<object>();
+                foreach (var item in (IEnumerable)value)
+                {
+                    items.Add(Copy(item, map, depth + 1));
+                }
+                return MakeCollection(type, element, items);
+            }
+            if (type.IsValueType)
+            {
+                if (!IsStub(type))
+                {
+                    CopyFields(value, value, map, depth + 1);
+                }
+                return value;
+            }
+            if (!IsPlainSerializable(type))
+            {
+                return value;
+            }
+            var copy = New(type);
+            if (copy != null)
+            {
+                CopyFields(value, copy, map, depth + 1);
+            }
+            return copy;
+        }
+    }
+}

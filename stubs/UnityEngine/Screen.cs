@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine's Screen: a 1080x1920 phone screen (engine stand-in; no Unity here).
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width => 1080;
+
+        public static int height => 1920;
+
+        public static float dpi => 420f;
+
+        public static Rect safeArea => new Rect(0f, 0f, width, height);
+
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+}

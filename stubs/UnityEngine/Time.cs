@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine's Time: simulated frame time, 1/30 s a frame (engine stand-in; no Unity here).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal const float FrameStep = 1f / 30f;
+
+        private static double now, unscaledNow;
+        private static float frameDelta, scale = 1f, fixedStep = FrameStep;
+        internal static bool inFixedStep;
+        internal static double fixedAccumulator;
+
+        public static float time => (float)now;
+        public static float unscaledTime => (float)unscaledNow;
+        public static float realtimeSinceStartup => (float)unscaledNow;
+        public static float deltaTime => inFixedStep ? fixedStep : frameDelta;
+        public static float unscaledDeltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+
+        public static float fixedDeltaTime
+        {
+            get => fixedStep;
+            set => fixedStep = value > 0f ? value : FrameStep;
+        }
+
+        public static float timeScale
+        {
+            get => scale;
+            set => scale = value < 0f ? 0f : value;
+        }
+
+        internal static double Now => now;
+
+        internal static void Reset()
+        {
+            now = unscaledNow = 0;
+            frameDelta = unscaledDeltaTime = 0f;
+            scale = 1f;
+            fixedStep = FrameStep;
+            frameCount = 0;
+            inFixedStep = false;
+            fixedAccumulator = 0;
+        }
+
+        internal static void BeginFrame()
+        {
+            frameCount++;
+            unscaledDeltaTime = FrameStep;
+            frameDelta = FrameStep * scale;
+            now += frameDelta;
+            unscaledNow += FrameStep;
+            fixedAccumulator += frameDelta;
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Starts the game as the host does, on a fresh data folder, and drives it with the host's commands.
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public sealed class GameRun
+    {
+        readonly StringWriter output = new StringWriter();
+
+        public GameRun(bool editor = false, bool offline = false, string dataPath = null)
+        {
+            DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Session = new HostSession(DataPath, editor, offline, output);
+        }
+
+        public string DataPath { get; }
+
+        public HostSession Session { get; }
+
+        public App App => App.Instance;
+
+        /// <summary>Runs the commands and returns what the host printed for them.</summary>
+        public string Do(params string[] commands)
+        {
+            output.GetStringBuilder().Clear();
+            foreach (string command in commands)
+            {
+                Session.Execute(command);
+            }
+            return output.ToString();
+        }
+
+        public static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>Ends this run as the player leaves the game, and starts again on the same data.</summary>
+        public GameRun Restart(bool editor = false, bool offline = false)
+        {
+            Session.Execute("quit");
+            return new GameRun(editor, offline, DataPath);
+        }
+    }
+}

@@ -1,0 +1,95 @@
+// Game data, the player's save across restarts, damaged saves, backups and the language.
+using System;
+using System.IO;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SaveTests
+    {
+        [Fact]
+        public void NewPlayerStartsWithTheDefaults()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+
+            UserProperty up = run.App.UserProperty;
+            Assert.Equal(100, up.Gold.Value);
+            Assert.Equal(0, up.Gem.Value);
+            Assert.Equal(3, up.NewbieStackCount);
+            Assert.Equal(-1, up.Tutorial);
+            Assert.Empty(up.ZombieList);
+            Assert.Equal(1, up.MaxClearedStage);
+        }
+
+        [Fact]
+        public void ProgressComesBackAfterQuitAndStart()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            UserProperty up = run.App.UserProperty;
+            up.Gold.Value = 12345;
+            up.Gem.Value = 67;
+            up.AddZombie(101);
+            up.AddZombie(103).IsLock = true;
+            up.ZombieLevelDic[103] = 42;
+            up.BattleLevelDic[eBattleFirmType.AttackPowerGold] = 3;
+            up.Tutorial = 250;
+            DateTime now = run.App.CurrentTime;
+            DateTime buffEnd = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second).AddMinutes(10);
+            up.CoolTimeDic[eCoolTime.ADGoldBuff] = buffEnd;
+
+            run = run.Restart();
+            run.Do("wait 8");
+            up = run.App.UserProperty;
+            Assert.True(up.IsLoadProcessFinished);
+            Assert.Equal(12345, up.Gold.Value);
+            Assert.Equal(67, up.Gem.Value);
+            Assert.Equal(new[] { 101, 103 }, up.ZombieList.ConvertAll(z => z.ID));
+            Assert.True(up.ZombieList[1].IsLock);
+            Assert.Equal(42, up.ZombieLevelDic[103]);
+            Assert.Equal(3, up.BattleLevelDic[eBattleFirmType.AttackPowerGold]);
+            Assert.Equal(250, up.Tutorial);
+            Assert.Equal(buffEnd, up.CoolTimeDic[eCoolTime.ADGoldBuff]);
+            Assert.NotEqual(DateTime.MinValue, up.LastSavedTime);
+        }
+
+        [Fact]
+        public void DamagedSaveWithoutBackupShowsTheFileErrorPopup()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run = run.Restart();
+            File.WriteAllText(PhoneInfo.GetSavePath(eFile.Property), "not a save file");
+            run = run.Restart();
+            string screen = run.Do("wait 8", "screen");
+
+            Assert.Contains("ECode : 403", screen);
+            Assert.False(run.App.UserProperty.IsLoadProcessFinished);
+            Assert.True(File.Exists(PhoneInfo.GetEmergencyBackupSavePath()));
+        }
+
+        [Fact]
+        public void BackupIsWrittenAndLoadedWhenTheSaveIsDamaged()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run.App.UserProperty.Gold.Value = 777;
+            run.Do("key Escape", "click LButton");
+            run = new GameRun(dataPath: run.DataPath);
+            run.Do("wait 8");
+            run.App.UserProperty.Gold.Value = 888;
+            // The backup taken at a save holds the save before it.
+            run.Do("wait 601", "key Escape", "click LButton");
+            int slot = run.App.UserProperty.BackupSlot;
+            Assert.True(File.Exists(Path.Combine(PhoneInfo.GetBackupSavePath(slot), "Property.data")));
+
+            File.WriteAllText(PhoneInfo.GetSavePath(eFile.Property), "not a save file");
+            run = new GameRun(dataPath: run.DataPath);
+            string screen = run.Do("wait 8", "screen");
+
+            Assert.Contains("ECode : 100", screen);
+            Assert.Equal(777, run.App.UserProperty.Gold.Value);
+        }
+    }
+}
