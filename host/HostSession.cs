@@ -136,20 +136,28 @@ namespace Host
             return index <= found.Count ? found[index - 1] : null;
         }
 
-        static bool Clickable(Button b)
+        static bool Clickable(Selectable s)
         {
-            return b.IsActive() && b.IsInteractable();
+            return (s is Button || s is Toggle) && s.IsActive() && s.IsInteractable();
         }
 
+        /// <summary>A click presses a button, or flips a toggle.</summary>
         void Click(string name)
         {
-            Button button = Find<Button>(name, Clickable);
-            if (button == null)
+            Selectable target = Find<Selectable>(name, Clickable);
+            if (target == null)
             {
                 Fail("no active button named " + name);
                 return;
             }
-            button.onClick.Invoke();
+            if (target is Toggle toggle)
+            {
+                toggle.isOn = !toggle.isOn;
+            }
+            else
+            {
+                ((Button)target).onClick.Invoke();
+            }
             Engine.Frame();
         }
 
@@ -222,10 +230,12 @@ namespace Host
                 {
                     sb.AppendLine("text   " + go.name + ": " + text.text.Replace("\n", " / "));
                 }
-                Button button = go.GetComponent<Button>();
-                if (button != null && Clickable(button))
+                Selectable control = go.GetComponent<Selectable>();
+                if (control != null && Clickable(control))
                 {
-                    sb.AppendLine("button " + go.name);
+                    sb.AppendLine(control is Toggle toggle
+                        ? "toggle " + go.name + (toggle.isOn ? " (on)" : " (off)")
+                        : "button " + go.name);
                 }
             }
             foreach (GameObject go in live)

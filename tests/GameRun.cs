@@ -1,5 +1,6 @@
 // Starts the game as the host does, on a fresh data folder, and drives it with the host's commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Host;
 using UnityEngine;
@@ -15,9 +16,16 @@ namespace Game.Tests
 
         public GameRun(bool editor = false, bool offline = false, string dataPath = null)
         {
-            DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            if (dataPath == null)
+            {
+                dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+                Created.Add(dataPath);
+            }
+            DataPath = dataPath;
             Session = new HostSession(DataPath, editor, offline, output);
         }
+
+        internal static readonly List<string> Created = new List<string>();
 
         public string DataPath { get; }
 
@@ -46,6 +54,19 @@ namespace Game.Tests
         {
             Session.Execute("quit");
             return new GameRun(editor, offline, DataPath);
+        }
+    }
+
+    /// <summary>Removes the data folders its tests made.</summary>
+    public abstract class GameTest : IDisposable
+    {
+        public void Dispose()
+        {
+            foreach (string path in GameRun.Created)
+            {
+                try { Directory.Delete(path, true); } catch (IOException) { }
+            }
+            GameRun.Created.Clear();
         }
     }
 }

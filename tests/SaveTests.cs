@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class SaveTests
+    public class SaveTests : GameTest
     {
         [Fact]
         public void NewPlayerStartsWithTheDefaults()
@@ -90,6 +90,22 @@ namespace Game.Tests
 
             Assert.Contains("ECode : 100", screen);
             Assert.Equal(777, run.App.UserProperty.Gold.Value);
+        }
+
+        [Fact]
+        public void LanguageChosenInTheOptionsIsUsedAndKept()
+        {
+            var run = new GameRun();
+            run.Do("wait 8", "click Scene_Title/StartButton", "wait 3", "click ConfigButton", "wait 1");
+            Assert.Contains("LangText: English", run.Do("screen"));
+
+            Assert.Contains("LangText: 日本語", run.Do("click OptionUI/ChangeLang", "screen"));
+            run.Do("click OptionUI/BackgroundBttn", "wait 1");
+            Assert.Equal(eLang.JP, run.App.Lang.Current);
+
+            run = run.Restart();
+            run.Do("wait 8");
+            Assert.Equal(eLang.JP, run.App.Lang.Current);
         }
     }
 }

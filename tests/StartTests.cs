@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class StartTests
+    public class StartTests : GameTest
     {
         static bool StartShown()
         {
@@ -98,6 +98,30 @@ namespace Game.Tests
             Assert.IsType<LobbyPage>(run.App.CurrentPage);
             Assert.Equal(eScene.Lobby, run.App.CurrentScene);
             Assert.NotNull(GameRun.Find<Scene_Lobby>());
+        }
+
+        [Fact]
+        public void KoreanPlayersAcceptTheTermsBeforeTheTitle()
+        {
+            var run = new GameRun();
+            PhoneInfo.Language = eLang.KR;
+            run = run.Restart();
+            string screen = run.Do("wait 3", "screen");
+            Assert.Contains("toggle CheckToggleA (off)", screen);
+            Assert.DoesNotContain("button AgreeFinal", screen);
+            Assert.False(StartShown());
+
+            run.Do("key Escape");
+            Assert.Contains("Content: Do you want to quit the game?", run.Do("screen"));
+            run.Do("key Escape");
+
+            run.Do("click CheckToggleA", "click CheckToggleB");
+            Assert.Contains("button AgreeFinal", run.Do("screen"));
+            run.Do("click AgreeFinal", "wait 8");
+            Assert.True(StartShown());
+
+            run = run.Restart();
+            Assert.DoesNotContain("CheckToggleA", run.Do("wait 3", "screen"));
         }
     }
 }
