@@ -682,42 +682,185 @@ public class App : MonoBehaviour
 		UserProperty.Gem.Value += amount;
 	}
 
-	public bool ChangeGold(long delta, bool playSound, bool splash) { throw new NotImplementedException(); }
-	public bool ChangeGem(long delta, bool playSound, bool splash) { throw new NotImplementedException(); }
-	public void AddExp(double exp, Action<int> onAccountLevelChanged) { throw new NotImplementedException(); }
-	public List<ZombieStatus> GetUserZombies() { throw new NotImplementedException(); }
-	public ZombieStatus GetNewbie() { throw new NotImplementedException(); }
-	public void AddUserZombies(Zombie zombie, ZombieStatus status) { throw new NotImplementedException(); }
-	public GameObject ZombieParent { get { throw new NotImplementedException(); } }
-	public GameObject SetZombieParent(GameObject parent) { throw new NotImplementedException(); }
-	public void AutoCompositeZombie(out int resultCode) { throw new NotImplementedException(); }
-	public bool LevelUpAddAttackPowerRatio() { throw new NotImplementedException(); }
-	public bool LevelUpCriticalChance() { throw new NotImplementedException(); }
-	public bool LevelUpCriticalRatio() { throw new NotImplementedException(); }
-	public bool LevelUpAddMoney() { throw new NotImplementedException(); }
-	public bool LevelUpAddAttackPowerRatioGem() { throw new NotImplementedException(); }
-	public bool LevelUpCriticalChanceGem() { throw new NotImplementedException(); }
-	public bool LevelUpCriticalRatioGem() { throw new NotImplementedException(); }
-	public bool LevelUpAddMoneyGem() { throw new NotImplementedException(); }
-	public bool LevelUpAutoAttackReduceRatio() { throw new NotImplementedException(); }
-	public bool LevelUpMaxZombieInvenCount() { throw new NotImplementedException(); }
-	public bool LevelUpNewbieReduceProductTime() { throw new NotImplementedException(); }
-	public bool LevelUpMaxNewbieStackCount() { throw new NotImplementedException(); }
-	public bool LevelUpAutoCompositeTime() { throw new NotImplementedException(); }
-	public bool LevelUpAutoProductTime() { throw new NotImplementedException(); }
-	public bool LevelUpDeadlyMachineGrade() { throw new NotImplementedException(); }
-	public bool LevelUpUpgradeChance() { throw new NotImplementedException(); }
-	public void RecoveryPurchase(string productID) { throw new NotImplementedException(); }
-	public void SetRemoveBannerAD() { throw new NotImplementedException(); }
-	public void RequestInterstitialAD(int count, Intermezzo where, Action onClosed) { throw new NotImplementedException(); }
-	public void RequestCrossPromotionMoreGame() { throw new NotImplementedException(); }
-	public void RequestCrossPromotionOneGame() { throw new NotImplementedException(); }
-	public void OpenVelrovoMoreGames() { throw new NotImplementedException(); }
-	public void ShowRatePopup() { throw new NotImplementedException(); }
-	public void ShowPushConsentResult() { throw new NotImplementedException(); }
-	public PositionObjectPool<UICandy> BattleCandy { get { throw new NotImplementedException(); } }
-	public PositionObjectPool<UIGoldCoin> BattleGoldCoin { get { throw new NotImplementedException(); } }
-	public PositionObjectPool<FXDeactiveSelf> BattleDmgFX { get { throw new NotImplementedException(); } }
+	public bool ChangeGold(long delta, bool playSound, bool splash)
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool ChangeGem(long delta, bool playSound, bool splash)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void AddExp(double exp, Action<int> onAccountLevelChanged)
+	{
+		throw new NotImplementedException();
+	}
+
+	public List<ZombieStatus> GetUserZombies()
+	{
+		throw new NotImplementedException();
+	}
+
+	public ZombieStatus GetNewbie()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void AddUserZombies(Zombie zombie, ZombieStatus status)
+	{
+		throw new NotImplementedException();
+	}
+
+	public GameObject ZombieParent
+	{
+		get { throw new NotImplementedException(); }
+	}
+
+	public GameObject SetZombieParent(GameObject parent)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void AutoCompositeZombie(out int resultCode)
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpAddAttackPowerRatio()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpCriticalChance()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpCriticalRatio()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpAddMoney()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpAddAttackPowerRatioGem()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpCriticalChanceGem()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpCriticalRatioGem()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpAddMoneyGem()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpAutoAttackReduceRatio()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpMaxZombieInvenCount()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpNewbieReduceProductTime()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpMaxNewbieStackCount()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpAutoCompositeTime()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpAutoProductTime()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpDeadlyMachineGrade()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool LevelUpUpgradeChance()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void RecoveryPurchase(string productID)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void SetRemoveBannerAD()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void RequestInterstitialAD(int count, Intermezzo where, Action onClosed)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void RequestCrossPromotionMoreGame()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void RequestCrossPromotionOneGame()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void OpenVelrovoMoreGames()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowRatePopup()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowPushConsentResult()
+	{
+		throw new NotImplementedException();
+	}
+
+	public PositionObjectPool<UICandy> BattleCandy
+	{
+		get { throw new NotImplementedException(); }
+	}
+
+	public PositionObjectPool<UIGoldCoin> BattleGoldCoin
+	{
+		get { throw new NotImplementedException(); }
+	}
+
+	public PositionObjectPool<FXDeactiveSelf> BattleDmgFX
+	{
+		get { throw new NotImplementedException(); }
+	}
 
 	#endregion
 }

@@ -69,7 +69,7 @@ public class UICrossPromotion_OneGame : MonoBehaviour
 			{
 				object notilist = Json.Deserialize(www);
 				Dictionary<string, object> notilistDic = notilist as Dictionary<string, object>;
-				notilistcnt = (int)notilistDic["notilistcnt"];
+				notilistcnt = System.Convert.ToInt32(notilistDic["notilistcnt"]);
 				if (notilistcnt == 0)
 				{
 					SelfDestroy();
