@@ -213,6 +213,10 @@ public class App : MonoBehaviour
 
 		Sound.Creation(this);
 
+		// Each button's label sits in its button, so a hidden button hides its label too.
+		popupWindow.LBttnText.transform.SetParent(popupWindow.LButton.transform, false);
+		popupWindow.MBttnText.transform.SetParent(popupWindow.MButton.transform, false);
+		popupWindow.RBttnText.transform.SetParent(popupWindow.RButton.transform, false);
 		popupWindow.LButton.onClick.AddListener(() => onWindowButton(popupWindow.LBttnAction));
 		popupWindow.MButton.onClick.AddListener(() => onWindowButton(popupWindow.MBttnAction));
 		popupWindow.RButton.onClick.AddListener(() => onWindowButton(popupWindow.RBttnAction));

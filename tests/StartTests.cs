@@ -89,6 +89,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BackKeyOnThePopupRunsItsBackAction()
+        {
+            var run = new GameRun(offline: true);
+            run.Do("wait 3");
+
+            string screen = run.Do("key Escape", "screen");
+            Assert.Contains("Content: Do you want to quit the game?", screen);
+            Assert.DoesNotContain("Retry", screen);
+
+            Assert.Contains("MBttnText: Retry", run.Do("key Escape", "screen"));
+        }
+
+        [Fact]
         public void PressStartUnloadsTheTitleAndCreatesTheLobby()
         {
             var run = new GameRun();
