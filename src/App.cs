@@ -196,7 +196,6 @@ public class App : MonoBehaviour
 		checkedTime = DateTime.Now;
 		checkedRealtime = Time.realtimeSinceStartup;
 		recordStartTime = checkedTime;
-		mainCamera.tag = "MainCamera";
 		GetNativeInfo = new NativeInfo();
 		GetNativeInfo.CountryISOCode = RegionInfo.CurrentRegion.TwoLetterISORegionName;
 

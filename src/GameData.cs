@@ -89,10 +89,6 @@ public class GameData
 	public float HighGradeNewbieChance { get; private set; }
 	public bool IsAllowLobbyScroll { get; private set; }
 	/// <summary>
-	/// Rows of five zombies in the lobby.
-	/// </summary>
-	public int MaxLineCount { get; private set; }
-	/// <summary>
 	/// Period between showdown openings.
 	/// </summary>
 	public TimeSpan ShowdownCoolTime { get; private set; }
@@ -162,7 +158,6 @@ public class GameData
 
 		int lobbyLevel = productLevel(up, eProductFirmType.MaxZombieInven);
 		MaxZombieInvenCount = LobbyUpgradeDic[lobbyLevel].MaxCount;
-		MaxLineCount = (MaxZombieInvenCount + 4) / 5;
 		IsAllowLobbyScroll = lobbyLevel >= extendLobbyLevel;
 
 		MaxZombieStackCount = ProductDic[productLevel(up, eProductFirmType.MaxNewbieStack)].MaxStackCount;

@@ -152,7 +152,7 @@ public partial class LobbyPage : App.Page
                     bind.MaxZombieCountText.text = string.Format("/{0}", App.GameData.MaxZombieInvenCount);
                     // The stand line button appears only at the moment capacity equals exactly 20.
                     if(App.GameData.MaxZombieInvenCount == 20){
-                        bind.StandLineButton.gameObject.SetActive(true);
+                        bind.StandInLineButton.gameObject.SetActive(true);
                     }
                 };
                 break;
@@ -218,7 +218,7 @@ public partial class LobbyPage : App.Page
                     // splash and the BGM pause.
                     Observable.Timer(TimeSpan.FromSeconds(0.5))
                               .Do(_ => {
-                                    App.Sound.Bgm.Change("OverClock", ignoreEqualBgm: true);
+                                    App.Sound.Bgm.Change("OverClock");
                                     App.Sound.Bgm.Loop = false;
                                     SetZombieEnableTouch();
                                     up.OverloadRemainTime = App.GameData.WorkTimeOverload;

@@ -613,7 +613,7 @@ public partial class LobbyPage : App.Page
                 {
                     b.Title.text = App.Lang.Word((int)eString.STR_Lobby40);
                     b.Discript.text = App.Lang.Word((int)eString.STR_Lobby43);
-                    bind.AutoCompositeBttn.gameObject.SetActive(true);
+                    bind.ButtonAutoCompositeToggle.gameObject.SetActive(true);
                 }
 			}
 			else
@@ -641,7 +641,7 @@ public partial class LobbyPage : App.Page
                 {
                     b.Title.text = App.Lang.Word((int)eString.STR_Lobby50);
                     b.Discript.text = App.Lang.Word((int)eString.STR_Lobby53);
-                    bind.AutoProductBttn.gameObject.SetActive(true);
+                    bind.ButtonAutoToggle.gameObject.SetActive(true);
                 }
 
 			}

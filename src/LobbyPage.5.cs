@@ -263,8 +263,8 @@ public partial class LobbyPage : App.Page
 		if (App.UserProperty.Tutorial < 200)
 			App.Tutorial.RunTutorial();
 
-		if (bind.StandLineButton.transform.parent.gameObject.activeSelf)
-			bind.StandLineButton.transform.parent.gameObject.SetActive(false);
+		if (bind.StandInLineButton.transform.parent.gameObject.activeSelf)
+			bind.StandInLineButton.transform.parent.gameObject.SetActive(false);
 
 		App.Blocker.SetActive(false);
 		yield return null;

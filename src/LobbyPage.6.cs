@@ -397,7 +397,7 @@ public partial class LobbyPage : App.Page
                 App.SetCameraFarClipCrop();
             firmingUIClear();
             subWindow.SetActive(true);
-            bind.FirmingZombieButton.onClick.Invoke();
+            bind.FZombieLevelUpButton.onClick.Invoke();
             App.BackKeyExecute.Push(()=>bind.FirmingBackButton.onClick.Invoke());
             App.RequestInterstitialAD(0, App.Intermezzo.EnterResearch, ()=>{});
         });
@@ -414,6 +414,7 @@ public partial class LobbyPage : App.Page
             App.UserProperty.SaveAllData();
         };
 
+        bind.FirmingBackButton.onClick.AddListener(() => { backButton(); });
         bind.RewardsBackButton.onClick.AddListener(() => { backButton();});
         bind.AchieveBackButton.onClick.AddListener(() => { backButton(); });
         bind.AchieveRestGemButton.onClick.AddListener(() => { backButton(); 

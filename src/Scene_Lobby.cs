@@ -36,22 +36,19 @@ public class Scene_Lobby : MonoBehaviour
 	public Slider					BasicProductSlider;
 	public Button					NewbieButton;
 	public Animator					NewbieButtonAni;
-	public Button					StandLineButton;
 	public Button					StandInLineButton;
 
 	/// <summary>
-	/// Auto production and auto merge: panel, slider, message, unlock button and pause toggle.
+	/// Auto production and auto merge: panel, slider, message and pause toggle.
 	/// </summary>
 	[Space(10f)]
 	public GameObject				AutoProductObj;
 	public Slider					AutoProductSlider;
 	public Text						AutoProductMsg;
-	public Button					AutoProductBttn;
 	public Button					ButtonAutoToggle;
 	public GameObject				AutoCompositeObj;
 	public Slider					AutoCompositeSlider;
 	public Text						AutoCompositeMsg;
-	public Button					AutoCompositeBttn;
 	public Button					ButtonAutoCompositeToggle;
 
 	[Space(10f)]
@@ -81,7 +78,6 @@ public class Scene_Lobby : MonoBehaviour
 	public UIFirmingBattle			FirmingBattleUI;
 	public UIFirmingProduct			FirmingProductUI;
 	public UIInvention				InventionUI;
-	public Button					FirmingZombieButton;
 	public Button					FZombieLevelUpButton,
 									FBattleLevelUpButton,
 									FProductLevelUpButton;

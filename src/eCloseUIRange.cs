@@ -1,7 +1,0 @@
-/// <summary>
-/// Which open windows a research panel closes when it is shown; Specified keeps to its TargetUI.
-/// </summary>
-public enum eCloseUIRange
-{
-	Specified,
-}
