@@ -39,6 +39,10 @@ namespace Host
                 Errors.Add(message);
                 output.WriteLine("[" + type + "] " + message);
             }
+            else
+            {
+                Console.Error.WriteLine("[" + type + "] " + message);
+            }
         }
 
         /// <summary>Runs one command line; returns false when the session has ended.</summary>
@@ -133,7 +137,7 @@ namespace Host
                     || PathOf(c.transform).EndsWith("/" + name, StringComparison.OrdinalIgnoreCase)
                     || PathOf(c.transform).Equals(name, StringComparison.OrdinalIgnoreCase))
                 .ToList();
-            return index <= found.Count ? found[index - 1] : null;
+            return index >= 1 && index <= found.Count ? found[index - 1] : null;
         }
 
         static bool Clickable(Selectable s)
@@ -150,14 +154,17 @@ namespace Host
                 Fail("no active button named " + name);
                 return;
             }
-            if (target is Toggle toggle)
+            Handle(() =>
             {
-                toggle.isOn = !toggle.isOn;
-            }
-            else
-            {
-                ((Button)target).onClick.Invoke();
-            }
+                if (target is Toggle toggle)
+                {
+                    toggle.isOn = !toggle.isOn;
+                }
+                else
+                {
+                    ((Button)target).onClick.Invoke();
+                }
+            });
             Engine.Frame();
         }
 
@@ -169,9 +176,25 @@ namespace Host
                 Fail("no active input field named " + name);
                 return;
             }
-            field.text = text;
-            field.onEndEdit.Invoke(text);
+            Handle(() =>
+            {
+                field.text = text;
+                field.onEndEdit.Invoke(text);
+            });
             Engine.Frame();
+        }
+
+        // The game's handlers run as in Unity's event system: an exception is logged and play goes on.
+        static void Handle(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         static Vector2 ScreenPoint(Component c)
@@ -199,8 +222,8 @@ namespace Host
         void Drag(string name, string targetName)
         {
             Collider2D from = Find<Collider2D>(name, c => c.enabled);
-            Collider2D to = Find<Collider2D>(targetName, c => c.enabled && c.name != name);
-            if (from == null || to == null)
+            Collider2D to = Find<Collider2D>(targetName, c => c.enabled);
+            if (from == null || to == null || to == from)
             {
                 Fail("no touchable object named " + (from == null ? name : targetName));
                 return;

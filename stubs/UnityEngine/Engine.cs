@@ -13,7 +13,8 @@ namespace UnityEngine
         public bool Editor;
         public bool Online = true;
         public string ResourcesPath;
-        public int Seed;
+        // Application.version: three parts, as the save code splits it; the patch number is above
+        // every older patch that the save code corrects for (22 and below).
         public string Version = "1.0.30";
     }
 
@@ -80,7 +81,7 @@ namespace UnityEngine
             LastOpenedUrl = null;
             Time.Reset();
             Input.Reset();
-            Random.InitState(Options.Seed);
+            Random.InitState(0);
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Application.targetFrameRate = -1;
             PlayerPrefs.Load();
@@ -151,6 +152,7 @@ namespace UnityEngine
                 Step(Physics2D.EngineStep);
                 Time.inFixedStep = false;
             }
+            Step(Physics2D.EngineMouseStep);
             RunPendingStarts();
             CallAll("Update");
             SceneManager.RunOperations();

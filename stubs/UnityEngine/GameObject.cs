@@ -118,10 +118,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type)
         {
-            if (type == typeof(RectTransform))
-            {
-                return Engine.EnsureRectTransform(this);
-            }
             foreach (var c in components)
             {
                 if (type.IsInstanceOfType(c) && !c.destroyed)

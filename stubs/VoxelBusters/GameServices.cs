@@ -55,7 +55,8 @@ namespace VoxelBusters.NativePlugins
                 var record = GameServices.Load();
                 if (string.IsNullOrEmpty(record.PlayerId))
                 {
-                    record.PlayerId = Guid.NewGuid().ToString("N");
+                    // The local player of this device: a stable id from the device's.
+                    record.PlayerId = "player-" + SystemInfo.deviceUniqueIdentifier.Substring(0, 16);
                     GameServices.Save(record);
                 }
                 IsAuthenticated = true;

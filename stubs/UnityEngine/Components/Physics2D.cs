@@ -21,7 +21,6 @@ namespace UnityEngine
         static readonly Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
         static GameObject mouseTarget;
         static bool mouseHeld;
-        static int mouseFrame;
 
         static Physics2D()
         {
@@ -30,11 +29,10 @@ namespace UnityEngine
                 contacts.Clear();
                 mouseTarget = null;
                 mouseHeld = false;
-                mouseFrame = 0;
             };
         }
 
-        // Called by the engine loop after each FixedUpdate; the pointer is handled once a frame.
+        // Called by the engine loop after each FixedUpdate.
         internal static void EngineStep()
         {
             float dt = Time.deltaTime;
@@ -42,13 +40,13 @@ namespace UnityEngine
             {
                 body.transform.position += (Vector3)(body.velocity * dt);
             }
-            Collider2D[] colliders = Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToArray();
-            UpdateContacts(colliders);
-            if (mouseFrame != Time.frameCount)
-            {
-                mouseFrame = Time.frameCount;
-                UpdateMouse(colliders);
-            }
+            UpdateContacts(Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToArray());
+        }
+
+        // Called by the engine loop once a frame, after the fixed steps.
+        internal static void EngineMouseStep()
+        {
+            UpdateMouse(Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToArray());
         }
 
         // Pairs where at least one side has a Rigidbody2D (and not the same one) touch or overlap;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's WWW (engine stand-in; no Unity here): a real HTTP GET, or POST of a WWWForm, on a background task.
+// Stand-in for UnityEngine's WWW (engine stand-in; no Unity here): a real HTTP GET, or POST of a WWWForm,
+// to the hosts HostMap names; the reply is seen from the frame after the request, whatever the real time.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -16,7 +17,11 @@ namespace UnityEngine
         // program or tests so the game's servers can point at a local stand-in).
         public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
+        static readonly TimeSpan replyWait = TimeSpan.FromSeconds(10);
+
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
+        readonly int startFrame = Time.frameCount;
+        Task fetch;
         volatile bool done;
         string failure;
         byte[] body;
@@ -33,22 +38,36 @@ namespace UnityEngine
                 Finish(null, "No network");
                 return;
             }
-            Task.Run(() => Fetch(MapHost(url), form));
+            string target = MapHost(url);
+            if (target == null)
+            {
+                Finish(null, "Cannot resolve destination host");
+                return;
+            }
+            fetch = Task.Run(() => Fetch(target, form));
         }
 
-        public bool isDone
+        // From the frame after the request, the reply is waited for, so it arrives at a fixed frame.
+        bool Done
         {
-            get { return done; }
+            get
+            {
+                if (!done && fetch != null && Time.frameCount > startFrame)
+                {
+                    fetch.Wait(replyWait);
+                }
+                return done;
+            }
         }
 
         public string error
         {
-            get { return done ? failure : null; }
+            get { return Done ? failure : null; }
         }
 
         public byte[] bytes
         {
-            get { return done && body != null ? body : new byte[0]; }
+            get { return Done && body != null ? body : new byte[0]; }
         }
 
         public string text
@@ -68,7 +87,7 @@ namespace UnityEngine
                 int width, height;
                 ImageSize(bytes, out width, out height);
                 var made = new Texture2D(width, height);
-                if (done)
+                if (Done)
                 {
                     image = made;
                 }
@@ -84,16 +103,17 @@ namespace UnityEngine
         // As a yield instruction: waits until the request is done.
         public override bool keepWaiting
         {
-            get { return !done; }
+            get { return !Done; }
         }
 
+        // The address a request goes to: only hosts that HostMap names are reached; others fail.
         static string MapHost(string url)
         {
             Uri uri;
             string target;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || !HostMap.TryGetValue(uri.Host, out target))
             {
-                return url;
+                return null;
             }
             var builder = new UriBuilder(uri);
             string[] parts = target.Split(':');
