@@ -1,4 +1,5 @@
-// The language table's rules: the current language's column, English where a cell is empty.
+// The language table's rules: the current language's column, English where a cell is empty, and
+// the number and time formats shown on screen.
 using System;
 using System.IO;
 using UnityEngine;
@@ -9,7 +10,7 @@ namespace Game.Tests
     public class LangTests
     {
         [Fact]
-        public void WordsComeFromTheCurrentLanguagesColumn()
+        public void WordsComeFromTheCurrentLanguagesColumnAndNumbersAreShortened()
         {
             string resources = Path.Combine(Path.GetTempPath(), "lang-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(resources, "Data"));
@@ -24,6 +25,14 @@ namespace Game.Tests
 
                 lang.Current = eLang.EN;
                 Assert.Equal("One", lang.Word(1));
+
+                Assert.Equal("999", lang.Unit(999));
+                Assert.Equal("1.23K", lang.Unit(1234));
+                Assert.Equal("45.6K", lang.Unit(45678));
+                Assert.Equal("-1.5M", lang.Unit(-1500000));
+                Assert.Equal("1,234,567", lang.Gold(1234567));
+                Assert.Equal("01:02:05", lang.TimeSecToHHMMSS(3725));
+                Assert.Equal("01:30", lang.TimeMinToHHMM(90));
             }
             finally
             {

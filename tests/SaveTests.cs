@@ -34,6 +34,7 @@ namespace Game.Tests
             up.AddZombie(103).IsLock = true;
             up.ZombieLevelDic[103] = 42;
             up.BattleLevelDic[eBattleFirmType.AttackPowerGold] = 3;
+            up.ProductLevelDic[eProductFirmType.MaxZombieInven] = 2;
             up.Tutorial = 250;
             DateTime now = run.App.CurrentTime;
             DateTime buffEnd = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second).AddMinutes(10);
@@ -49,6 +50,8 @@ namespace Game.Tests
             Assert.True(up.ZombieList[1].IsLock);
             Assert.Equal(42, up.ZombieLevelDic[103]);
             Assert.Equal(3, up.BattleLevelDic[eBattleFirmType.AttackPowerGold]);
+            GameData data = run.App.GameData;
+            Assert.Equal(data.LobbyUpgradeDic[2].MaxCount, data.MaxZombieInvenCount);
             Assert.Equal(250, up.Tutorial);
             Assert.Equal(buffEnd, up.CoolTimeDic[eCoolTime.ADGoldBuff]);
             Assert.NotEqual(DateTime.MinValue, up.LastSavedTime);
