@@ -49,11 +49,7 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        public static void OpenURL(string url)
-        {
-            Engine.LastOpenedUrl = url;
-            Debug.Log("OpenURL: " + url);
-        }
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
         public static void Quit() => Engine.QuitRequested = true;
 

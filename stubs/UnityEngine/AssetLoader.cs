@@ -357,7 +357,7 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original)
         {
             if (Object.IsNull(original))
             {
@@ -385,27 +385,12 @@ namespace UnityEngine
                 c.OnEngineAdded();
             }
             clone.name = source.name + "(Clone)";
+            // The clone is a root that keeps the original's world position, rotation and scale.
             var t = clone.transformField;
-            if (parent != null)
-            {
-                t.parentField = parent;
-                parent.children.Add(t);
-            }
-            if (position.HasValue)
-            {
-                t.position = position.Value;
-                t.rotation = rotation ?? Quaternion.identity;
-            }
-            else if (parent == null || worldPositionStays)
-            {
-                t.position = source.transformField.position;
-                t.rotation = source.transformField.rotation;
-                t.localScale = Transform.Divide(source.transformField.lossyScale, parent != null ? parent.lossyScale : Vector3.one);
-            }
-            if (parent == null || parent.go.IsLive)
-            {
-                Engine.MakeLive(clone, Engine.W.ActiveScene);
-            }
+            t.position = source.transformField.position;
+            t.rotation = source.transformField.rotation;
+            t.localScale = source.transformField.lossyScale;
+            Engine.MakeLive(clone, Engine.W.ActiveScene);
             return original is Component ? (Object)map[original] : clone;
         }
 

@@ -55,8 +55,8 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        // A blank clip has no samples, so it lasts no time.
-        public float length { get; internal set; }
+        // A blank clip is silent and lasts one second.
+        public float length => 1f;
     }
 
     public class TextAsset : Object

@@ -26,14 +26,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => go.tag;
-            set => go.tag = value;
-        }
-
-        public bool CompareTag(string tag) => go.CompareTag(tag);
-
         // Hooks for stub components: called after the component is attached (added, built or cloned) and after it is removed.
         internal virtual void OnEngineAdded()
         {
@@ -45,40 +37,13 @@ namespace UnityEngine
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
-        public Component GetComponent(Type type) => go.GetComponent(type);
-
-        public T[] GetComponents<T>() => go.GetComponents<T>();
-
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
-
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 
-        public T GetComponentInParent<T>(bool includeInactive) => go.GetComponentInParent<T>(includeInactive);
-
         public void SendMessage(string methodName) => go.SendMessage(methodName);
 
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-
-        public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
-
-        public void BroadcastMessage(string methodName, object value) => go.BroadcastMessage(methodName, value);
-
         public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, options);
-
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            go.BroadcastMessage(methodName, value, options);
-        }
     }
 
     public class Behaviour : Component

@@ -17,8 +17,6 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(LogType.Log, message);
 
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-
         public static void LogWarning(object message) => Write(LogType.Warning, message);
 
         public static void LogError(object message) => Write(LogType.Error, message);

@@ -53,8 +53,6 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        public static string LastOpenedUrl { get; internal set; }
-
         internal static int NextInstanceId() => ++W.NextId;
 
         // List lookups by reference: Unity's equality makes all destroyed objects equal.
@@ -78,11 +76,9 @@ namespace UnityEngine
             W = new World();
             Online = Options.Online;
             QuitRequested = false;
-            LastOpenedUrl = null;
             Time.Reset();
             Input.Reset();
             Random.InitState(0);
-            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             Application.targetFrameRate = -1;
             PlayerPrefs.Load();
             WorldReset?.Invoke();
@@ -447,12 +443,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                if (r.m_Type0 != null)
                 {
-                    if (t != null)
-                    {
-                        yield return t;
-                    }
+                    yield return r.m_Type0;
                 }
             }
         }
@@ -659,7 +652,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 Coroutines.Stop(mb, co => true);
-                Invokes.Cancel(mb, null);
+                Invokes.Cancel(mb);
             }
             c.destroyed = true;
             try

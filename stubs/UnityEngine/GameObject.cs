@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -108,8 +107,6 @@ namespace UnityEngine
             set => layerField = value;
         }
 
-        public Scene scene => SceneManager.SceneOf(this);
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type componentType) => Engine.AddComponent(this, componentType, true);
@@ -127,12 +124,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).OfType<T>().FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 

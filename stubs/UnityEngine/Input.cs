@@ -24,11 +24,7 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
 
-        public static bool GetMouseButton(int button) => button == 0 && pressed;
-
         public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
-
-        public static bool anyKeyDown => down.Count > 0 || mouseDown;
 
         internal static void Press(KeyCode key) => pending.Add(key);
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity's message dispatch: methods found by name on scripts (any access level), SendMessage, Invoke timers (engine stand-in; no Unity here).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -79,7 +78,7 @@ namespace UnityEngine
             }
         }
 
-        // A method taking the value (or nothing), for SendMessage and StartCoroutine(string).
+        // A method taking the value (or nothing), for SendMessage.
         private static MethodInfo ForArgument(Type type, string name, object value, out bool passValue)
         {
             foreach (var m in Methods(type, name))
@@ -123,17 +122,6 @@ namespace UnityEngine
                 Debug.LogError($"SendMessage {name} has no receiver!");
             }
         }
-
-        internal static IEnumerator CallForEnumerator(MonoBehaviour target, string name, object value)
-        {
-            var m = ForArgument(target.GetType(), name, value, out var pass);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError($"Coroutine '{name}' couldn't be started!");
-                return null;
-            }
-            return Invoke(m, target, pass ? new[] { value } : null) as IEnumerator;
-        }
     }
 
     // Invoke / InvokeRepeating timers, in game time; they fire while the object lives, active or not.
@@ -153,20 +141,15 @@ namespace UnityEngine
             Engine.W.Invokes.Add(new Entry { Owner = owner, Method = method, Due = Time.Now + Math.Max(0f, delay), Repeat = repeat });
         }
 
-        internal static void Cancel(MonoBehaviour owner, string method)
+        internal static void Cancel(MonoBehaviour owner)
         {
             foreach (var e in Engine.W.Invokes)
             {
-                if (e.Owner == (object)owner && (method == null || e.Method == method))
+                if (e.Owner == (object)owner)
                 {
                     e.Cancelled = true;
                 }
             }
-        }
-
-        internal static bool Any(MonoBehaviour owner, string method)
-        {
-            return Engine.W.Invokes.Exists(e => !e.Cancelled && e.Owner == (object)owner && (method == null || e.Method == method));
         }
 
         internal static void Run()

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's MonoBehaviour: lifecycle state, coroutines, Invoke (engine stand-in; no Unity here).
 using System;
 using System.Collections;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -22,21 +21,9 @@ namespace UnityEngine
 
         internal override void OnEnabledChanged() => Engine.BehaviourEnabledChanged(this);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
-
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = Messages.CallForEnumerator(this, methodName, value);
-            return routine == null ? null : Coroutines.Start(this, routine, methodName);
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
 
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.Root == routine);
-
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.MethodName == methodName);
 
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
@@ -44,12 +31,6 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
 
-        public void CancelInvoke() => Invokes.Cancel(this, null);
-
-        public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-
-        public bool IsInvoking() => Invokes.Any(this, null);
-
-        public bool IsInvoking(string methodName) => Invokes.Any(this, methodName);
+        public void CancelInvoke() => Invokes.Cancel(this);
     }
 }

@@ -15,17 +15,11 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-
-        public static float GetFloat(string key, float defaultValue) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-
         public static string GetString(string key) => GetString(key, "");
 
         public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 
         public static void SetInt(string key, int value) => Set(key, value);
-
-        public static void SetFloat(string key, float value) => Set(key, value);
 
         public static void SetString(string key, string value) => Set(key, value ?? "");
 
@@ -39,30 +33,23 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            values.Clear();
-            Save();
-        }
-
         private static void Set(string key, object value)
         {
             values[key] = value;
             Save();
         }
 
-        // The file holds three maps, one for each kind of value: {"int":{...},"float":{...},"string":{...}}.
+        // The file holds two maps, one for each kind of value: {"int":{...},"string":{...}}.
         public static void Save()
         {
             var file = new Dictionary<string, Dictionary<string, object>>
             {
                 ["int"] = new Dictionary<string, object>(),
-                ["float"] = new Dictionary<string, object>(),
                 ["string"] = new Dictionary<string, object>()
             };
             foreach (var kv in values)
             {
-                var kind = kv.Value is int ? "int" : kv.Value is float ? "float" : "string";
+                var kind = kv.Value is int ? "int" : "string";
                 file[kind][kv.Key] = kv.Value;
             }
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -82,9 +69,7 @@ namespace UnityEngine
                 {
                     foreach (var p in section.Value.EnumerateObject())
                     {
-                        values[p.Name] = section.Name == "int" ? p.Value.GetInt32()
-                            : section.Name == "float" ? (object)p.Value.GetSingle()
-                            : p.Value.GetString();
+                        values[p.Name] = section.Name == "int" ? (object)p.Value.GetInt32() : p.Value.GetString();
                     }
                 }
             }

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Random: a seeded xorshift128 generator, reseeded at Engine.Reset (engine stand-in; no Unity here).
-using System;
-
 namespace UnityEngine
 {
     public static class Random
@@ -37,16 +35,6 @@ namespace UnityEngine
                 return min;
             }
             return min + (int)(Next() % (uint)(max - min));
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                var angle = value * 2f * Mathf.PI;
-                var radius = Mathf.Sqrt(value);
-                return new Vector2((float)Math.Cos(angle) * radius, (float)Math.Sin(angle) * radius);
-            }
         }
     }
 }

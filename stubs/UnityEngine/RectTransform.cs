@@ -22,12 +22,6 @@ namespace UnityEngine
             set => m_AnchorMax = value;
         }
 
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
-        }
-
         public Vector2 sizeDelta
         {
             get => m_SizeDelta;
@@ -88,17 +82,6 @@ namespace UnityEngine
                 var d = value - offsetMin;
                 m_SizeDelta -= d;
                 anchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
-            set
-            {
-                var d = value - offsetMax;
-                m_SizeDelta += d;
-                anchoredPosition += Vector2.Scale(d, m_Pivot);
             }
         }
     }

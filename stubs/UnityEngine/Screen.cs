@@ -9,9 +9,11 @@ namespace UnityEngine
 
         public static float dpi => 420f;
 
-        public static Rect safeArea => new Rect(0f, 0f, width, height);
-
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        // Nothing here goes to sleep.
+        public static int sleepTimeout
+        {
+            set { }
+        }
     }
 
     public static class SleepTimeout

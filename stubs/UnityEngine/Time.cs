@@ -6,22 +6,16 @@ namespace UnityEngine
         internal const float FrameStep = 1f / 30f;
 
         private static double now, unscaledNow;
-        private static float frameDelta, scale = 1f, fixedStep = FrameStep;
+        private static float frameDelta, scale = 1f;
         internal static bool inFixedStep;
         internal static double fixedAccumulator;
 
         public static float time => (float)now;
         public static float unscaledTime => (float)unscaledNow;
         public static float realtimeSinceStartup => (float)unscaledNow;
-        public static float deltaTime => inFixedStep ? fixedStep : frameDelta;
-        public static float unscaledDeltaTime { get; private set; }
+        public static float deltaTime => inFixedStep ? FrameStep : frameDelta;
+        public static float fixedDeltaTime => FrameStep;
         public static int frameCount { get; private set; }
-
-        public static float fixedDeltaTime
-        {
-            get => fixedStep;
-            set => fixedStep = value > 0f ? value : FrameStep;
-        }
 
         public static float timeScale
         {
@@ -34,9 +28,8 @@ namespace UnityEngine
         internal static void Reset()
         {
             now = unscaledNow = 0;
-            frameDelta = unscaledDeltaTime = 0f;
+            frameDelta = 0f;
             scale = 1f;
-            fixedStep = FrameStep;
             frameCount = 0;
             inFixedStep = false;
             fixedAccumulator = 0;
@@ -45,7 +38,6 @@ namespace UnityEngine
         internal static void BeginFrame()
         {
             frameCount++;
-            unscaledDeltaTime = FrameStep;
             frameDelta = FrameStep * scale;
             now += frameDelta;
             unscaledNow += FrameStep;

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Transform: hierarchy, sibling order, local and world position, rotation, scale (engine stand-in; no Unity here).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +10,7 @@ namespace UnityEngine
         Self = 1
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized]
         internal Transform parentField;
@@ -51,12 +50,6 @@ namespace UnityEngine
         {
             get => parentField == null ? m_LocalRotation : parentField.rotation * m_LocalRotation;
             set => m_LocalRotation = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * value;
-        }
-
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
         }
 
         public Vector3 lossyScale => parentField == null ? m_LocalScale : Vector3.Scale(parentField.lossyScale, m_LocalScale);
@@ -174,7 +167,5 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 }

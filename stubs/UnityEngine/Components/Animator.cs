@@ -35,12 +35,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return Get<bool>(name); }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
         public void SetTrigger(string name) { parameters[name] = true; }
-        public void ResetTrigger(string name) { parameters[name] = false; }
 
         T Get<T>(string name)
         {
@@ -55,11 +50,6 @@ namespace UnityEngine
             pendingState = stateName;
             pendingLayer = Math.Max(layer, 0);
             pendingTime = normalizedTime;
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo(stateName, stateTime / StateLength, StateLength);
         }
 
         internal static void EngineStep()
@@ -119,12 +109,11 @@ namespace UnityEngine
 
         void Notify(Action<StateMachineBehaviour, AnimatorStateInfo> call)
         {
-            AnimatorStateInfo info = GetCurrentAnimatorStateInfo(stateLayer);
             foreach (StateMachineBehaviour behaviour in BehavioursOf(stateName))
             {
                 try
                 {
-                    call(behaviour, info);
+                    call(behaviour, default(AnimatorStateInfo));
                 }
                 catch (Exception e)
                 {
@@ -188,17 +177,6 @@ namespace UnityEngine
             {
                 return e.Types.Where(t => t != null);
             }
-        }
-
-        // A stable string hash (FNV-1a) for state names.
-        internal static int Hash(string text)
-        {
-            uint hash = 2166136261;
-            foreach (char c in text)
-            {
-                hash = (hash ^ c) * 16777619;
-            }
-            return unchecked((int)hash);
         }
     }
 }

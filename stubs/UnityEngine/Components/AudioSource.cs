@@ -108,8 +108,7 @@ namespace UnityEngine
             {
                 return;
             }
-            // A blank clip has no length of its own; it counts as one second.
-            float length = currentClip.length > 0f ? currentClip.length : 1f;
+            float length = currentClip.length;
             time += dt;
             if (time < length)
             {

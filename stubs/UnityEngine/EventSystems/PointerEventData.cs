@@ -1,17 +1,11 @@
-// Stand-in for UnityEngine.EventSystems' BaseEventData and PointerEventData (engine stand-in; no Unity here).
+// Stand-in for UnityEngine.EventSystems' BaseEventData and PointerEventData (engine stand-in; no Unity here): the game only receives them in pointer handlers.
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
     }
 }

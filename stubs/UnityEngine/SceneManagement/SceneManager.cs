@@ -13,15 +13,6 @@ namespace UnityEngine.SceneManagement
         Additive = 1
     }
 
-    public struct Scene
-    {
-        private readonly int handle;
-
-        internal Scene(int handle) => this.handle = handle;
-
-        public string name => handle == SceneManager.DontDestroyHandle ? "DontDestroyOnLoad" : SceneManager.InfoOf(handle)?.Name ?? "";
-    }
-
     public static class SceneManager
     {
         internal const int DontDestroyHandle = -1;
@@ -33,8 +24,6 @@ namespace UnityEngine.SceneManagement
         }
 
         internal static SceneInfo InfoOf(int handle) => Engine.W.Scenes.Find(s => s.Handle == handle);
-
-        internal static Scene SceneOf(GameObject go) => go.IsLive ? new Scene(go.transform.root.gameObject.sceneHandle) : default(Scene);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
