@@ -316,11 +316,7 @@ public class GameData
 
 	void loadIndex()
 	{
-		Dictionary<string, string> index = new Dictionary<string, string>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.Index))
-		{
-			index.Add(row["Key"], row["Value"]);
-		}
+		Dictionary<string, string> index = loadRows(eTable.Index, row => row["Key"], row => row["Value"]);
 
 		ZombieMaxLevel = toInt(index["ZombieMaxLevel"]);
 		baseNewbieProductTime = toFloat(index["NewbieProductTime"]);
@@ -385,23 +381,37 @@ public class GameData
 	}
 
 	/// <summary>
+	/// One entry per row of a table: the key and the value are made from the row.
+	/// </summary>
+	static Dictionary<TKey, TValue> loadRows<TKey, TValue>(eTable table, Func<Dictionary<string, string>, TKey> key, Func<Dictionary<string, string>, TValue> value)
+	{
+		Dictionary<TKey, TValue> result = new Dictionary<TKey, TValue>();
+		foreach (Dictionary<string, string> row in LoadTable(table))
+		{
+			result.Add(key(row), value(row));
+		}
+		return result;
+	}
+
+	static int level(Dictionary<string, string> row)
+	{
+		return toInt(row["Level"]);
+	}
+
+	/// <summary>
 	/// Prefabs are looked up when GetMonsterStatus first asks for a monster.
 	/// </summary>
 	void loadMonsters()
 	{
-		MonsterDic = new Dictionary<int, MonsterStatusDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.Monster))
+		MonsterDic = loadRows(eTable.Monster, row => toInt(row["ID"]), row => new MonsterStatusDB()
 		{
-			MonsterDic.Add(toInt(row["ID"]), new MonsterStatusDB()
-			{
-				NameID = toInt(row["NameID"]),
-				MaxHP = toFloat(row["MaxHP"]),
-				MaxShield = toFloat(row["MaxShield"]),
-				Reward = toLong(row["Reward"]),
-				GemReward = toInt(row["GemReward"]),
-				LibKillReward = toLong(row["LibKillReward"]),
-			});
-		}
+			NameID = toInt(row["NameID"]),
+			MaxHP = toFloat(row["MaxHP"]),
+			MaxShield = toFloat(row["MaxShield"]),
+			Reward = toLong(row["Reward"]),
+			GemReward = toInt(row["GemReward"]),
+			LibKillReward = toLong(row["LibKillReward"]),
+		});
 	}
 
 	/// <summary>
@@ -409,160 +419,100 @@ public class GameData
 	/// </summary>
 	Dictionary<int, StageInfoLevelDB> loadStages(eTable table)
 	{
-		Dictionary<int, StageInfoLevelDB> result = new Dictionary<int, StageInfoLevelDB>();
-		foreach (Dictionary<string, string> row in LoadTable(table))
+		return loadRows(table, row => toInt(row["Stage"]), row =>
 		{
 			List<int> monsters = new List<int>();
 			foreach (string id in row["MonsterList"].Split('|'))
 			{
 				monsters.Add(toInt(id));
 			}
-			result.Add(toInt(row["Stage"]), new StageInfoLevelDB()
+			return new StageInfoLevelDB()
 			{
 				StageSpeed = toFloat(row["StageSpeed"]),
 				MonsterList = monsters,
-			});
-		}
-		return result;
+			};
+		});
 	}
 
 	void loadLevelTables()
 	{
-		BattleFactorDic = new Dictionary<int, BattleFactorDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.BattleFactor))
+		BattleFactorDic = loadRows(eTable.BattleFactor, level, row => new BattleFactorDB()
 		{
-			BattleFactorDic.Add(toInt(row["Level"]), new BattleFactorDB()
-			{
-				AddAttackPowerRatio = toFloat(row["AddAttackPowerRatio"]),
-				CriticalChance = toFloat(row["CriticalChance"]),
-				CriticalRatio = toFloat(row["CriticalRatio"]),
-				AddMoney = toFloat(row["AddMoney"]),
-				Cost = toLong(row["Cost"]),
-			});
-		}
-
-		BattleFactorGemDic = new Dictionary<int, BattleFactorGemDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.BattleFactorGem))
+			AddAttackPowerRatio = toFloat(row["AddAttackPowerRatio"]),
+			CriticalChance = toFloat(row["CriticalChance"]),
+			CriticalRatio = toFloat(row["CriticalRatio"]),
+			AddMoney = toFloat(row["AddMoney"]),
+			Cost = toLong(row["Cost"]),
+		});
+		BattleFactorGemDic = loadRows(eTable.BattleFactorGem, level, row => new BattleFactorGemDB()
 		{
-			BattleFactorGemDic.Add(toInt(row["Level"]), new BattleFactorGemDB()
-			{
-				AddAttackPowerRatio = toFloat(row["AddAttackPowerRatio"]),
-				CriticalChance = toFloat(row["CriticalChance"]),
-				CriticalRatio = toFloat(row["CriticalRatio"]),
-				AddMoney = toFloat(row["AddMoney"]),
-				GemCost = toInt(row["GemCost"]),
-			});
-		}
-
-		AutoAttackTimeDic = new Dictionary<int, AutoAttackTimeDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.AutoAttackTime))
+			AddAttackPowerRatio = toFloat(row["AddAttackPowerRatio"]),
+			CriticalChance = toFloat(row["CriticalChance"]),
+			CriticalRatio = toFloat(row["CriticalRatio"]),
+			AddMoney = toFloat(row["AddMoney"]),
+			GemCost = toInt(row["GemCost"]),
+		});
+		AutoAttackTimeDic = loadRows(eTable.AutoAttackTime, level, row => new AutoAttackTimeDB()
 		{
-			AutoAttackTimeDic.Add(toInt(row["Level"]), new AutoAttackTimeDB()
-			{
-				ReduceRatio = toFloat(row["ReduceRatio"]),
-				GemCost = toInt(row["GemCost"]),
-			});
-		}
-
-		ProductDic = new Dictionary<int, ProductTableDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.ProductFactor))
+			ReduceRatio = toFloat(row["ReduceRatio"]),
+			GemCost = toInt(row["GemCost"]),
+		});
+		ProductDic = loadRows(eTable.ProductFactor, level, row => new ProductTableDB()
 		{
-			ProductDic.Add(toInt(row["Level"]), new ProductTableDB()
-			{
-				MaxStackCount = toInt(row["MaxStackCount"]),
-				MSCGemCost = toInt(row["MSCGemCost"]),
-				ReduceProductTime = toFloat(row["ReduceProductTime"]),
-				RPTGemCost = toInt(row["RPTGemCost"]),
-			});
-		}
-
-		ProductAutoDic = new Dictionary<int, ProductAutoDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.ProductAutoFactor))
+			MaxStackCount = toInt(row["MaxStackCount"]),
+			MSCGemCost = toInt(row["MSCGemCost"]),
+			ReduceProductTime = toFloat(row["ReduceProductTime"]),
+			RPTGemCost = toInt(row["RPTGemCost"]),
+		});
+		ProductAutoDic = loadRows(eTable.ProductAutoFactor, level, row => new ProductAutoDB()
 		{
-			ProductAutoDic.Add(toInt(row["Level"]), new ProductAutoDB()
-			{
-				AutoCompositeTime = toFloat(row["AutoCompositeTime"]),
-				AutoProductTime = toFloat(row["AutoProductTime"]),
-				GemCost = toInt(row["GemCost"]),
-			});
-		}
-
-		LobbyUpgradeDic = new Dictionary<int, LobbyUpgradeDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.LobbyUpgrade))
+			AutoCompositeTime = toFloat(row["AutoCompositeTime"]),
+			AutoProductTime = toFloat(row["AutoProductTime"]),
+			GemCost = toInt(row["GemCost"]),
+		});
+		LobbyUpgradeDic = loadRows(eTable.LobbyUpgrade, level, row => new LobbyUpgradeDB()
 		{
-			LobbyUpgradeDic.Add(toInt(row["Level"]), new LobbyUpgradeDB()
-			{
-				MaxCount = toInt(row["MaxCount"]),
-				GemCost = toInt(row["GemCost"]),
-			});
-		}
-
-		DMUpgradeDic = new Dictionary<int, DMUpgradeDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.DMUpgrade))
+			MaxCount = toInt(row["MaxCount"]),
+			GemCost = toInt(row["GemCost"]),
+		});
+		DMUpgradeDic = loadRows(eTable.DMUpgrade, level, row => new DMUpgradeDB()
 		{
-			DMUpgradeDic.Add(toInt(row["Level"]), new DMUpgradeDB()
-			{
-				NewbieID = toInt(row["NewbieID"]),
-				GemCost = toInt(row["GemCost"]),
-			});
-		}
-
-		UpgradeChanceDic = new Dictionary<int, UpgradeChanceDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.UpgradeChance))
+			NewbieID = toInt(row["NewbieID"]),
+			GemCost = toInt(row["GemCost"]),
+		});
+		UpgradeChanceDic = loadRows(eTable.UpgradeChance, level, row => new UpgradeChanceDB()
 		{
-			UpgradeChanceDic.Add(toInt(row["Level"]), new UpgradeChanceDB()
-			{
-				UpgradeChance = toFloat(row["UpgradeChance"]),
-				GemCost = toInt(row["GemCost"]),
-			});
-		}
+			UpgradeChance = toFloat(row["UpgradeChance"]),
+			GemCost = toInt(row["GemCost"]),
+		});
 	}
 
 	void loadAccountTables()
 	{
-		AccountDic = new Dictionary<int, AccountDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.AccountLevel))
+		AccountDic = loadRows(eTable.AccountLevel, level, row => new AccountDB()
 		{
-			AccountDic.Add(toInt(row["Level"]), new AccountDB()
-			{
-				EXP = toDouble(row["EXP"]),
-				Gold = toLong(row["Gold"]),
-				Gem = toInt(row["Gem"]),
-			});
-		}
-
-		DispatchDic = new Dictionary<int, DispatchDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.Dispatch))
+			EXP = toDouble(row["EXP"]),
+			Gold = toLong(row["Gold"]),
+			Gem = toInt(row["Gem"]),
+		});
+		DispatchDic = loadRows(eTable.Dispatch, level, row => new DispatchDB()
 		{
-			DispatchDic.Add(toInt(row["Level"]), new DispatchDB()
-			{
-				MaxAllowZombieID = toInt(row["MaxAllowZombieID"]),
-				Minutes = toInt(row["Minutes"]),
-				AllowCount = toInt(row["AllowCount"]),
-			});
-		}
-
-		CandyShopDic = new Dictionary<string, CandyShopDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.CandyShop))
+			MaxAllowZombieID = toInt(row["MaxAllowZombieID"]),
+			Minutes = toInt(row["Minutes"]),
+			AllowCount = toInt(row["AllowCount"]),
+		});
+		CandyShopDic = loadRows(eTable.CandyShop, row => row["ProductID"], row => new CandyShopDB()
 		{
-			CandyShopDic.Add(row["ProductID"], new CandyShopDB()
-			{
-				GoodsCount = toInt(row["GoodsCount"]),
-				GoodsBonusCount = toInt(row["GoodsBonusCount"]),
-				GoldBonusCount = toLong(row["GoldBonusCount"]),
-			});
-		}
-
-		AchieveDic = new Dictionary<eAchieveItem, AchievementDB>();
-		foreach (Dictionary<string, string> row in LoadTable(eTable.Achievement))
+			GoodsCount = toInt(row["GoodsCount"]),
+			GoodsBonusCount = toInt(row["GoodsBonusCount"]),
+			GoldBonusCount = toLong(row["GoldBonusCount"]),
+		});
+		AchieveDic = loadRows(eTable.Achievement, row => (eAchieveItem)Enum.Parse(typeof(eAchieveItem), row["Item"]), row => new AchievementDB()
 		{
-			AchieveDic.Add((eAchieveItem)Enum.Parse(typeof(eAchieveItem), row["Item"]), new AchievementDB()
-			{
-				DiscriptStringID = toInt(row["DiscriptStringID"]),
-				Count = toLong(row["Count"]),
-				GemReward = toInt(row["GemReward"]),
-			});
-		}
+			DiscriptStringID = toInt(row["DiscriptStringID"]),
+			Count = toLong(row["Count"]),
+			GemReward = toInt(row["GemReward"]),
+		});
 	}
 
 	/// <summary>
