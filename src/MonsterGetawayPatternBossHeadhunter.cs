@@ -2,20 +2,17 @@
 /// Headhunter: at each HP phase it shoves every zombie on the field to the wall and stands;
 /// otherwise it flees like a plain monster.
 /// </summary>
-public class MonsterGetawayPatternBossHeadhunter : MonsterGetawayPatternNormal
+public class MonsterGetawayPatternBossHeadhunter : MonsterGetawayPatternBossPhase
 {
-	private bool fleeing;
-
 	public MonsterGetawayPatternBossHeadhunter() { }
 
-	public override void EnterAction()
+	protected override void EnterBossAction()
 	{
 		BossHeadhunter boss = owner as BossHeadhunter;
 
-		fleeing = !boss.PhaseMgr.IsActivePhase(boss);
-		if (fleeing)
+		if (!boss.PhaseMgr.IsActivePhase(boss))
 		{
-			base.EnterAction();
+			Flee();
 			return;
 		}
 
@@ -26,17 +23,5 @@ public class MonsterGetawayPatternBossHeadhunter : MonsterGetawayPatternNormal
 			App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_Boss_PushZombie", 0f, false);
 		}
 		owner.SetCurrentState(ePawnState.Idle, false);
-	}
-
-	public override void DoingAction()
-	{
-		if (fleeing)
-			base.DoingAction();
-	}
-
-	public override void ExitAction()
-	{
-		if (fleeing)
-			base.ExitAction();
 	}
 }

@@ -7,22 +7,20 @@ using UnityEngine;
 /// they are out and hands over to the Burnout form. After its last phase it dies for good, leaving
 /// the Burnout form to finish the fight. Otherwise it flees like a plain monster.
 /// </summary>
-public class MonsterGetawayPatternBossNightmareBurn : MonsterGetawayPatternNormal
+public class MonsterGetawayPatternBossNightmareBurn : MonsterGetawayPatternBossPhase
 {
 	// BossNightmareBurn calls 16 minions, one each 0.18 s.
 	private const float summonTime = 16 * 0.18f + 0.2f;
 	private const float swapTime = 0.5f;
 
-	private bool fleeing;
 	private bool swapping;
 	private float swapDelay;
 	private float elapsedTime;
 
 	public MonsterGetawayPatternBossNightmareBurn() { }
 
-	public override void EnterAction()
+	protected override void EnterBossAction()
 	{
-		fleeing = false;
 		// A stray hit while it gets ready to change form changes nothing.
 		if (swapping)
 			return;
@@ -32,8 +30,7 @@ public class MonsterGetawayPatternBossNightmareBurn : MonsterGetawayPatternNorma
 
 		if (!phaseMgr.IsActivePhase(boss))
 		{
-			fleeing = true;
-			base.EnterAction();
+			Flee();
 			return;
 		}
 
@@ -61,13 +58,8 @@ public class MonsterGetawayPatternBossNightmareBurn : MonsterGetawayPatternNorma
 
 	public override void DoingAction()
 	{
-		if (fleeing)
-		{
-			base.DoingAction();
-			return;
-		}
-
-		if (!swapping)
+		base.DoingAction();
+		if (IsFleeing || !swapping)
 			return;
 
 		elapsedTime += Time.deltaTime;
@@ -81,11 +73,5 @@ public class MonsterGetawayPatternBossNightmareBurn : MonsterGetawayPatternNorma
 		{
 			boss.IsPassibleDeathNightmareBurn();
 		}
-	}
-
-	public override void ExitAction()
-	{
-		if (fleeing)
-			base.ExitAction();
 	}
 }

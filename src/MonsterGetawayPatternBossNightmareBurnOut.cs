@@ -2,41 +2,24 @@
 /// Nightmare, Burnout form: at each of its HP phases it turns back into the burning form, as long
 /// as that form is still alive (on the monster list); otherwise it flees like a plain monster.
 /// </summary>
-public class MonsterGetawayPatternBossNightmareBurnOut : MonsterGetawayPatternNormal
+public class MonsterGetawayPatternBossNightmareBurnOut : MonsterGetawayPatternBossPhase
 {
-	private bool fleeing;
-
 	public MonsterGetawayPatternBossNightmareBurnOut() { }
 
-	public override void EnterAction()
+	protected override void EnterBossAction()
 	{
 		BossNightmareBurnOut boss = owner as BossNightmareBurnOut;
 
-		fleeing = true;
 		if (boss.PhaseMgr.IsActivePhase(boss))
 		{
 			boss.PhaseMgr.UpdateUsedPhase();
-			fleeing = !CommonResources.CurrentMonsters.Exists(mon => mon is BossNightmareBurn);
+			if (CommonResources.CurrentMonsters.Exists(mon => mon is BossNightmareBurn))
+			{
+				boss.Burn();
+				return;
+			}
 		}
 
-		if (fleeing)
-		{
-			base.EnterAction();
-			return;
-		}
-
-		boss.Burn();
-	}
-
-	public override void DoingAction()
-	{
-		if (fleeing)
-			base.DoingAction();
-	}
-
-	public override void ExitAction()
-	{
-		if (fleeing)
-			base.ExitAction();
+		Flee();
 	}
 }

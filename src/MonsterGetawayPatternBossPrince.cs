@@ -3,17 +3,14 @@
 /// minions). While he is away or leaving, a hit changes nothing; otherwise he flees like a plain
 /// monster.
 /// </summary>
-public class MonsterGetawayPatternBossPrince : MonsterGetawayPatternNormal
+public class MonsterGetawayPatternBossPrince : MonsterGetawayPatternBossPhase
 {
-	private bool fleeing;
-
 	public MonsterGetawayPatternBossPrince() { }
 
-	public override void EnterAction()
+	protected override void EnterBossAction()
 	{
 		BossPrince boss = owner as BossPrince;
 
-		fleeing = false;
 		if (boss.CurVisibility != PrinceVisibility.None)
 		{
 			owner.SetCurrentState(ePawnState.Idle, false);
@@ -28,19 +25,6 @@ public class MonsterGetawayPatternBossPrince : MonsterGetawayPatternNormal
 			return;
 		}
 
-		fleeing = true;
-		base.EnterAction();
-	}
-
-	public override void DoingAction()
-	{
-		if (fleeing)
-			base.DoingAction();
-	}
-
-	public override void ExitAction()
-	{
-		if (fleeing)
-			base.ExitAction();
+		Flee();
 	}
 }

@@ -6,20 +6,17 @@ using UnityEngine;
 /// hits only make her flinch (BossRedHood.IsActiveMagic); then she idles. Otherwise she flees like
 /// a plain monster.
 /// </summary>
-public class MonsterGetawayPatternBossRedHood : MonsterGetawayPatternNormal
+public class MonsterGetawayPatternBossRedHood : MonsterGetawayPatternBossPhase
 {
-	private bool fleeing;
-
 	public MonsterGetawayPatternBossRedHood() { }
 
-	public override void EnterAction()
+	protected override void EnterBossAction()
 	{
 		BossRedHood boss = owner as BossRedHood;
 
-		fleeing = !boss.PhaseManager.IsActivePhase(boss);
-		if (fleeing)
+		if (!boss.PhaseManager.IsActivePhase(boss))
 		{
-			base.EnterAction();
+			Flee();
 			return;
 		}
 
@@ -46,17 +43,5 @@ public class MonsterGetawayPatternBossRedHood : MonsterGetawayPatternNormal
 			if (boss.CurrentState == ePawnState.Getaway)
 				boss.SetCurrentState(ePawnState.Idle, false);
 		});
-	}
-
-	public override void DoingAction()
-	{
-		if (fleeing)
-			base.DoingAction();
-	}
-
-	public override void ExitAction()
-	{
-		if (fleeing)
-			base.ExitAction();
 	}
 }

@@ -3,13 +3,11 @@
 /// then puts it where the fewest zombies are, with a new shield and summons); otherwise it flees
 /// like a plain monster.
 /// </summary>
-public class MonsterGetawayPatternBossSeimei : MonsterGetawayPatternNormal
+public class MonsterGetawayPatternBossSeimei : MonsterGetawayPatternBossPhase
 {
-	private bool fleeing;
-
 	public MonsterGetawayPatternBossSeimei() { }
 
-	public override void EnterAction()
+	protected override void EnterBossAction()
 	{
 		BossSeimei boss = owner as BossSeimei;
 
@@ -18,27 +16,14 @@ public class MonsterGetawayPatternBossSeimei : MonsterGetawayPatternNormal
 			boss.SetShieldOffState();
 		}
 
-		fleeing = !boss.PhaseMgr.IsActivePhase(boss);
-		if (fleeing)
+		if (!boss.PhaseMgr.IsActivePhase(boss))
 		{
-			base.EnterAction();
+			Flee();
 			return;
 		}
 
 		boss.PhaseMgr.UpdateUsedPhase();
 		boss.CurrentMoveType = SeimeiMoveType.Warp;
 		owner.SetCurrentState(ePawnState.Move, false);
-	}
-
-	public override void DoingAction()
-	{
-		if (fleeing)
-			base.DoingAction();
-	}
-
-	public override void ExitAction()
-	{
-		if (fleeing)
-			base.ExitAction();
 	}
 }
