@@ -80,7 +80,7 @@ public class MonsterStateMove : FSMState
 	/// </summary>
 	public class MonsterMovePatternBossSlow : MonsterMovePattern
 	{
-		private float speedDecrese = 0.1f;
+		protected float speedDecrese = 0.1f;
 		
 	
 		public MonsterMovePatternBossSlow()
