@@ -43,11 +43,6 @@ namespace UnityEngine
             UpdateContacts(Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToArray());
         }
 
-        // Called by the engine loop once a frame, after the fixed steps.
-        internal static void EngineMouseStep()
-        {
-            UpdateMouse(Object.FindObjectsOfType<Collider2D>().Where(c => c.isActiveAndEnabled).ToArray());
-        }
 
         // Pairs where at least one side has a Rigidbody2D (and not the same one) touch or overlap;
         // a pair is a trigger contact if either collider is a trigger.
@@ -129,14 +124,15 @@ namespace UnityEngine
 
         // Button 0 going down over a collider sends OnMouseDown to the topmost one (nearest the
         // camera, then the last found); it gets OnMouseDrag while held and OnMouseUp (and
-        // OnMouseUpAsButton if still under the pointer) on release.
-        static void UpdateMouse(Collider2D[] colliders)
+        // OnMouseUpAsButton if still under the pointer) on release. Called by the engine loop once a
+        // frame, after the fixed steps.
+        internal static void EngineMouseStep()
         {
             bool down = Input.GetMouseButtonDown(0);
             bool up = Input.GetMouseButtonUp(0);
             if (down)
             {
-                mouseTarget = Pick(colliders);
+                mouseTarget = Pick();
                 mouseHeld = true;
                 Send(mouseTarget, "OnMouseDown", null);
             }
@@ -150,14 +146,15 @@ namespace UnityEngine
                 mouseTarget = null;
                 mouseHeld = false;
                 Send(target, "OnMouseUp", null);
-                if (target != null && Pick(colliders) == target)
+                if (target != null && Pick() == target)
                 {
                     Send(target, "OnMouseUpAsButton", null);
                 }
             }
         }
 
-        static GameObject Pick(Collider2D[] colliders)
+        // The collider under the pointer, looked for only when the button goes down or up.
+        static GameObject Pick()
         {
             Camera camera = Camera.main;
             if (camera == null)
@@ -166,9 +163,9 @@ namespace UnityEngine
             }
             Vector2 point = camera.ScreenToWorldPoint(Input.mousePosition);
             Collider2D best = null;
-            foreach (Collider2D collider in colliders)
+            foreach (Collider2D collider in Object.FindObjectsOfType<Collider2D>())
             {
-                if (collider != null && collider.OverlapPoint(point)
+                if (collider.isActiveAndEnabled && collider.OverlapPoint(point)
                     && (best == null || collider.transform.position.z <= best.transform.position.z))
                 {
                     best = collider;
