@@ -69,6 +69,13 @@ namespace Host
                 case "touch":
                     Touch(arg);
                     break;
+                case "hold":
+                    if (!float.TryParse(words.Length > 2 ? words[2] : null, NumberStyles.Float, CultureInfo.InvariantCulture, out float held))
+                    {
+                        return Fail("hold needs a name and a number of seconds");
+                    }
+                    Hold(arg, held);
+                    break;
                 case "drag":
                     Drag(arg, words.Length > 2 ? words[2] : null);
                     break;
@@ -215,6 +222,22 @@ namespace Host
             Vector2 at = ScreenPoint(target);
             Engine.SetPointer(at, true);
             Engine.Frame();
+            Engine.SetPointer(at, false);
+            Engine.Frame();
+        }
+
+        // Pointer down on the object, held still for that much game time, then up.
+        void Hold(string name, float seconds)
+        {
+            Collider2D target = Find<Collider2D>(name, c => c.enabled);
+            if (target == null)
+            {
+                Fail("no touchable object named " + name);
+                return;
+            }
+            Vector2 at = ScreenPoint(target);
+            Engine.SetPointer(at, true);
+            Engine.Run(seconds);
             Engine.SetPointer(at, false);
             Engine.Frame();
         }

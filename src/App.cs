@@ -685,49 +685,196 @@ public class App : MonoBehaviour
 		UserProperty.Gem.Value += amount;
 	}
 
+	/// <summary>
+	/// Adds delta gold. A spend larger than the balance is refused: false, with the error sound
+	/// and the splash as the flags say.
+	/// </summary>
 	public bool ChangeGold(long delta, bool playSound, bool splash)
 	{
-		throw new NotImplementedException();
+		return changeMoney(UserProperty.Gold, delta, playSound, splash, notEnoughGoldWord);
 	}
 
 	public bool ChangeGem(long delta, bool playSound, bool splash)
 	{
-		throw new NotImplementedException();
+		return changeMoney(UserProperty.Gem, delta, playSound, splash, notEnoughGemWord);
 	}
 
+	const int notEnoughGoldWord = 1000201;
+	const int notEnoughGemWord = 1000202;
+
+	bool changeMoney(SimpleLongEncrypt money, long delta, bool playSound, bool splash, int notEnoughWord)
+	{
+		if (money.Value + delta < 0)
+		{
+			if (playSound)
+			{
+				Sound.Fx.Play(eSFXType.UI, "UI_Error");
+			}
+			if (splash)
+			{
+				ShowSplash(Lang.Word(notEnoughWord));
+			}
+			return false;
+		}
+		money.Value += delta;
+		return true;
+	}
+
+	/// <summary>
+	/// Adds account experience (raised by the AddAccountLvExp invention) and takes each level it
+	/// completes, calling onAccountLevelChanged with the new level; 0 only takes pending levels.
+	/// </summary>
 	public void AddExp(double exp, Action<int> onAccountLevelChanged)
 	{
-		throw new NotImplementedException();
+		exp *= 1d + GameData.LobbyStatusDic[eLobbyStatus.AddAccountLvExp];
+		UserProperty.EXP += exp;
+		UserProperty.StackedEXP += exp;
+		while (GameData.AccountDic.ContainsKey(UserProperty.AccountLevel + 1) && UserProperty.EXP >= GameData.AccountDic[UserProperty.AccountLevel].EXP)
+		{
+			UserProperty.EXP -= GameData.AccountDic[UserProperty.AccountLevel].EXP;
+			UserProperty.AccountLevel++;
+			onAccountLevelChanged(UserProperty.AccountLevel);
+		}
 	}
 
 	public List<ZombieStatus> GetUserZombies()
 	{
-		throw new NotImplementedException();
+		return UserProperty.ZombieList.ConvertAll(getZombieStatus);
 	}
 
+	/// <summary>
+	/// The next newbie: the deadly machine's grade, one grade higher by HighGradeNewbieChance. It
+	/// joins the player's zombies in AddUserZombies.
+	/// </summary>
 	public ZombieStatus GetNewbie()
 	{
-		throw new NotImplementedException();
+		int id = GameData.NewbieID;
+		if (id < GameData.MaxZombieID && UnityEngine.Random.value < GameData.HighGradeNewbieChance)
+		{
+			id++;
+		}
+		return getZombieStatus(new ZombieLobbyData(id, 0));
 	}
 
 	public void AddUserZombies(Zombie zombie, ZombieStatus status)
 	{
-		throw new NotImplementedException();
+		status.LobbyData = UserProperty.AddZombie(status.ID);
+		UserProperty.MaxGradeZombieID = Math.Max(UserProperty.MaxGradeZombieID, status.ID);
+		zombie.SetZombieStatus(status, eScene.Lobby);
+		currentZombies.Add(zombie);
 	}
+
+	ZombieStatus getZombieStatus(ZombieLobbyData data)
+	{
+		ZombieStatusDB db = GameData.ZombieDic[data.ID];
+		int level = UserProperty.ZombieLevelDic[data.ID];
+		eTraitType trait = UserProperty.ZombieTraitDic[data.ID];
+		TraitDB traitDB;
+		return new ZombieStatus()
+		{
+			ID = data.ID,
+			LobbyData = data,
+			Level = level,
+			Prefab = db.Prefab,
+			MoveSpeed = db.MoveSpeed,
+			AttackPower = db.LevelProperty[level].AttackPower,
+			AttackCount = db.LevelProperty[level].AttackCount,
+			TraitType = trait,
+			// The research list's tier: level / 100, capped at 10.
+			TraitFactor = GameData.TraitDic.TryGetValue(trait, out traitDB) ? traitDB.LevelFactor[Math.Min(level / 100, 10)] : 0f,
+		};
+	}
+
+	GameObject zombieParent;
 
 	public GameObject ZombieParent
 	{
-		get { throw new NotImplementedException(); }
+		get { return zombieParent; }
 	}
 
 	public GameObject SetZombieParent(GameObject parent)
 	{
-		throw new NotImplementedException();
+		zombieParent = parent;
+		return parent;
 	}
 
+	/// <summary>
+	/// Merges the lowest grade that two free zombies share. resultCode: 0 merged, 1 no pair,
+	/// 2 not enough gold.
+	/// </summary>
 	public void AutoCompositeZombie(out int resultCode)
 	{
-		throw new NotImplementedException();
+		List<Zombie> free = currentZombies.FindAll(z => z != null && z.CanComposite);
+		free.Sort((a, b) => a.ZombieID.CompareTo(b.ZombieID));
+		for (int i = 1; i < free.Count; i++)
+		{
+			if (free[i].ZombieID != free[i - 1].ZombieID || free[i].ZombieID >= GameData.MaxZombieID)
+			{
+				continue;
+			}
+			if (!CanAffordComposite(free[i].ZombieID))
+			{
+				resultCode = 2;
+				return;
+			}
+			Vector2 a = free[i - 1].transform.position;
+			Vector2 b = free[i].transform.position;
+			Zombie result = CompositeZombie(free[i - 1], free[i]);
+			FXLobbyAutoComposite fx = Instantiate(FXElements.AutoCompositeFX);
+			fx.Play(a, b, result.transform.position);
+			resultCode = 0;
+			return;
+		}
+		resultCode = 1;
+	}
+
+	public bool CanAffordComposite(int zombieID)
+	{
+		long cost = (long)(GameData.ZombieDic[zombieID].CompositeCost * GameData.LobbyStatusDic[eLobbyStatus.DiscountComposite]);
+		return UserProperty.Gold.Value >= cost;
+	}
+
+	/// <summary>
+	/// Two zombies of one grade become one of the next grade (two grades up by the upgrade
+	/// chance) where target stands. The lobby charges the cost when OnZombieComposite says it; a
+	/// grade never made before is also said by OnNewZombieArrived.
+	/// </summary>
+	public Zombie CompositeZombie(Zombie target, Zombie material)
+	{
+		int id = target.ZombieID;
+		bool upgrade = id + 2 <= GameData.MaxZombieID && UnityEngine.Random.value < GameData.LobbyStatusDic[eLobbyStatus.CompUpgradeChance];
+		Vector3 pos = target.transform.position;
+		foreach (Zombie used in new[] { target, material })
+		{
+			UserProperty.RemoveZombie(used.LobbyData.Serial);
+			currentZombies.Remove(used);
+			used.SetCurrentState(ePawnState.Lobby_Sacrif);
+			Destroy(used.gameObject);
+		}
+
+		ZombieStatus status = getZombieStatus(new ZombieLobbyData(id + (upgrade ? 2 : 1), 0));
+		Zombie zombie = Instantiate(status.Prefab).GetComponent<Zombie>();
+		zombie.transform.parent = zombieParent.transform;
+		zombie.transform.position = pos;
+		AddUserZombies(zombie, status);
+		zombie.InitializeState(ePawnState.Lobby_Stroll);
+
+		FXDestroySelf fx = Instantiate(upgrade ? FXElements.UpgradeCompositeFX : FXElements.CompositeFX);
+		fx.transform.position = pos;
+		fx.Play();
+
+		UserProperty.CompositeCount++;
+		UserProperty.AchievementStatusDic[eAchieveItem.Composite_A]++;
+		UserProperty.AchievementStatusDic[eAchieveItem.Composite_B]++;
+		UserProperty.AchievementStatusDic[eAchieveItem.Composite_C]++;
+		bool isNew = UserProperty.ZombieMakeCountDic[status.ID]++ == 0;
+
+		onZombieCompositeMIC.Say(new CompositeInfo() { Pos = pos, ZomID = id });
+		if (isNew)
+		{
+			onNewZombieArrivedMIC.Say(status.ID);
+		}
+		return zombie;
 	}
 
 	public bool LevelUpAddAttackPowerRatio()
@@ -827,12 +974,18 @@ public class App : MonoBehaviour
 
 	public void RequestCrossPromotionMoreGame()
 	{
-		throw new NotImplementedException();
+		crossPromotionMoreWindow.ShowMoreGame();
 	}
 
+	/// <summary>
+	/// Shows the one-game popup once its image has loaded; it has removed itself otherwise.
+	/// </summary>
 	public void RequestCrossPromotionOneGame()
 	{
-		throw new NotImplementedException();
+		if (IsLoadedCrossPromotion_OneGame && crossPromotionOneGame != null)
+		{
+			crossPromotionOneGame.ShowAD();
+		}
 	}
 
 	public void OpenVelrovoMoreGames()

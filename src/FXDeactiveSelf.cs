@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Pooled particle effect that deactivates itself instead of being destroyed; it starts inactive.
 /// </summary>
+[RequireComponent(typeof(ParticleSystem))]
 public class FXDeactiveSelf : MonoBehaviour
 {
     ParticleSystem fx = null;

@@ -3,6 +3,7 @@ using UnityEngine;
 /// <summary>
 /// One-shot effect that destroys itself after its particles end.
 /// </summary>
+[RequireComponent(typeof(ParticleSystem))]
 public class FXDestroySelf : MonoBehaviour
 {
     private bool isCallSay = false;

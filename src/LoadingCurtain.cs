@@ -12,7 +12,7 @@ public class LoadingCurtain : MonoBehaviour
 {
     float process;
 
-    public Color TargetColor;
+    public Color TargetColor = Color.black;
     public Image Background;
     public GameObject Indicator;
     public Text HelpMessage;

@@ -263,8 +263,9 @@ public partial class LobbyPage : App.Page
 		if (App.UserProperty.Tutorial < 200)
 			App.Tutorial.RunTutorial();
 
-		if (bind.StandInLineButton.transform.parent.gameObject.activeSelf)
-			bind.StandInLineButton.transform.parent.gameObject.SetActive(false);
+		// The line-up button shows from an inventory of 20 on (see the inventory research).
+		if (App.GameData.MaxZombieInvenCount < 20 && bind.StandInLineButton.gameObject.activeSelf)
+			bind.StandInLineButton.gameObject.SetActive(false);
 
 		App.Blocker.SetActive(false);
 		yield return null;

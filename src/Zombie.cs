@@ -1,14 +1,26 @@
 using System;
 using UnityEngine;
+using UnityEngine.Rendering;
 
 /// <summary>
 /// The player's creature. The lobby shows it through the Lobby_* states; in battle it is launched
 /// at the monsters and hits them until its attacks are spent.
 /// </summary>
+[RequireComponent(typeof(Rigidbody2D))]
+[RequireComponent(typeof(CircleCollider2D))]
+[RequireComponent(typeof(Animator))]
+[RequireComponent(typeof(SortingGroup))]
 public class Zombie : Pawn
 {
 	// Farther than this the finger counts as dragging, not holding still to lock.
 	private const float lockDragThreshold = 0.5f;
+	// Held still this long, the touch locks or unlocks the zombie.
+	private const float lockHoldTime = 1f;
+
+	Vector3 touchStartPos;
+	Vector3 grabOffset;
+	bool lockChanged;
+	GameObject lockObject;
 
 	public int ZombieID { get; set; }
 	public ZombieLobbyData LobbyData { get; set; }
@@ -26,6 +38,18 @@ public class Zombie : Pawn
 	public float DragedDist { get; private set; }
 	public float TouchTime { get; private set; }
 	public float LockDragThreshold { get { return lockDragThreshold; } }
+
+	/// <summary>
+	/// A lobby zombie that may merge: strolling, not held, locked or dispatched.
+	/// </summary>
+	public bool CanComposite
+	{
+		get
+		{
+			return gameObject.activeInHierarchy && CurrentState == ePawnState.Lobby_Stroll && ZomCollider.enabled
+				&& !LobbyData.IsLock && !LobbyData.IsDispatched;
+		}
+	}
 
 	protected override void Initialize()
 	{
@@ -59,6 +83,75 @@ public class Zombie : Pawn
 		StateList.Add(ePawnState.Lobby_Stroll, new ZombieStateLobby_Stroll(this));
 		StateList.Add(ePawnState.Lobby_Picked, new ZombieStateLobby_Picked(this));
 		StateList.Add(ePawnState.Lobby_Sacrif, new ZombieStateLobby_Sacrif(this));
+		setLock(LobbyData.IsLock);
+	}
+
+	void setLock(bool isLock)
+	{
+		LobbyData.IsLock = isLock;
+		if (lockObject == null && isLock)
+		{
+			lockObject = Instantiate(App.Instance.FXElements.ZombieLockObject);
+			lockObject.transform.SetParent(transform, false);
+		}
+		if (lockObject != null)
+		{
+			lockObject.SetActive(isLock);
+		}
+	}
+
+	Vector3 pointerPosition()
+	{
+		Vector3 pos = App.Instance.MainCamera.ScreenToWorldPoint(Input.mousePosition);
+		pos.z = 0f;
+		return pos;
+	}
+
+	/// <summary>
+	/// A strolling lobby zombie is picked up.
+	/// </summary>
+	void OnMouseDown()
+	{
+		if (currentScene != eScene.Lobby || CurrentState != ePawnState.Lobby_Stroll)
+		{
+			return;
+		}
+		IsOnTouched = true;
+		DragedDist = 0f;
+		TouchTime = 0f;
+		lockChanged = false;
+		touchStartPos = pointerPosition();
+		grabOffset = transform.position - touchStartPos;
+		SetCurrentState(ePawnState.Lobby_Picked);
+	}
+
+	/// <summary>
+	/// Follows the finger; held still for lockHoldTime, it locks or unlocks.
+	/// </summary>
+	void OnMouseDrag()
+	{
+		if (!IsOnTouched)
+		{
+			return;
+		}
+		Vector3 pos = pointerPosition();
+		DragedDist = Mathf.Max(DragedDist, (pos - touchStartPos).magnitude);
+		transform.position = pos + grabOffset;
+		if (lockChanged || DragedDist > lockDragThreshold || App.Instance.RequestDontLockZombie)
+		{
+			return;
+		}
+		TouchTime = Mathf.Min(1f, TouchTime + Time.deltaTime / lockHoldTime);
+		if (TouchTime >= 1f)
+		{
+			lockChanged = true;
+			setLock(!LobbyData.IsLock);
+			FXDeactiveSelf fx = LobbyData.IsLock ? App.Instance.FXElements.ZombieLockFX : App.Instance.FXElements.ZombieUnLockFX;
+			fx = Instantiate(fx);
+			fx.transform.position = transform.position;
+			fx.Play();
+			App.Instance.Sound.Fx.Play(eSFXType.UI, LobbyData.IsLock ? "UI_ZombieLock" : "UI_ZombieUnlock");
+		}
 	}
 
 	/// <summary>
@@ -111,6 +204,28 @@ public class Zombie : Pawn
 	/// </summary>
 	void OnMouseUp()
 	{
-		throw new NotImplementedException();
+		if (!IsOnTouched)
+		{
+			return;
+		}
+		IsOnTouched = false;
+		SetCurrentState(ePawnState.Lobby_Stroll);
+		if (lockChanged || DragedDist <= lockDragThreshold || !CanComposite || ZombieID >= App.Instance.GameData.MaxZombieID)
+		{
+			return;
+		}
+		Zombie target = App.Instance.GetCurrentZombies().Find(z => z != this && z != null && z.ZombieID == ZombieID
+			&& z.CanComposite && z.ZomCollider.OverlapPoint(transform.position));
+		if (target == null)
+		{
+			return;
+		}
+		if (!App.Instance.CanAffordComposite(ZombieID))
+		{
+			App.Instance.ShowSplash(App.Instance.Lang.Word(10002));
+			App.Instance.Sound.Fx.Play(eSFXType.UI, "UI_Error");
+			return;
+		}
+		App.Instance.CompositeZombie(target, this);
 	}
 }

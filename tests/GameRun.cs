@@ -49,6 +49,11 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectOfType<T>();
         }
 
+        public static T[] FindAll<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectsOfType<T>();
+        }
+
         /// <summary>Ends this run as the player leaves the game, and starts again on the same data.</summary>
         public GameRun Restart(bool editor = false, bool offline = false)
         {

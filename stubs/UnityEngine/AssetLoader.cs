@@ -150,7 +150,7 @@ namespace UnityEngine
 
         private static GameObject NewGameObject(string name, GameObject parent, bool rect = true)
         {
-            var go = new GameObject(name, false, rect);
+            var go = new GameObject(name, false, rect) { blank = true };
             if (parent != null)
             {
                 go.transformField.parentField = parent.transformField;
@@ -185,9 +185,53 @@ namespace UnityEngine
                 {
                     so.name = type.Name;
                     Fill(so, null, new List<object> { so }, 0);
+                    FillListedIds(so);
                 }
             }
             return so;
+        }
+
+        // The lists that the inspector fills: Resources/Data/StandInAssets.csv gives, for an asset type
+        // and one of its list fields, the IDs of its entries ("101-140|150"); each entry is a blank
+        // element with its first int field set to its ID, its objects named after the asset and the ID
+        // (Zombie101).
+        private static void FillListedIds(ScriptableObject so)
+        {
+            var text = Resources.ReadText("Data/StandInAssets");
+            var lines = text == null ? new string[0] : text.Split('\n');
+            foreach (var line in lines.Skip(1))
+            {
+                var cells = line.Trim().Split(',');
+                var field = cells.Length == 3 && cells[0] == so.GetType().Name
+                    ? SerializedFields(so.GetType()).FirstOrDefault(f => f.Name == cells[1]) : null;
+                var element = field == null ? null : ElementType(field.FieldType);
+                if (element == null)
+                {
+                    continue;
+                }
+                var idField = SerializedFields(element).First(f => f.FieldType == typeof(int));
+                var items = new List<object>();
+                foreach (var range in cells[2].Split('|'))
+                {
+                    var ends = range.Split('-').Select(int.Parse).ToArray();
+                    for (var id = ends[0]; id <= ends[ends.Length - 1]; id++)
+                    {
+                        var item = Value(element, field.Name, null, null, new List<object> { so }, 1);
+                        idField.SetValue(item, id);
+                        foreach (var f in SerializedFields(element).Where(f => typeof(Object).IsAssignableFrom(f.FieldType)))
+                        {
+                            var o = f.GetValue(item) as Object;
+                            var named = (o as Component)?.gameObject ?? o;
+                            if (named != null)
+                            {
+                                named.name = so.GetType().Name.Replace("Elements", "") + id;
+                            }
+                        }
+                        items.Add(item);
+                    }
+                }
+                field.SetValue(so, MakeCollection(field.FieldType, element, items));
+            }
         }
 
         // Adds the component (and those it requires) and fills the serialized fields of the new ones.
@@ -398,6 +442,7 @@ namespace UnityEngine
         {
             var go = NewGameObject(source.name, parent, source.transformField is RectTransform);
             go.activeSelfField = source.activeSelfField;
+            go.blank = source.blank;
             go.tag = source.tag;
             go.layer = source.layer;
             map[source] = go;

@@ -20,6 +20,9 @@ namespace UnityEngine
         [NonSerialized]
         internal bool IsLive;
 
+        // Built blank by the asset loader (a scene or prefab object), or cloned from one.
+        internal bool blank;
+
         // The scene of a root object (children follow their root).
         [NonSerialized]
         internal int sceneHandle;

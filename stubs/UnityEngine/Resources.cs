@@ -45,6 +45,8 @@ namespace UnityEngine
             return asset;
         }
 
+        internal static string ReadText(string path) => LoadText(path)?.text;
+
         private static TextAsset LoadText(string path)
         {
             foreach (var ext in TextExtensions)

@@ -122,7 +122,17 @@ namespace UnityEngine
 
         public int childCount => children.Count;
 
-        public Transform GetChild(int index) => children[index];
+        // A blank scene object has the children its scene would give it: one reached by an index past
+        // its own gets blank ones up to that index.
+        public Transform GetChild(int index)
+        {
+            while (go.blank && index >= children.Count && index >= 0)
+            {
+                var child = new GameObject("Child" + children.Count) { blank = true };
+                child.transform.SetParent(this, false);
+            }
+            return children[index];
+        }
 
         public bool IsChildOf(Transform parent)
         {
