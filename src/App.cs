@@ -993,9 +993,32 @@ public class App : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	const int rateTitleWord = 90001001;
+	const int rateContentWord = 90001002;
+	const int rateButtonWord = 90001003;
+	const string marketURL = "market://details?id=com.velrovo.zombie";
+
+	/// <summary>
+	/// Asks a player who has not rated the game yet to rate it; the rate button opens the store
+	/// page and the question is not asked again.
+	/// </summary>
 	public void ShowRatePopup()
 	{
-		throw new NotImplementedException();
+		if (UserProperty.DidRating)
+		{
+			return;
+		}
+		var info = new UIWindowInfo();
+		info.Title = Lang.Word(rateTitleWord);
+		info.Content = Lang.Word(rateContentWord);
+		info.LBttnText = Lang.Word(rateButtonWord);
+		info.LBttnAction = () =>
+		{
+			UserProperty.DidRating = true;
+			Application.OpenURL(marketURL);
+		};
+		info.RBttnText = Lang.Word(90002);
+		ShowPopupWindow(info);
 	}
 
 	public void ShowPushConsentResult()

@@ -181,7 +181,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EditorHotkeysLevelUpAndAddGoldAndCandy()
+        public void EditorHotkeysDoWhatTheySay()
         {
             var run = Lobby(up => { }, editor: true);
             UserProperty data = run.App.UserProperty;
@@ -191,6 +191,10 @@ namespace Game.Tests
             Assert.Equal(gold + 50000000 + 500, data.Gold.Value);
             Assert.Equal(10000 + 10, data.Gem.Value);
             Assert.Equal(51, data.MaxClearedStage);
+
+            run.Do("click CloseBttn", "key O", "wait 1");
+            Assert.True(data.CoolTimeDic[eCoolTime.Overload] <= run.App.CurrentTime);
+            Assert.Contains("Rate the Game", run.Do("key P", "wait 0.1", "screen"));
         }
     }
 }
