@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -226,10 +227,21 @@ namespace Host
             Engine.Frame();
         }
 
-        // Pointer down on the object, held still for that much game time, then up.
+        // Pointer down on the object, held still for that much game time, then up; a held button gets
+        // its pointer handlers' down and up, and then its click.
         void Hold(string name, float seconds)
         {
             Collider2D target = Find<Collider2D>(name, c => c.enabled);
+            Button button = target == null ? Find<Selectable>(name, Clickable) as Button : null;
+            if (button != null)
+            {
+                var handlers = button.GetComponentsInChildren<MonoBehaviour>().Where(m => m.gameObject == button.gameObject).ToArray();
+                Handle(() => Array.ForEach(handlers.OfType<IPointerDownHandler>().ToArray(), h => h.OnPointerDown(new PointerEventData())));
+                Engine.Run(seconds);
+                Handle(() => Array.ForEach(handlers.OfType<IPointerUpHandler>().ToArray(), h => h.OnPointerUp(new PointerEventData())));
+                Click(name);
+                return;
+            }
             if (target == null)
             {
                 Fail("no touchable object named " + name);

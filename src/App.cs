@@ -877,84 +877,98 @@ public class App : MonoBehaviour
 		return zombie;
 	}
 
+	/// <summary>
+	/// Raises the research level of key by one while its table has a next level; false at the
+	/// top level.
+	/// </summary>
+	static bool levelUp<TKey, TRow>(Dictionary<TKey, int> levels, TKey key, Dictionary<int, TRow> table)
+	{
+		if (!table.ContainsKey(levels[key] + 1))
+		{
+			return false;
+		}
+		levels[key]++;
+		return true;
+	}
+
 	public bool LevelUpAddAttackPowerRatio()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.AttackPowerGold, GameData.BattleFactorDic);
 	}
 
 	public bool LevelUpCriticalChance()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.CriticalChanceGold, GameData.BattleFactorDic);
 	}
 
 	public bool LevelUpCriticalRatio()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.CriticalRatioGold, GameData.BattleFactorDic);
 	}
 
 	public bool LevelUpAddMoney()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.AddGoldGold, GameData.BattleFactorDic);
 	}
 
 	public bool LevelUpAddAttackPowerRatioGem()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.AttackPowerGem, GameData.BattleFactorGemDic);
 	}
 
 	public bool LevelUpCriticalChanceGem()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.CriticalChanceGem, GameData.BattleFactorGemDic);
 	}
 
 	public bool LevelUpCriticalRatioGem()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.CriticalRatioGem, GameData.BattleFactorGemDic);
 	}
 
 	public bool LevelUpAddMoneyGem()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.AddGoldGem, GameData.BattleFactorGemDic);
 	}
 
 	public bool LevelUpAutoAttackReduceRatio()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.BattleLevelDic, eBattleFirmType.ReduceAutoAttackGem, GameData.AutoAttackTimeDic);
 	}
 
 	public bool LevelUpMaxZombieInvenCount()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.MaxZombieInven, GameData.LobbyUpgradeDic);
 	}
 
 	public bool LevelUpNewbieReduceProductTime()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.NewbieReduceProductTime, GameData.ProductDic);
 	}
 
 	public bool LevelUpMaxNewbieStackCount()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.MaxNewbieStack, GameData.ProductDic);
 	}
 
 	public bool LevelUpAutoCompositeTime()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.AutoCompositeTime, GameData.ProductAutoDic);
 	}
 
 	public bool LevelUpAutoProductTime()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.AutoProductTime, GameData.ProductAutoDic);
 	}
 
 	public bool LevelUpDeadlyMachineGrade()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.DeadlyMachineUpgrade, GameData.DMUpgradeDic);
 	}
 
 	public bool LevelUpUpgradeChance()
 	{
-		throw new NotImplementedException();
+		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.UpgradeChance, GameData.UpgradeChanceDic);
 	}
 
 	public void RecoveryPurchase(string productID)
@@ -967,9 +981,26 @@ public class App : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	// On waking the lobby dates the last interstitial three minutes back, so that is the interval.
+	static readonly TimeSpan interstitialInterval = TimeSpan.FromMinutes(3);
+	int interstitialRequestCount;
+
+	/// <summary>
+	/// Shows an interstitial ad where the game has a pause, at most once an interval, after count
+	/// requests have passed, and never once ads are removed; onClosed runs after the ad or at once.
+	/// </summary>
 	public void RequestInterstitialAD(int count, Intermezzo where, Action onClosed)
 	{
-		throw new NotImplementedException();
+		if (UserProperty.AllowADBanner && interstitialRequestCount++ >= count && !ads.IsInInterstitialProcess
+			&& CurrentTime - LastSeenInterstitialADTime >= interstitialInterval && ads.IsInterstitialADLoaded)
+		{
+			interstitialRequestCount = 0;
+			ads.ShowInterstitialAd(onClosed);
+		}
+		else
+		{
+			onClosed();
+		}
 	}
 
 	public void RequestCrossPromotionMoreGame()

@@ -83,6 +83,8 @@ public class Zombie : Pawn
 		StateList.Add(ePawnState.Lobby_Stroll, new ZombieStateLobby_Stroll(this));
 		StateList.Add(ePawnState.Lobby_Picked, new ZombieStateLobby_Picked(this));
 		StateList.Add(ePawnState.Lobby_Sacrif, new ZombieStateLobby_Sacrif(this));
+		// It starts strolling, so one loaded while dispatched has a state to leave when it returns.
+		InitializeState(ePawnState.Lobby_Stroll);
 		setLock(LobbyData.IsLock);
 	}
 

@@ -191,20 +191,40 @@ namespace UnityEngine
             return so;
         }
 
-        // The lists that the inspector fills: Resources/Data/StandInAssets.csv gives, for an asset type
-        // and one of its list fields, the IDs of its entries ("101-140|150"); each entry is a blank
-        // element with its first int field set to its ID, its objects named after the asset and the ID
-        // (Zombie101).
+        // Resources/Data/StandInAssets.csv: what the inspector sets on assets and prefabs, a row a
+        // field (Type,Field,Entries).
+        private static string[][] listed;
+
+        private static IEnumerable<(string[] cells, FieldInfo field)> Listed(Type type)
+        {
+            listed ??= (Resources.ReadText("Data/StandInAssets") ?? "").Split('\n').Skip(1)
+                .Select(l => l.Trim().Split(',')).Where(c => c.Length == 3).ToArray();
+            return listed.Where(c => c[0] == type.Name)
+                .Select(c => (c, SerializedFields(type).FirstOrDefault(f => f.Name == c[1]))).Where(r => r.Item2 != null);
+        }
+
+        // Entries "+Component": the field's object also carries that component of the game's.
+        private static void AttachListed(Component c, List<object> ancestors, int depth)
+        {
+            foreach (var (cells, field) in Listed(c.GetType()).Where(r => r.cells[2].StartsWith("+")))
+            {
+                var o = field.GetValue(c) as Object;
+                var go = o as GameObject ?? (o as Component)?.gameObject;
+                if (go != null)
+                {
+                    AttachFilled(go, c.GetType().Assembly.GetType(cells[2].Substring(1), true), ancestors, depth);
+                }
+            }
+        }
+
+        // The lists that the inspector fills: entries "101-140|150" give the IDs of a list field's
+        // entries; each entry is a blank element with its first int field set to its ID, its objects
+        // named after the asset and the ID (Zombie101).
         private static void FillListedIds(ScriptableObject so)
         {
-            var text = Resources.ReadText("Data/StandInAssets");
-            var lines = text == null ? new string[0] : text.Split('\n');
-            foreach (var line in lines.Skip(1))
+            foreach (var (cells, field) in Listed(so.GetType()).Where(r => char.IsDigit(r.cells[2][0])))
             {
-                var cells = line.Trim().Split(',');
-                var field = cells.Length == 3 && cells[0] == so.GetType().Name
-                    ? SerializedFields(so.GetType()).FirstOrDefault(f => f.Name == cells[1]) : null;
-                var element = field == null ? null : ElementType(field.FieldType);
+                var element = ElementType(field.FieldType);
                 if (element == null)
                 {
                     continue;
@@ -242,6 +262,7 @@ namespace UnityEngine
             foreach (var added in go.components.Skip(before).ToArray())
             {
                 Fill(added, go, new List<object>(ancestors) { added }, depth + 1);
+                AttachListed(added, ancestors, depth + 1);
             }
             return c;
         }
@@ -250,7 +271,15 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(target.GetType()))
             {
-                if (!IsStub(f.DeclaringType))
+                // Entries "xN": the list field has N blank elements.
+                var count = Listed(target.GetType()).Where(r => r.field == f && r.cells[2].StartsWith("x")).Select(r => r.cells[2].Substring(1)).FirstOrDefault();
+                if (count != null)
+                {
+                    var element = ElementType(f.FieldType);
+                    f.SetValue(target, MakeCollection(f.FieldType, element, Enumerable.Range(0, int.Parse(count))
+                        .Select(i => Value(element, f.Name, null, owner, ancestors, depth)).ToList()));
+                }
+                else if (!IsStub(f.DeclaringType))
                 {
                     f.SetValue(target, Value(f.FieldType, f.Name, f.GetValue(target), owner, ancestors, depth));
                 }
