@@ -146,13 +146,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InventoryLevel36ExtendsTheLobbyAndTheDeadlyMachineRaisesTheNewbie()
+        {
+            var run = Lobby(up =>
+            {
+                up.AccountLevel = 100;
+                up.ProductLevelDic[eProductFirmType.MaxZombieInven] = 35;
+                up.AddZombie(110);
+            });
+            GameData data = run.App.GameData;
+            run.Do("click ResearchButton", "wait 1", "click FProductLevelUpButton", "wait 1");
+            UIFirmingProductItem[] items = Bind.FirmingProductUI.Item;
+            Assert.False(data.IsAllowLobbyScroll);
+
+            Press(run, items.Single(i => i.Itemtype == eProductFirmType.MaxZombieInven).LevelUpBttn);
+            Assert.True(data.IsAllowLobbyScroll);
+            Assert.True(Bind.VerScrollGuide.gameObject.activeSelf);
+
+            Press(run, items.Single(i => i.Itemtype == eProductFirmType.DeadlyMachineUpgrade).LevelUpBttn);
+            Assert.Equal(102, data.NewbieID);
+            Assert.True(data.HighGradeNewbieChance > 0f);
+        }
+
+        [Fact]
         public void OverloadIsPaidInCandyRunsItsTimeAndStartsTheCooldown()
         {
             var run = Lobby(up => { });
             UserProperty up = run.App.UserProperty;
             run.Do("click ResearchButton", "wait 1", "click FProductLevelUpButton", "wait 1");
             Press(run, Bind.FirmingProductUI.Item.Single(i => i.Itemtype == eProductFirmType.Overload).LevelUpBttn);
-            run.Do("wait 2");
+            run.Do("wait 0.8");
+            Assert.Contains(GameRun.FindAll<UnityEngine.AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name == "OverClock");
+            run.Do("wait 1.2");
 
             Assert.Equal(10000 - run.App.GameData.OverloadGemCost, up.Gem.Value);
             Assert.True(CommonResources.IsInOverloadProcess);
