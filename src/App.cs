@@ -971,14 +971,28 @@ public class App : MonoBehaviour
 		return levelUp(UserProperty.ProductLevelDic, eProductFirmType.UpgradeChance, GameData.UpgradeChanceDic);
 	}
 
+	/// <summary>
+	/// A purchase found unfinished at the title is granted by the lobby once it has loaded.
+	/// </summary>
 	public void RecoveryPurchase(string productID)
 	{
-		throw new NotImplementedException();
+		Observable.EveryUpdate()
+			.Select(_ => CurrentPage as LobbyPage)
+			.Where(lobby => lobby != null && !loadingCurtain.gameObject.activeSelf)
+			.First()
+			.Subscribe(lobby => lobby.RecoveryPurchase(productID));
 	}
 
+	/// <summary>
+	/// Ads are removed: the banner goes.
+	/// </summary>
 	public void SetRemoveBannerAD()
 	{
-		throw new NotImplementedException();
+		UserProperty.SetRemoveBanner();
+		if (ads.Banner != null)
+		{
+			ads.Banner.Hide();
+		}
 	}
 
 	// On waking the lobby dates the last interstitial three minutes back, so that is the interval.
