@@ -200,15 +200,16 @@ namespace UnityEngine
             listed ??= (Resources.ReadText("Data/StandInAssets") ?? "").Split('\n').Skip(1)
                 .Select(l => l.Trim().Split(',')).Where(c => c.Length == 3).ToArray();
             return listed.Where(c => c[0] == type.Name)
-                .Select(c => (c, SerializedFields(type).FirstOrDefault(f => f.Name == c[1]))).Where(r => r.Item2 != null);
+                .Select(c => (c, SerializedFields(type).FirstOrDefault(f => f.Name == c[1]))).Where(r => r.Item2 != null || r.c[1] == "");
         }
 
-        // Entries "+Component": the field's object also carries that component of the game's.
+        // Entries "+Component": the field's object also carries that component of the game's; with no
+        // field, a child object named after the component does.
         private static void AttachListed(Component c, List<object> ancestors, int depth)
         {
             foreach (var (cells, field) in Listed(c.GetType()).Where(r => r.cells[2].StartsWith("+")))
             {
-                var o = field.GetValue(c) as Object;
+                var o = field == null ? NewGameObject(cells[2].Substring(1), c.gameObject) : field.GetValue(c) as Object;
                 var go = o as GameObject ?? (o as Component)?.gameObject;
                 if (go != null)
                 {
@@ -222,7 +223,7 @@ namespace UnityEngine
         // named after the asset and the ID (Zombie101).
         private static void FillListedIds(ScriptableObject so)
         {
-            foreach (var (cells, field) in Listed(so.GetType()).Where(r => char.IsDigit(r.cells[2][0])))
+            foreach (var (cells, field) in Listed(so.GetType()).Where(r => r.field != null && char.IsDigit(r.cells[2][0])))
             {
                 var element = ElementType(field.FieldType);
                 if (element == null)
