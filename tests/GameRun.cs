@@ -54,6 +54,19 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsOfType<T>();
         }
 
+        /// <summary>A player past the tutorial, set up as given, in the lobby.</summary>
+        public static GameRun InLobby(Action<UserProperty> setup, bool editor = false, Action beforeTitle = null)
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run.App.UserProperty.Tutorial = 250;
+            setup(run.App.UserProperty);
+            run = run.Restart(editor);
+            beforeTitle?.Invoke();
+            run.Do("wait 8", "click Scene_Title/StartButton", "wait 5");
+            return run;
+        }
+
         /// <summary>Ends this run as the player leaves the game, and starts again on the same data.</summary>
         public GameRun Restart(bool editor = false, bool offline = false)
         {

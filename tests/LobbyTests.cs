@@ -8,16 +8,9 @@ namespace Game.Tests
 {
     public class LobbyTests : GameTest
     {
-        /// <summary>A player past the tutorial, set up as given, in the lobby.</summary>
         static GameRun Lobby(Action<UserProperty> setup, bool editor = false)
         {
-            var run = new GameRun();
-            run.Do("wait 8");
-            run.App.UserProperty.Tutorial = 250;
-            setup(run.App.UserProperty);
-            run = run.Restart(editor);
-            run.Do("wait 8", "click Scene_Title/StartButton", "wait 5");
-            return run;
+            return GameRun.InLobby(setup, editor);
         }
 
         static int[] Ids(GameRun run)

@@ -11,21 +11,17 @@ namespace Game.Tests
         /// <summary>A player of account level 45 past the tutorial, set up as given, in the lobby.</summary>
         static GameRun Lobby(Action<UserProperty> setup)
         {
-            var run = new GameRun();
-            run.Do("wait 8");
-            UserProperty up = run.App.UserProperty;
-            up.Tutorial = 250;
-            up.AccountLevel = 45;
-            up.Gold.Value = 1000000;
-            up.Gem.Value = 10000;
-            up.MaxClearedStage = 25;
-            up.AddZombie(101);
-            up.AddZombie(101);
-            up.AddZombie(105);
-            setup(up);
-            run = run.Restart();
-            run.Do("wait 8", "click Scene_Title/StartButton", "wait 5");
-            return run;
+            return GameRun.InLobby(up =>
+            {
+                up.AccountLevel = 45;
+                up.Gold.Value = 1000000;
+                up.Gem.Value = 10000;
+                up.MaxClearedStage = 25;
+                up.AddZombie(101);
+                up.AddZombie(101);
+                up.AddZombie(105);
+                setup(up);
+            });
         }
 
         static Scene_Lobby Bind => GameRun.Find<Scene_Lobby>();

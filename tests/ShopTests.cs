@@ -8,20 +8,15 @@ namespace Game.Tests
 {
     public class ShopTests : GameTest
     {
-        static GameRun Lobby(Action<UserProperty> setup, Action<GameRun> beforeTitle = null)
+        static GameRun Lobby(Action<UserProperty> setup, Action beforeTitle = null)
         {
-            var run = new GameRun();
-            run.Do("wait 8");
-            UserProperty up = run.App.UserProperty;
-            up.Tutorial = 250;
-            up.AccountLevel = 45;
-            up.Gold.Value = 1000;
-            up.Gem.Value = 100;
-            setup(up);
-            run = run.Restart();
-            beforeTitle?.Invoke(run);
-            run.Do("wait 8", "click Scene_Title/StartButton", "wait 5");
-            return run;
+            return GameRun.InLobby(up =>
+            {
+                up.AccountLevel = 45;
+                up.Gold.Value = 1000;
+                up.Gem.Value = 100;
+                setup(up);
+            }, false, beforeTitle);
         }
 
         static Scene_Lobby Bind => GameRun.Find<Scene_Lobby>();
@@ -69,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void APurchaseLeftUnfinishedIsGrantedAtTheNextStart()
         {
-            var run = Lobby(up => { }, r => StandInStore.RecordPurchaseForTest("com.wzc.price2000"));
+            var run = Lobby(up => { }, () => StandInStore.RecordPurchaseForTest("com.wzc.price2000"));
             run.Do("wait 2");
             Assert.Equal(100 + 100, run.App.UserProperty.Gem.Value);
         }
