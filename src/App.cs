@@ -1017,9 +1017,15 @@ public class App : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Shows the more-games window once enough games are listed to fill its buttons.
+	/// </summary>
 	public void RequestCrossPromotionMoreGame()
 	{
-		crossPromotionMoreWindow.ShowMoreGame();
+		if (crossPromotionMoreWindow.IsConditionAllGreen)
+		{
+			crossPromotionMoreWindow.ShowMoreGame();
+		}
 	}
 
 	/// <summary>
@@ -1033,9 +1039,14 @@ public class App : MonoBehaviour
 		}
 	}
 
+	const string publisherPageURL = "market://search?q=pub:Velrovo";
+
+	/// <summary>
+	/// Opens the store's page of all the publisher's games.
+	/// </summary>
 	public void OpenVelrovoMoreGames()
 	{
-		throw new NotImplementedException();
+		Application.OpenURL(publisherPageURL);
 	}
 
 	const int rateTitleWord = 90001001;
@@ -1066,9 +1077,18 @@ public class App : MonoBehaviour
 		ShowPopupWindow(info);
 	}
 
+	const int pushConsentTitleWord = 90100101;
+	const int pushAgreedWord = 90100102;
+	const int pushDeniedWord = 90100103;
+
+	/// <summary>
+	/// Tells the player the result of the push notice switch just pressed: agreed or declined,
+	/// and on which date.
+	/// </summary>
 	public void ShowPushConsentResult()
 	{
-		throw new NotImplementedException();
+		string content = string.Format(Lang.Word(UserProperty.PushNotice ? pushAgreedWord : pushDeniedWord), CurrentTime.ToString("yyyy-MM-dd"));
+		ShowOneButtonPopup(Lang.Word(pushConsentTitleWord), content, Lang.Word(90000), () => { });
 	}
 
 	public PositionObjectPool<UICandy> BattleCandy

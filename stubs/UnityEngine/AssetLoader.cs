@@ -200,7 +200,7 @@ namespace UnityEngine
             listed ??= (Resources.ReadText("Data/StandInAssets") ?? "").Split('\n').Skip(1)
                 .Select(l => l.Trim().Split(',')).Where(c => c.Length == 3).ToArray();
             return listed.Where(c => c[0] == type.Name)
-                .Select(c => (c, SerializedFields(type).FirstOrDefault(f => f.Name == c[1]))).Where(r => r.Item2 != null);
+                .Select(c => (c, SerializedFields(type).FirstOrDefault(f => f.Name == c[1].Split('.')[0]))).Where(r => r.Item2 != null);
         }
 
         // Entries "+Component": the field's object also carries that component of the game's.
@@ -284,7 +284,27 @@ namespace UnityEngine
                     f.SetValue(target, Value(f.FieldType, f.Name, f.GetValue(target), owner, ancestors, depth));
                 }
             }
+            // Entries "=Path": the field (a dotted path) is joined to an object elsewhere in the
+            // scene; the path starts at a field of this object, or at the component so named that
+            // this object is built inside of (Scene_Lobby.NewbieButton); a number picks a list entry.
+            foreach (var (cells, _) in Listed(target.GetType()).Where(r => r.cells[2].StartsWith("=")))
+            {
+                var from = cells[2].Substring(1).Split('.');
+                var own = SerializedFields(target.GetType()).Any(f => f.Name == from[0]);
+                var source = from.Skip(own ? 0 : 1).Aggregate(own ? target : ancestors.LastOrDefault(a => a.GetType().Name == from[0]), Step);
+                var to = cells[1].Split('.');
+                var holder = to.Take(to.Length - 1).Aggregate(target, Step);
+                var field = SerializedFields(holder.GetType()).First(f => f.Name == to[to.Length - 1]);
+                if (!field.FieldType.IsInstanceOfType(source))
+                {
+                    source = ((source as Component)?.gameObject ?? source as GameObject)?.GetComponent(field.FieldType);
+                }
+                field.SetValue(holder, source);
+            }
         }
+
+        private static object Step(object o, string name) =>
+            int.TryParse(name, out var i) ? ((IList)o)[i] : SerializedFields(o.GetType()).First(f => f.Name == name).GetValue(o);
 
         private static object Value(Type type, string name, object current, GameObject owner, List<object> ancestors, int depth)
         {
