@@ -301,6 +301,18 @@ namespace UnityEngine
                 }
                 field.SetValue(holder, source);
             }
+            // Entries "^": the field's object sits beside its owner instead of inside it.
+            foreach (var (_, field) in Listed(target.GetType()).Where(r => r.cells[2] == "^"))
+            {
+                var moved = (field.GetValue(target) as Component)?.transform ?? (field.GetValue(target) as GameObject)?.transform;
+                var parent = owner?.transformField.parentField;
+                if (moved != null && parent != null)
+                {
+                    moved.parentField.children.Remove(moved);
+                    moved.parentField = parent;
+                    parent.children.Add(moved);
+                }
+            }
         }
 
         private static object Step(object o, string name) =>

@@ -1,0 +1,179 @@
+// The options window: its switches and links, cloud save, the support reward and a new game.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class OptionsTests : GameTest
+    {
+        /// <summary>A player past the tutorial, set up as given, in the lobby with the options open.</summary>
+        internal static GameRun Options(Action<UserProperty> setup = null, bool offline = false)
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run.App.UserProperty.Tutorial = 250;
+            setup?.Invoke(run.App.UserProperty);
+            run = run.Restart(offline: offline);
+            run.Do("wait 8", "click Scene_Title/StartButton", "wait 5", "click ConfigButton", "wait 1");
+            return run;
+        }
+
+        /// <summary>The URLs the game opens from now on.</summary>
+        internal static List<string> Urls()
+        {
+            var urls = new List<string>();
+            var log = Engine.Log;
+            Engine.Log = (type, message) =>
+            {
+                if (message.StartsWith("OpenURL: "))
+                {
+                    urls.Add(message.Substring(9));
+                }
+                log(type, message);
+            };
+            return urls;
+        }
+
+        static UIOption Window => GameRun.Find<Scene_Lobby>().OptionUI;
+
+        [Fact]
+        public void SwitchesChangeTheSettingsAndTheLanguageAppliesOnClose()
+        {
+            var run = Options();
+            var up = run.App.UserProperty;
+            run.Do("click OptionUI/SFX", "click OptionUI/BGM", "click EnergySave", "click Sleep", "wait 1");
+            Assert.False(up.SFX);
+            Assert.False(up.BGM);
+            Assert.DoesNotContain(GameRun.FindAll<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name == "Lobby");
+            Assert.Equal(2, up.EnergySave);
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.True(up.PreventSleep);
+            Assert.Equal(Window.SFX.colors.disabledColor, Window.SFX.image.color);
+            Assert.Contains("SaveLevelText: Energy save Lv 2", run.Do("screen"));
+
+            run.Do("click OptionUI/BGM", "click EnergySave", "click EnergySave", "click Sleep");
+            Assert.True(up.BGM);
+            Assert.Contains(GameRun.FindAll<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name == "Lobby");
+            Assert.Equal(3, up.EnergySave);
+            Assert.Equal(60, Application.targetFrameRate);
+
+            Assert.Contains("LangText: 日本語", run.Do("click ChangeLang", "screen"));
+            Assert.Equal(eLang.EN, run.App.Lang.Current);
+            run.Do("click OptionUI/BackgroundBttn", "wait 1");
+            Assert.Equal(eLang.JP, run.App.Lang.Current);
+            Assert.Equal(eLang.JP, PhoneInfo.Language);
+            Assert.Empty(run.Session.Errors);
+        }
+
+        [Fact]
+        public void PushConsentShowsItsResultAndTheLinksAndShortIdShow()
+        {
+            var run = Options();
+            var urls = Urls();
+            string screen = run.Do("click PushNotice", "screen");
+            Assert.False(run.App.UserProperty.PushNotice);
+            Assert.Contains("Content: You declined push notifications. / (" + run.App.CurrentTime.ToString("yyyy-MM-dd") + ")", screen);
+            Assert.Contains("You agreed to receive push notifications.", run.Do("click MButton", "click PushNotice", "screen"));
+            Assert.True(run.App.UserProperty.PushNotice);
+
+            run.Do("click MButton", "click Ask", "click Facebook");
+            Assert.Equal(new[] { "https://velrovo.zendesk.com/hc/en-us", "https://www.facebook.com/velrovoplayen" }, urls);
+            string uid = PhoneInfo.UID;
+            Assert.Contains("UserID: " + uid.Substring(uid.Length - 12).ToUpper(), screen);
+        }
+
+        [Fact]
+        public void CloudSaveUploadsThenDownloadsIntoTheChosenData()
+        {
+            var run = Options(up => up.Gold.Value = 777);
+            string screen = run.Do("click CloudUp", "click RButton", "click RButton", "wait 1", "screen");
+            Assert.Contains("Content: Your data was uploaded. / The game will now close.", screen);
+            Assert.Contains("(the game quit)", run.Do("click MButton"));
+
+            run = new GameRun(dataPath: run.DataPath);
+            run.Do("wait 8");
+            run.App.UserProperty.Gold.Value = 5;
+            run.Do("click Scene_Title/StartButton", "wait 5", "click ConfigButton", "wait 1", "click CloudDown", "click RButton", "click RButton", "click RButton", "wait 6");
+            screen = run.Do("screen");
+            Assert.Contains("ServerGold: 777", screen);
+            Assert.Contains("LocalGold: 5", screen);
+            screen = run.Do("click SelectServer", "wait 1", "screen");
+            Assert.Contains("Title: Download Complete", screen);
+            Assert.Equal("Empty", NPBindingCloud());
+            Assert.Contains("(the game quit)", run.Do("click MButton"));
+
+            run = new GameRun(dataPath: run.DataPath);
+            run.Do("wait 8");
+            Assert.Equal(777, run.App.UserProperty.Gold.Value);
+        }
+
+        static string NPBindingCloud()
+        {
+            return VoxelBusters.NativePlugins.NPBinding.CloudServices.GetString("com.velrovo.wzc");
+        }
+
+        [Fact]
+        public void CloudRefusesAnotherAccountAnEmptyCloudAFailedSyncAndNoNetwork()
+        {
+            var run = Options();
+            run.App.UserProperty.UserID = "another player";
+            Assert.Contains("Content: The account does not match.", run.Do("click CloudUp", "screen"));
+            Assert.Contains("(the game quit)", run.Do("click LButton"));
+
+            run = Options(up => up.Gold.Value = 5);
+            string screen = run.Do("click CloudDown", "click RButton", "click RButton", "click RButton", "wait 2", "screen");
+            Assert.Contains("Content: There is no data saved in the cloud.", screen);
+            Assert.DoesNotContain("ServerGold", screen);
+            run.Do("net off", "click CloudUp", "click RButton", "click RButton", "wait 1");
+            Assert.Contains("Title: Upload Failed", run.Do("screen"));
+
+            run.Do("click MButton", "click OptionUI/BackgroundBttn", "wait 1", "click ConfigButton", "wait 1");
+            Assert.False(Window.CloudUp.enabled);
+            Assert.False(Window.CloudDown.enabled);
+        }
+
+        [Fact]
+        public void SupportRewardPaysCandyOnceThenShowsNoReward()
+        {
+            var run = Options(up => up.Gem.Value = 10);
+            string uid = PhoneInfo.UID;
+            File.WriteAllText(Path.Combine(run.DataPath, "GameServerRewards.json"), "{\"" + uid.Substring(uid.Length - 12).ToUpper() + "\":300}");
+            string screen = run.Do("click Support", "click RButton", "wait 2", "screen");
+            Assert.Contains("Title: Reward Found", screen);
+            screen = run.Do("click LButton", "screen");
+            Assert.Equal(310, run.App.UserProperty.Gem.Value);
+            Assert.Contains("300", screen);
+
+            screen = run.Do("click LButton", "click Support", "click RButton", "wait 2", "screen");
+            Assert.Contains("Title: No Response", screen);
+            Assert.Equal(310, run.App.UserProperty.Gem.Value);
+            run = run.Restart();
+            run.Do("wait 8");
+            Assert.Equal(310, run.App.UserProperty.Gem.Value);
+        }
+
+        [Fact]
+        public void NewGameRefusesAWrongWordThenWipesTheSaveAndStartsOver()
+        {
+            var run = Options(up => { up.Gold.Value = 5000; up.AddZombie(105); });
+            run.Do("click NewGame", "wait 1", "click NewGamePopup/Yes", "wait 1");
+            Assert.Contains("The text does not match.", run.Do("type FinalCheck/Input new game", "click FinalCheck/Yes", "screen"));
+            Assert.True(File.Exists(PhoneInfo.GetSavePath(eFile.Lobby)));
+
+            run.Do("type FinalCheck/Input " + run.App.Lang.Word(600053), "click FinalCheck/Yes", "wait 5");
+            Assert.True(GameRun.Find<UINewGameFinalCheck>().Finished.activeInHierarchy);
+            Assert.True(run.App.NewGamePreserved);
+            Assert.DoesNotContain(Enum.GetValues(typeof(eFile)).Cast<eFile>(), f => File.Exists(PhoneInfo.GetSavePath(f)));
+
+            run = run.Restart();
+            run.Do("wait 8");
+            Assert.Equal(-1, run.App.UserProperty.Tutorial);
+            Assert.Empty(run.App.UserProperty.ZombieList);
+            Assert.Equal(100, run.App.UserProperty.Gold.Value);
+        }
+    }
+}
