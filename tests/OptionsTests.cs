@@ -175,5 +175,72 @@ namespace Game.Tests
             Assert.Empty(run.App.UserProperty.ZombieList);
             Assert.Equal(100, run.App.UserProperty.Gold.Value);
         }
+    
+        /// <summary>A player at the tutorial step given, whose servers list count games (RATE percent shown at the title) and one game for the notice.</summary>
+        static GameRun Promoted(int tutorial, int count, int rate)
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run.App.UserProperty.Tutorial = tutorial;
+            var games = Enumerable.Range(1, count).Select(i => "{\"AOS_ALLOW_CONTRY_CODE\":\"\",\"AOS_DENY_CONTRY_CODE\":\"\",\"IOS_ALLOW_CONTRY_CODE\":\"\",\"IOS_DENY_CONTRY_CODE\":\"\",\"iOS_APPID\":\"" + i + "\",\"AOS_PACKAGE\":\"com.game" + i + "\",\"IMG_URL\":\"http://cdn.example/icon" + i + "\"}");
+            File.WriteAllText(Path.Combine(run.DataPath, "GameServerMoreList.json"), "{\"DENY_APPID\":\"\",\"RATE\":" + rate + ",\"PACKAGE\":[" + string.Join(",", games) + "]}");
+            File.WriteAllText(Path.Combine(run.DataPath, "GameServerExtNotify.json"), "{\"notilistcnt\":1,\"notilist\":[{\"id\":\"com.other\",\"url\":\"http://crosspromo.example/other\"}]}");
+            run = run.Restart();
+            run.Do("wait 8");
+            return run;
+        }
+
+        static bool MoreGamesShown => GameRun.Find<App>().CrossPromotionMoreWindow.MoreGameWindow.activeInHierarchy;
+
+        [Fact]
+        public void MoreGamesShowAtTheTitleAndFromTheLobbyAndClose()
+        {
+            var run = Promoted(250, 12, 100);
+            var urls = Urls();
+            Assert.True(MoreGamesShown);
+            Assert.True(run.App.IsShowingCrossPromotion);
+            run.Do("click GoMarketButton#2", "click MoreButton", "click CrossPromotionMoreWindow/Close");
+            Assert.False(MoreGamesShown);
+            Assert.False(run.App.IsShowingCrossPromotion);
+            Assert.Matches(@"^market://details\?id=com\.game\d+$", urls[0]);
+            Assert.Equal("market://search?q=pub:Velrovo", urls[1]);
+
+            run.Do("click Scene_Title/StartButton", "wait 5", "click GPGS_CPI_More_Application_Button");
+            Assert.True(MoreGamesShown);
+            run.Do("click CrossPromotionMoreWindow/StartButton");
+            Assert.False(MoreGamesShown);
+            Assert.Empty(run.Session.Errors);
+        }
+
+        [Fact]
+        public void TheOneGameNoticeShowsWhenNoMoreGamesAreDueAndCloses()
+        {
+            var run = Promoted(250, 12, 0);
+            var notice = GameRun.Find<UICrossPromotion_OneGame>();
+            Assert.False(MoreGamesShown);
+            Assert.True(notice.ImgParent.activeInHierarchy);
+            Assert.True(run.App.IsShowingCrossPromotion);
+            run.Do("click GoToMarket", "click CrossPromotionOneGame/Close", "wait 0.1");
+            Assert.True(notice == null);
+            Assert.False(run.App.IsShowingCrossPromotion);
+        }
+
+        [Fact]
+        public void NothingIsPromotedInTheTutorialAndTooFewGamesOpenTheStorePage()
+        {
+            var run = Promoted(150, 12, 100);
+            Assert.False(MoreGamesShown);
+            Assert.False(GameRun.Find<UICrossPromotion_OneGame>().ImgParent.activeInHierarchy);
+            run.Do("click Scene_Title/StartButton", "wait 5");
+            Assert.True(GameRun.Find<UICrossPromotion_OneGame>() == null);
+
+            run = Promoted(250, 3, 100);
+            var urls = Urls();
+            Assert.False(MoreGamesShown);
+            run.Do("click Scene_Title/StartButton", "wait 5", "click GPGS_CPI_More_Application_Button");
+            Assert.False(MoreGamesShown);
+            Assert.Equal(new[] { "market://search?q=pub:Velrovo" }, urls);
+            Assert.Empty(run.Session.Errors);
+        }
     }
 }
