@@ -233,9 +233,12 @@ namespace Game.Tests
         [Fact]
         public void ARunningDispatchCanBeCancelledWithoutReward()
         {
-            var run = Lobby(up => { });
+            var run = Lobby(up => up.AccountLevel = 20);
+            run.Do("click DispatchButton", "wait 1");
+            Assert.True(Bind.DispatchUI.gameObject.activeSelf);
+            Assert.Equal(2, Bind.DispatchUI.SlotButtons.Count(b => b.gameObject.activeInHierarchy));
             UserProperty up = run.App.UserProperty;
-            run.Do("click DispatchButton", "wait 1", "click AutoPutBttn", "click GoButton", "wait 1");
+            run.Do("click AutoPutBttn", "click GoButton", "wait 1");
             run.Do("click DispatchButton", "wait 1", "click DispatchCancelUI/Yes", "wait 1");
 
             Assert.False(up.Dispatch.IsDispatched);

@@ -302,6 +302,22 @@ namespace UnityEngine
                 }
                 field.SetValue(holder, source);
             }
+            // Entries "/": the field's object, or each of its list's, sits in a holder object of its own.
+            foreach (var (_, field) in Listed(target.GetType()).Where(r => r.cells[2] == "/"))
+            {
+                var value = field.GetValue(target);
+                foreach (var o in value is IEnumerable list ? list.Cast<object>() : new[] { value })
+                {
+                    var held = (o as Component)?.transform ?? (o as GameObject)?.transform;
+                    var holder = held == null ? null : NewGameObject(held.go.name + "Holder", held.parentField?.go).transformField;
+                    if (holder != null)
+                    {
+                        held.parentField?.children.Remove(held);
+                        held.parentField = holder;
+                        holder.children.Add(held);
+                    }
+                }
+            }
             // Entries "^": the field's object sits beside its owner instead of inside it.
             foreach (var (_, field) in Listed(target.GetType()).Where(r => r.cells[2] == "^"))
             {
