@@ -1071,19 +1071,34 @@ public class App : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	BattleCandyPool battleCandy;
+	BattleGoldCoinPool battleGoldCoin;
+	BattleDmgFXPool battleDmgFX;
+
+	/// <summary>
+	/// The battle's pools live beside App, so what flies at the end of a battle lands; the battle
+	/// page fills them with their prefabs.
+	/// </summary>
 	public PositionObjectPool<UICandy> BattleCandy
 	{
-		get { throw new NotImplementedException(); }
+		get { return battleCandy != null ? battleCandy : battleCandy = newPool<BattleCandyPool>(); }
 	}
 
 	public PositionObjectPool<UIGoldCoin> BattleGoldCoin
 	{
-		get { throw new NotImplementedException(); }
+		get { return battleGoldCoin != null ? battleGoldCoin : battleGoldCoin = newPool<BattleGoldCoinPool>(); }
 	}
 
 	public PositionObjectPool<FXDeactiveSelf> BattleDmgFX
 	{
-		get { throw new NotImplementedException(); }
+		get { return battleDmgFX != null ? battleDmgFX : battleDmgFX = newPool<BattleDmgFXPool>(); }
+	}
+
+	T newPool<T>() where T : Component
+	{
+		var pool = new GameObject(typeof(T).Name).AddComponent<T>();
+		pool.transform.SetParent(transform, false);
+		return pool;
 	}
 
 	#endregion

@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A monster's death. A boss first tells its listeners (they kill its summons), so the boss is the
 /// last one taken off the monster list. The monster is then counted dead and its gold pops out as a
-/// coin that flies to the gold counter; the death effect plays, the bars and colliders go off, and
-/// after the death animation the object is hidden.
+/// coin that flies to the gold counter, its gems (where it has them) as a candy; the death effect
+/// plays, the bars and colliders go off, and after the death animation the object is hidden.
 /// </summary>
 public class MonsterStateDeath : FSMState
 {
@@ -46,10 +46,16 @@ public class MonsterStateDeath : FSMState
 
 		if (bonusReward > 0)
 		{
+			// The pool starts the coin's bounce.
 			UIGoldCoin coin = App.Instance.BattleGoldCoin.PopBattleObj(pos);
 			coin.Gold = bonusReward;
-			coin.StartBounce();
 			App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_CoinDrop");
+		}
+		int gem = App.Instance.GameData.MonsterDic[mon.MonsterID].GemReward;
+		if (gem > 0)
+		{
+			CommonResources.PopupGemReward.Value += gem;
+			App.Instance.BattleCandy.PopBattleObj(pos).Gem = gem;
 		}
 
 		GameObject fxObj = Object.Instantiate(App.Instance.FXElements.MonDeathFX.gameObject);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering;
 
@@ -76,7 +77,8 @@ public class Zombie : Pawn
 		StateList.Clear();
 		if (scene != eScene.Lobby)
 		{
-			throw new NotImplementedException();
+			setBattleStatus(status);
+			return;
 		}
 
 		StateList.Add(ePawnState.Lobby_Create, new ZombieStateLobby_Create(this));
@@ -161,7 +163,8 @@ public class Zombie : Pawn
 	/// </summary>
 	public void Launch(Vector3 direction)
 	{
-		throw new NotImplementedException();
+		SetCurrentState(ePawnState.Launch);
+		Rb.velocity = (Vector2)direction.normalized * launchSpeed * CommonResources.GetTotalSpeedBuff();
 	}
 
 	/// <summary>
@@ -169,7 +172,22 @@ public class Zombie : Pawn
 	/// </summary>
 	public void pushZombie(Vector3 force, bool noDamage)
 	{
-		throw new NotImplementedException();
+		if (CurrentState == ePawnState.Death)
+		{
+			return;
+		}
+		if (!noDamage)
+		{
+			decreaseAttackCount();
+			if (RemainAttCount <= 0)
+			{
+				SetCurrentState(ePawnState.Death);
+				return;
+			}
+		}
+		// Roll's Exit stops the body, so the shove is given after the change.
+		SetCurrentState(ePawnState.Roll);
+		Rb.velocity = force;
 	}
 
 	/// <summary>
@@ -177,7 +195,20 @@ public class Zombie : Pawn
 	/// </summary>
 	public void PushSlowZombie(Vector2 force, float breakForce, bool noDamage)
 	{
-		throw new NotImplementedException();
+		pushZombie(force, noDamage);
+		if (CurrentState == ePawnState.Roll)
+		{
+			StartCoroutine(brake(breakForce));
+		}
+	}
+
+	System.Collections.IEnumerator brake(float breakForce)
+	{
+		while (CurrentState == ePawnState.Roll)
+		{
+			Rb.velocity -= Rb.velocity * Time.deltaTime * breakForce;
+			yield return null;
+		}
 	}
 
 	/// <summary>
@@ -185,7 +216,9 @@ public class Zombie : Pawn
 	/// </summary>
 	public void pushZombieToScreenBottom(Vector3 targetPos)
 	{
-		throw new NotImplementedException();
+		Vector3 dir = targetPos - transform.position;
+		dir.z = 0f;
+		pushZombie(dir.normalized * pushSpeed, true);
 	}
 
 	/// <summary>
@@ -193,13 +226,214 @@ public class Zombie : Pawn
 	/// </summary>
 	public void decreaseAttackCount()
 	{
-		throw new NotImplementedException();
+		if (RemainAttCount <= 0)
+		{
+			return;
+		}
+		RemainAttCount--;
+		AttackCountIcon.Attacked();
 	}
 
 	public void InstantDeath()
 	{
-		throw new NotImplementedException();
+		RemainAttCount = 0;
+		SetCurrentState(ePawnState.Death);
 	}
+
+	#region Battle
+
+	// Speed of a launched zombie, of a shove and of the rebound from a hit.
+	private const float launchSpeed = 15f;
+	private const float pushSpeed = 25f;
+	private const float reboundSpeed = 6f;
+	// Reach of the splash traits and the death blast, and the half width of the cross.
+	private const float splashRange = 1.5f;
+	private const float crossHalfWidth = 0.4f;
+	private const float crossLength = 3f;
+	// The infection hurts every dotTic seconds dotTicCount times.
+	private const float dotTic = 0.5f;
+	private const int dotTicCount = 6;
+
+	float critChance;
+	float critRatio;
+	eTraitType traitType;
+	float traitFactor;
+
+	public eTraitType TraitType { get { return traitType; } }
+
+	/// <summary>
+	/// The battle side: attack power and count with the research, the states of a battle and the
+	/// attack count icon, shown once the zombie wakes up.
+	/// </summary>
+	void setBattleStatus(ZombieStatus status)
+	{
+		var battle = App.Instance.GameData.BattleStatusDic;
+		attackPower = status.AttackPower * (1f + battle[eBattleStatus.AtkPower]);
+		attackCount = status.AttackCount + (int)battle[eBattleStatus.AtkCount];
+		moveSpeed = status.MoveSpeed * (1f + battle[eBattleStatus.MoveSpeed]);
+		critChance = battle[eBattleStatus.CriChance];
+		critRatio = battle[eBattleStatus.CriRatio];
+		traitType = status.TraitType;
+		traitFactor = status.TraitFactor / 100f;
+		RemainAttCount = attackCount;
+
+		StateList.Add(ePawnState.Spawn, new ZombieStateSpawn(this));
+		StateList.Add(ePawnState.Launch, new ZombieStateLaunch(this));
+		StateList.Add(ePawnState.Roll, new ZombieStateRoll(this));
+		StateList.Add(ePawnState.Wakeup, new ZombieStateWakeup(this));
+		StateList.Add(ePawnState.Move, new ZombieStateMove(this));
+		StateList.Add(ePawnState.Idle, new ZombieStateIdle(this));
+		StateList.Add(ePawnState.Death, new ZombieStateDeath(this));
+		StateList.Add(ePawnState.StageClose, new ZombieStateStageClose(this));
+
+		AttackCountIcon = Instantiate(App.Instance.FXElements.AttackCount);
+		AttackCountIcon.transform.SetParent(transform, false);
+		AttackCountIcon.transform.localPosition = new Vector3(0f, -0.5f, 0f);
+		AttackCountIcon.SetAttackCount(attackCount, this);
+		AttackCountIcon.Reset();
+		AttackCountIcon.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// The field's walls: a flying or rolling zombie bounces back into the play fence, and one
+	/// shoved down stops above the screen's bottom.
+	/// </summary>
+	void Update()
+	{
+		if (currentScene != eScene.Battle || (CurrentState != ePawnState.Launch && CurrentState != ePawnState.Roll))
+		{
+			return;
+		}
+		Vector4 fence = CommonResources.PlayFence;
+		Vector2 v = Rb.velocity;
+		Vector3 pos = transform.position;
+		bool hitWall = false;
+		if ((pos.x <= fence.x && v.x < 0f) || (pos.x >= fence.y && v.x > 0f))
+		{
+			v.x = -v.x;
+			hitWall = true;
+		}
+		if (pos.y >= fence.w && v.y > 0f)
+		{
+			v.y = -v.y;
+			hitWall = true;
+		}
+		if (pos.y <= CommonResources.ZombieSpawnArea.z && v.y < 0f)
+		{
+			v.y = 0f;
+		}
+		Rb.velocity = v;
+		if (hitWall && CurrentState == ePawnState.Launch)
+		{
+			SetCurrentState(ePawnState.Roll);
+		}
+	}
+
+	/// <summary>
+	/// A flying or walking zombie that runs into a monster hits it: one attack spent, damage with
+	/// the chance of a critical, its trait, then it rebounds and rolls, or dies on its last attack.
+	/// </summary>
+	void OnCollisionEnter2D(Collision2D collision)
+	{
+		if (currentScene != eScene.Battle || (CurrentState != ePawnState.Launch && CurrentState != ePawnState.Move))
+		{
+			return;
+		}
+		Monster monster = collision.gameObject.GetComponent<Monster>();
+		if (monster == null || monster.CurrentState == ePawnState.Death)
+		{
+			return;
+		}
+
+		bool isCri = UnityEngine.Random.value < critChance;
+		float damage = attackPower * CommonResources.GetTotalAttackBuff() * (isCri ? critRatio : 1f);
+		Vector3 hitPos = (transform.position + monster.transform.position) * 0.5f;
+
+		decreaseAttackCount();
+		if (RemainAttCount <= 0)
+		{
+			SetCurrentState(ePawnState.Death);
+		}
+		else
+		{
+			Vector3 away = transform.position - monster.transform.position;
+			away.z = 0f;
+			SetCurrentState(ePawnState.Roll);
+			Rb.velocity = away.normalized * reboundSpeed;
+		}
+
+		if (traitType == eTraitType.Death && !CommonResources.IsBossID(monster.MonsterID) && UnityEngine.Random.value < traitFactor)
+		{
+			monster.InstantDeath(true);
+			return;
+		}
+		monster.SetDamage(damage, isCri, hitPos, this, false);
+		playTrait(monster, damage, hitPos);
+	}
+
+	void playTrait(Monster target, float damage, Vector3 hitPos)
+	{
+		FXElements fx = App.Instance.FXElements;
+		float traitDamage = damage * traitFactor;
+		switch (traitType)
+		{
+			case eTraitType.Splash:
+				playTraitFX(fx.ZombieSplashFX, hitPos, hurt(CommonResources.GetInRangeMonster(hitPos, splashRange), target, traitDamage));
+				break;
+			case eTraitType.CrossSplash:
+				List<Monster> cross = CommonResources.GetInBoxMonster(hitPos - new Vector3(crossLength, crossHalfWidth), hitPos + new Vector3(crossLength, crossHalfWidth));
+				cross.AddRange(CommonResources.GetInBoxMonster(hitPos - new Vector3(crossHalfWidth, crossLength), hitPos + new Vector3(crossHalfWidth, crossLength)));
+				playTraitFX(fx.ZombieCrossSplashFX, hitPos, hurt(cross, target, traitDamage));
+				break;
+			case eTraitType.DotDamage:
+				if (target.CurrentState != ePawnState.Death)
+				{
+					CommonResources.AddActiveDotDamage(target);
+					ZombieTraitAffect dot = playTraitFX(fx.ZombieDotDamageFX, target.transform.position, infect(target, traitDamage / dotTicCount),
+						() => CommonResources.DelActiveDotDamage(target));
+					dot.transform.SetParent(target.transform, true);
+				}
+				break;
+			case eTraitType.ExploDeath:
+				if (target.CurrentState == ePawnState.Death)
+				{
+					playTraitFX(fx.ZombieExploDeathFX, target.transform.position, hurt(CommonResources.GetInRangeMonster(target.transform.position, splashRange), target, traitDamage));
+				}
+				break;
+		}
+	}
+
+	ZombieTraitAffect playTraitFX(ZombieTraitAffect prefab, Vector3 pos, System.Collections.IEnumerator affect, Action onDisable = null)
+	{
+		ZombieTraitAffect trait = Instantiate(prefab);
+		trait.transform.position = pos;
+		trait.Play(affect, onDisable ?? (() => { }));
+		return trait;
+	}
+
+	System.Collections.IEnumerator hurt(List<Monster> monsters, Monster except, float damage)
+	{
+		yield return null;
+		foreach (Monster monster in new HashSet<Monster>(monsters))
+		{
+			if (monster != except && monster != null && monster.CurrentState != ePawnState.Death)
+			{
+				monster.SetDamage(damage, false, monster.transform.position, null, true);
+			}
+		}
+	}
+
+	System.Collections.IEnumerator infect(Monster monster, float ticDamage)
+	{
+		for (int i = 0; i < dotTicCount && monster.CurrentState != ePawnState.Death; i++)
+		{
+			yield return new WaitForSeconds(dotTic);
+			monster.InfectionDotDamage(ticDamage);
+		}
+		CommonResources.DelActiveDotDamage(monster);
+	}
+
+	#endregion
 
 	/// <summary>
 	/// Release of a touch on the zombie (lobby drag, merge and lock).

@@ -186,6 +186,7 @@ namespace UnityEngine
                     so.name = type.Name;
                     Fill(so, null, new List<object> { so }, 0);
                     FillListedIds(so);
+                    AttachListed(so, new List<object> { so }, 0);
                 }
             }
             return so;
@@ -203,8 +204,9 @@ namespace UnityEngine
                 .Select(c => (c, SerializedFields(type).FirstOrDefault(f => f.Name == c[1]))).Where(r => r.Item2 != null);
         }
 
-        // Entries "+Component": the field's object also carries that component of the game's.
-        private static void AttachListed(Component c, List<object> ancestors, int depth)
+        // Entries "+Component": the field's object (of a component or an asset) also carries that
+        // component, the game's or the engine's.
+        private static void AttachListed(Object c, List<object> ancestors, int depth)
         {
             foreach (var (cells, field) in Listed(c.GetType()).Where(r => r.cells[2].StartsWith("+")))
             {
@@ -212,9 +214,14 @@ namespace UnityEngine
                 var go = o as GameObject ?? (o as Component)?.gameObject;
                 if (go != null)
                 {
-                    AttachFilled(go, c.GetType().Assembly.GetType(cells[2].Substring(1), true), ancestors, depth);
+                    AttachFilled(go, ComponentType(c.GetType(), cells[2].Substring(1)), ancestors, depth);
                 }
             }
+        }
+
+        private static Type ComponentType(Type user, string name)
+        {
+            return user.Assembly.GetType(name) ?? StubAssembly.GetTypes().First(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
         }
 
         // The lists that the inspector fills: entries "101-140|150" give the IDs of a list field's
@@ -247,10 +254,32 @@ namespace UnityEngine
                                 named.name = so.GetType().Name.Replace("Elements", "") + id;
                             }
                         }
+                        AttachToListed(element, item, id);
                         items.Add(item);
                     }
                 }
                 field.SetValue(so, MakeCollection(field.FieldType, element, items));
+            }
+        }
+
+        // Rows "Element,Field,101-140|150+Comp+Comp" on a list's element type: the field's object of the
+        // entries with those IDs carries those components (the game's, or the engine's by name).
+        private static void AttachToListed(Type element, object item, int id)
+        {
+            foreach (var (cells, field) in Listed(element).Where(r => r.cells[2].Contains('+') && !r.cells[2].StartsWith("+")))
+            {
+                var parts = cells[2].Split('+');
+                var ids = parts[0].Split('|').Select(r => r.Split('-').Select(int.Parse).ToArray());
+                var o = field.GetValue(item) as Object;
+                var go = o as GameObject ?? (o as Component)?.gameObject;
+                if (go == null || !ids.Any(e => e[0] <= id && id <= e[e.Length - 1]))
+                {
+                    continue;
+                }
+                foreach (var name in parts.Skip(1))
+                {
+                    AttachFilled(go, ComponentType(element, name), new List<object>(), 1);
+                }
             }
         }
 

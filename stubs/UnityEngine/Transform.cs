@@ -146,7 +146,8 @@ namespace UnityEngine
             return false;
         }
 
-        // A name or a path ("a/b") of direct children, inactive ones included.
+        // A name or a path ("a/b") of direct children, inactive ones included. A blank scene object has
+        // the children its scene would give it: one looked for by name gets a blank one of that name.
         public Transform Find(string n)
         {
             var t = this;
@@ -156,7 +157,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                t = t.children.Find(c => !c.destroyed && c.name == part);
+                var found = t.children.Find(c => !c.destroyed && c.name == part);
+                if (found == null && t.go.blank)
+                {
+                    var child = new GameObject(part) { blank = true };
+                    child.transform.SetParent(t, false);
+                    found = child.transform;
+                }
+                t = found;
                 if (t == null)
                 {
                     return null;
