@@ -181,20 +181,52 @@ public class BattlePage : App.Page
 	{
 		cancelers.Add(CommonResources.OnAddGold.Subscribe(gold =>
 		{
-			lootedGold += gold;
-			bind.GoldText.text = App.Lang.Gold(lootedGold);
+			if (!isGone())
+			{
+				lootedGold += gold;
+				bind.GoldText.text = App.Lang.Gold(lootedGold);
+			}
 		}));
 		cancelers.Add(CommonResources.OnAddGem.Subscribe(gem =>
 		{
-			lootedGem += gem;
-			bind.GemText.text = string.Format("{0:#,##0}", lootedGem);
+			if (!isGone())
+			{
+				lootedGem += gem;
+				bind.GemText.text = string.Format("{0:#,##0}", lootedGem);
+			}
 		}));
-		cancelers.Add(CommonResources.OnStageClear.Subscribe(() => run(stageClear())));
+		cancelers.Add(CommonResources.OnStageClear.Subscribe(() =>
+		{
+			if (!isGone())
+			{
+				run(stageClear());
+			}
+		}));
 		cancelers.Add(CommonResources.OnBossKill.Subscribe(() => isBossKilled = true));
-		cancelers.Add(CommonResources.OnGameOver.Subscribe(showGameOver));
+		cancelers.Add(CommonResources.OnGameOver.Subscribe(() =>
+		{
+			if (!isGone())
+			{
+				showGameOver();
+			}
+		}));
 		cancelers.Add(CommonResources.OnWaitEnqueue.Subscribe(o => waitQueue.Add(o)));
 		cancelers.Add(CommonResources.OnWaitDequeue.Subscribe(o => waitQueue.Remove(o)));
 		routines.Add(Observable.EveryUpdate().Subscribe(_ => update()));
+	}
+
+	/// <summary>
+	/// The battle's events are shared; once the scene is gone without the battle being left (the
+	/// game ended in it), the page lets go of them.
+	/// </summary>
+	bool isGone()
+	{
+		if (bind != null)
+		{
+			return false;
+		}
+		dispose();
+		return true;
 	}
 
 	void bindButtons()
