@@ -107,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void LevelUpWindowPaysHalfTheRewardAgainAfterAnAd()
         {
-            var run = Lobby(up => { up.AccountLevel = 11; up.EXP = 1000000; up.AddZombie(101); up.AddZombie(101); });
+            var run = Lobby(up => { up.AccountLevel = 11; up.EXP = App.Instance.GameData.AccountDic[11].EXP - 0.1; up.AddZombie(101); up.AddZombie(101); });
             UserProperty up = run.App.UserProperty;
             AccountDB reward = run.App.GameData.AccountDic[12];
             run.Do("drag Zombie101(Clone) Zombie101(Clone)#2", "wait 2");
