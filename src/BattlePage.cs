@@ -174,6 +174,8 @@ public class BattlePage : App.Page
 		--App.RequestWaitBackkey;
 		startTime = App.CurrentTime;
 		setBackKey(openExitWindow);
+		if (up.Tutorial < 200)
+			App.Tutorial.RunTutorial();
 		yield return playStage(StartStage);
 	}
 

@@ -1,4 +1,4 @@
-// The tutorial: a new player is led through the lobby, step by step, up to the battle; later steps
+// The tutorial: a new player is led through the lobby, step by step, into the battle; later steps
 // come with account level-ups.
 using System;
 using System.Linq;
@@ -79,9 +79,15 @@ namespace Game.Tests
             Assert.Equal(100, run.App.UserProperty.Tutorial);
             Until(run, 70000306);
             Assert.True(GameRun.Find<Scene_Lobby>().StageSelectUI.gameObject.activeSelf);
-            // The battle page is another issue's work; the tutorial is followed up to choosing stage 1.
             run.Do(Dummy);
             Assert.Equal(1, run.App.GameData.RequestStartStage);
+
+            Until(run, 70000404, "wait 3");
+            Assert.IsType<BattlePage>(run.App.CurrentPage);
+            Assert.True(run.App.TouchBlockInBattle);
+            run.Do("wait 4");
+            Assert.Equal(110, run.App.UserProperty.Tutorial);
+            Assert.False(run.App.TouchBlockInBattle);
         }
 
         [Fact]

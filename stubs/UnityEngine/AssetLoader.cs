@@ -321,7 +321,12 @@ namespace UnityEngine
             {
                 var from = cells[2].Substring(1).Split('.');
                 var own = SerializedFields(target.GetType()).Any(f => f.Name == from[0]);
-                var source = from.Skip(own ? 0 : 1).Aggregate(own ? target : ancestors.LastOrDefault(a => a.GetType().Name == from[0]), Step);
+                var root = own ? target : ancestors.LastOrDefault(a => a.GetType().Name == from[0]);
+                if (root == null)
+                {
+                    continue; // built inside another scene, where that path is not
+                }
+                var source = from.Skip(own ? 0 : 1).Aggregate(root, Step);
                 var to = cells[1].Split('.');
                 var holder = to.Take(to.Length - 1).Aggregate(target, Step);
                 var field = SerializedFields(holder.GetType()).First(f => f.Name == to[to.Length - 1]);
