@@ -567,7 +567,7 @@ public class BattlePage : App.Page
 	/// The zombies are spent: the window shows the rewards of the battle; its button or the back
 	/// key takes them to the lobby.
 	/// </summary>
-	void showGameOver()
+	protected virtual void showGameOver()
 	{
 		if (isFinished)
 		{
@@ -588,7 +588,7 @@ public class BattlePage : App.Page
 	/// The gold and candy earned go to the player, with the best reward and the battle's time;
 	/// the data is saved, the curtain closes and the lobby opens.
 	/// </summary>
-	void leaveBattle()
+	protected void leaveBattle()
 	{
 		if (isLeaving)
 		{
@@ -618,7 +618,7 @@ public class BattlePage : App.Page
 		mainAsset.GetUnloadObservable().DoOnCompleted(() => new LobbyPage(App)).Subscribe();
 	}
 
-	void run(IEnumerator routine)
+	protected void run(IEnumerator routine)
 	{
 		routines.Add(Observable.FromCoroutine(() => routine).Subscribe());
 	}
