@@ -145,6 +145,7 @@ public class LocalPushManager : MonoBehaviour {
     public void CancelAllNotification()
     {
         // Does nothing when push is off, so reminders made while it was on stay scheduled.
+        userProperty = app.UserProperty;
         if (userProperty == null) return;
         if (!userProperty.PushNotice) return;
         NPBinding.NotificationService.CancelAllLocalNotification();

@@ -18,8 +18,6 @@ public partial class TitlePage_Mobile : TitlePage
     {
         App.AdbricksMgr.SendPlayInfo(eAdbricksType.GameServiceTryLogin);
 
-        App.LocalPushMgr.CancelAllNotification();
-
         // GameService를 초기 연결한다.
         App.GameServiceMgr.SignIn(
             (isLoginSuccess) =>
@@ -28,6 +26,13 @@ public partial class TitlePage_Mobile : TitlePage
                 isGSProcessComplete = true;
             }
             , true);
+    }
+
+    // The reminders are cancelled once the user data, which holds the push setting, is loaded.
+    protected override void LetsGameBegin()
+    {
+        App.LocalPushMgr.CancelAllNotification();
+        base.LetsGameBegin();
     }
 
     protected override IEnumerator CheckNetworkDependedService()

@@ -177,7 +177,7 @@ namespace Game.Tests
         }
     
         /// <summary>A player at the tutorial step given, whose servers list count games (RATE percent shown at the title) and one game for the notice.</summary>
-        static GameRun Promoted(int tutorial, int count, int rate)
+        internal static GameRun Promoted(int tutorial, int count, int rate)
         {
             var run = new GameRun();
             run.Do("wait 8");

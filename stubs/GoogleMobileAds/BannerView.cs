@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads' BannerView: no banner is drawn; a requested banner reports loaded on the next frame.
+// Stand-in for Google Mobile Ads' BannerView: no banner is drawn; a requested banner reports loaded on the next frame; it keeps whether it is shown.
 using System;
 using StandIns;
 
@@ -18,13 +18,17 @@ namespace GoogleMobileAds.Api
             StandInRunner.NextFrame(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
 
-        // Nothing is drawn, so showing and hiding change nothing on screen.
+        // Nothing is drawn; showing and hiding only set this.
+        public bool IsShown { get; private set; }
+
         public void Show()
         {
+            IsShown = true;
         }
 
         public void Hide()
         {
+            IsShown = false;
         }
     }
 }
