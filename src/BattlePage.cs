@@ -334,7 +334,7 @@ public class BattlePage : App.Page
 	}
 
 	/// <summary>
-	/// The stage's monsters, spread over the upper half of the field (a boss in its middle), then
+	/// The stage's monsters, spread over the upper half of the field (a boss in the field's centre), then
 	/// shown and spawning.
 	/// </summary>
 	List<Monster> createMonsters(List<int> monsterIDs)
@@ -346,7 +346,7 @@ public class BattlePage : App.Page
 		{
 			Monster monster = CommonResources.CreateSummonsMonster(id, field);
 			monster.transform.position = CommonResources.IsBossID(id)
-				? new Vector3(0f, (centerY + fence.w) * 0.5f, 0f)
+				? new Vector3(0f, centerY, 0f)
 				: new Vector3(UnityEngine.Random.Range(fence.x + monsterMargin, fence.y - monsterMargin), UnityEngine.Random.Range(centerY, fence.w - monsterMargin), 0f);
 			monster.gameObject.SetActive(false);
 			monsters.Add(monster);

@@ -175,17 +175,16 @@ public class BossDrChicken : Monster {
     }
 
     public void DestroyPhase1LastFence() {
-        // Reads cancelSubscribeList, not fenceCanclerList; the empty check makes this run once
-        // even though four fences can call it.
-        if(cancelSubscribeList.Count == 0) {
+        // The empty check makes this run once even though four fences can call it.
+        if(fenceCanclerList.Count == 0) {
             return;
         }
 
-        foreach(System.Action canceler in cancelSubscribeList) {
+        foreach(System.Action canceler in fenceCanclerList) {
             canceler.Invoke();
         }
 
-        cancelSubscribeList.Clear();
+        fenceCanclerList.Clear();
 
         // Flags the boss as busy for the 0.7 second gap until the small fences spawn.
         CommonResources.isBossActing = true;

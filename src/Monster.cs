@@ -156,12 +156,11 @@ public class Monster : Pawn
 
         createMonsterStates();
 
-        setBossInfo();
         setHpBarPosition();
     }
     /// <summary>
     /// Expects the ReduceMonHP key; a missing key throws. Both bars refill to the scaled maximum,
-    /// so calling it mid-fight heals.
+    /// so calling it mid-fight heals. A boss's HP phases are set up from the scaled maximum.
     /// </summary>
     public void SetMonsterFirmUpStatue(Dictionary<eBattleStatus, float> firmUpDic)
     {
@@ -175,6 +174,8 @@ public class Monster : Pawn
 
         currentHP = maxHP;
         currentShHP = maxShield;
+
+        setBossInfo();
     }
     #endregion
 
