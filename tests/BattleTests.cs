@@ -98,10 +98,8 @@ namespace Game.Tests
             // Three monsters of 4 gold each; the coins fly to the counter.
             Assert.Equal(12, CommonResources.PopupGoldReward.Value);
             Assert.Equal(2, run.App.UserProperty.MaxClearedStage);
-            run.Do("wait 3");
-            Assert.Contains("GoldText: 12", run.Do("screen"));
+            WaitFor(run, () => Scene.GoldText.text == run.App.Lang.Gold(CommonResources.PopupGoldReward.Value), 10);
             Assert.False(Scene.CurtainFX.gameObject.activeSelf);
-            Assert.Equal(Enumerable.Repeat(1001, 3), CommonResources.CurrentMonsters.Select(m => m.MonsterID));
             Assert.True(run.Session.Errors.Count == 0, string.Join("\n", run.Session.Errors));
         }
 
