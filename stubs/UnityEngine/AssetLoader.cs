@@ -299,10 +299,11 @@ namespace UnityEngine
 
         private static void Fill(object target, GameObject owner, List<object> ancestors, int depth)
         {
+            var rows = Listed(target.GetType()).ToList();
             foreach (var f in SerializedFields(target.GetType()))
             {
                 // Entries "xN": the list field has N blank elements.
-                var count = Listed(target.GetType()).Where(r => r.field == f && r.cells[2].StartsWith("x")).Select(r => r.cells[2].Substring(1)).FirstOrDefault();
+                var count = rows.Where(r => r.field == f && r.cells[2].StartsWith("x")).Select(r => r.cells[2].Substring(1)).FirstOrDefault();
                 if (count != null)
                 {
                     var element = ElementType(f.FieldType);
@@ -317,7 +318,7 @@ namespace UnityEngine
             // Entries "=Path": the field (a dotted path) is joined to an object elsewhere in the
             // scene; the path starts at a field of this object, or at the component so named that
             // this object is built inside of (Scene_Lobby.NewbieButton); a number picks a list entry.
-            foreach (var (cells, _) in Listed(target.GetType()).Where(r => r.cells[2].StartsWith("=")))
+            foreach (var (cells, _) in rows.Where(r => r.cells[2].StartsWith("=")))
             {
                 var from = cells[2].Substring(1).Split('.');
                 var own = SerializedFields(target.GetType()).Any(f => f.Name == from[0]);
@@ -337,33 +338,34 @@ namespace UnityEngine
                 field.SetValue(holder, source);
             }
             // Entries "/": the field's object, or each of its list's, sits in a holder object of its own.
-            foreach (var (_, field) in Listed(target.GetType()).Where(r => r.cells[2] == "/"))
+            foreach (var (_, field) in rows.Where(r => r.cells[2] == "/"))
             {
                 var value = field.GetValue(target);
-                foreach (var o in value is IEnumerable list ? list.Cast<object>() : new[] { value })
+                foreach (var held in (value is IEnumerable list ? list.Cast<object>() : new[] { value }).Select(TransformOf).Where(t => t != null))
                 {
-                    var held = (o as Component)?.transform ?? (o as GameObject)?.transform;
-                    var holder = held == null ? null : NewGameObject(held.go.name + "Holder", held.parentField?.go).transformField;
-                    if (holder != null)
-                    {
-                        held.parentField?.children.Remove(held);
-                        held.parentField = holder;
-                        holder.children.Add(held);
-                    }
+                    MoveUnder(held, NewGameObject(held.go.name + "Holder", held.parentField?.go).transformField);
                 }
             }
             // Entries "^": the field's object sits beside its owner instead of inside it.
-            foreach (var (_, field) in Listed(target.GetType()).Where(r => r.cells[2] == "^"))
+            foreach (var (_, field) in rows.Where(r => r.cells[2] == "^"))
             {
-                var moved = (field.GetValue(target) as Component)?.transform ?? (field.GetValue(target) as GameObject)?.transform;
+                var moved = TransformOf(field.GetValue(target));
                 var parent = owner?.transformField.parentField;
                 if (moved != null && parent != null)
                 {
-                    moved.parentField.children.Remove(moved);
-                    moved.parentField = parent;
-                    parent.children.Add(moved);
+                    MoveUnder(moved, parent);
                 }
             }
+        }
+
+        private static Transform TransformOf(object o) => (o as Component)?.transform ?? (o as GameObject)?.transform;
+
+        // Moves a transform of an object still being built (not live yet) under another parent.
+        private static void MoveUnder(Transform t, Transform parent)
+        {
+            t.parentField?.children.Remove(t);
+            t.parentField = parent;
+            parent.children.Add(t);
         }
 
         private static object Step(object o, string name) =>
