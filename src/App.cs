@@ -808,7 +808,7 @@ public class App : MonoBehaviour
 		free.Sort((a, b) => a.ZombieID.CompareTo(b.ZombieID));
 		for (int i = 1; i < free.Count; i++)
 		{
-			if (free[i].ZombieID != free[i - 1].ZombieID || free[i].ZombieID >= GameData.MaxZombieID)
+			if (free[i].ZombieID != free[i - 1].ZombieID)
 			{
 				continue;
 			}

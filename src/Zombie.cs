@@ -41,14 +41,15 @@ public class Zombie : Pawn
 	public float LockDragThreshold { get { return lockDragThreshold; } }
 
 	/// <summary>
-	/// A lobby zombie that may merge: strolling, not held, locked or dispatched.
+	/// A lobby zombie that may merge: strolling, not held, locked or dispatched, and below the top
+	/// grade.
 	/// </summary>
 	public bool CanComposite
 	{
 		get
 		{
 			return gameObject.activeInHierarchy && CurrentState == ePawnState.Lobby_Stroll && ZomCollider.enabled
-				&& !LobbyData.IsLock && !LobbyData.IsDispatched;
+				&& !LobbyData.IsLock && !LobbyData.IsDispatched && ZombieID < App.Instance.GameData.MaxZombieID;
 		}
 	}
 
@@ -446,7 +447,7 @@ public class Zombie : Pawn
 		}
 		IsOnTouched = false;
 		SetCurrentState(ePawnState.Lobby_Stroll);
-		if (lockChanged || DragedDist <= lockDragThreshold || !CanComposite || ZombieID >= App.Instance.GameData.MaxZombieID)
+		if (lockChanged || DragedDist <= lockDragThreshold || !CanComposite)
 		{
 			return;
 		}
