@@ -1,6 +1,7 @@
-// Stand-in for Google Mobile Ads' BannerView: no banner is drawn; a requested banner reports loaded on the next frame; it keeps whether it is shown.
+// Stand-in for Google Mobile Ads' BannerView: no banner is drawn; a requested banner reports loaded on the next frame; it keeps whether it is shown, and logs showing and hiding.
 using System;
 using StandIns;
+using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
@@ -18,17 +19,19 @@ namespace GoogleMobileAds.Api
             StandInRunner.NextFrame(() => OnAdLoaded?.Invoke(this, EventArgs.Empty));
         }
 
-        // Nothing is drawn; showing and hiding only set this.
+        // Nothing is drawn; showing and hiding set this and are logged.
         public bool IsShown { get; private set; }
 
         public void Show()
         {
             IsShown = true;
+            Debug.Log("Ads: banner shown");
         }
 
         public void Hide()
         {
             IsShown = false;
+            Debug.Log("Ads: banner hidden");
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for Google Mobile Ads' InterstitialAd: no ad is drawn; a requested ad reports loaded, and a shown one opens and closes over the next frames.
+// Stand-in for Google Mobile Ads' InterstitialAd: no ad is drawn; a requested ad reports loaded, and a shown one opens and closes over the next frames; showing is logged.
 using System;
 using StandIns;
+using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
@@ -39,6 +40,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
+            Debug.Log("Ads: interstitial shown");
             Later(() =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);

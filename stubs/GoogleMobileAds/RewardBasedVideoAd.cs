@@ -1,6 +1,7 @@
-// Stand-in for Google Mobile Ads' RewardBasedVideoAd: no video is played; a shown ad opens, is watched to the end and closes over the next frames.
+// Stand-in for Google Mobile Ads' RewardBasedVideoAd: no video is played; a shown ad opens, is watched to the end and closes over the next frames; showing is logged.
 using System;
 using StandIns;
+using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
@@ -53,6 +54,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
+            Debug.Log("Ads: rewarded video shown");
             StandInRunner.NextFrame(() =>
             {
                 OnAdOpening?.Invoke(this, EventArgs.Empty);
