@@ -267,6 +267,9 @@ public class BattlePage : App.Page
 
 	void onLaunched(int zombieID)
 	{
+		App.UserProperty.AchievementStatusDic[eAchieveItem.Launch_A]++;
+		App.UserProperty.AchievementStatusDic[eAchieveItem.Launch_B]++;
+		App.UserProperty.AchievementStatusDic[eAchieveItem.Launch_C]++;
 	}
 
 	#region Stage

@@ -69,6 +69,7 @@ public partial class LobbyPage : App.Page
 						int sellPrice = getInventionSellPrice(ID, level);
 						changeGem(sellPrice, true, true);
 						up.InventionLevelDic[ID] = 0;
+						App.GameData.RefreshStatusValues();
 
 						App.ShowSplash(App.Lang.Word((int)eString.STR_CommonSplash07));
 						inventionListRefresh();

@@ -67,6 +67,7 @@ namespace Game.Tests
             Assert.Equal(ePawnState.Launch, CommonResources.CurrentZombie.First(z => z.CurrentState != ePawnState.Spawn).CurrentState);
             run.Do("wait 3.2");
             Assert.Equal(2, Launched);
+            Assert.Equal(2, run.App.UserProperty.AchievementStatusDic[eAchieveItem.Launch_C]);
 
             // Every hit is a critical: the attack power times the critical ratio (150 %).
             float critical = run.App.GetUserZombies()[0].AttackPower * 1.5f;

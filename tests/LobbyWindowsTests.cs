@@ -26,6 +26,13 @@ namespace Game.Tests
 
         static Scene_Lobby Bind => GameRun.Find<Scene_Lobby>();
 
+        // The lobby and battle values that research and inventions set.
+        static string Values(GameRun run)
+        {
+            GameData data = run.App.GameData;
+            return string.Join(",", data.LobbyStatusDic.Values.Concat(data.BattleStatusDic.Values));
+        }
+
         static void Press(GameRun run, Button button)
         {
             button.onClick.Invoke();
@@ -190,6 +197,7 @@ namespace Game.Tests
             var run = Lobby(up => { });
             UserProperty up = run.App.UserProperty;
             int cost = run.App.GameData.InventionPickGemCost;
+            string before = Values(run);
             run.Do("click ResearchButton", "wait 1", "click InventionButton", "wait 1", "click AddInvention", "wait 1");
 
             eInvention picked = up.InventionLevelDic.Single(kv => kv.Value == 1).Key;
@@ -197,9 +205,11 @@ namespace Game.Tests
             UIInventionItem item = GameRun.FindAll<UIInventionItem>().Single(i => i.Type == picked);
             Assert.Equal("1", item.Level.text);
 
+            Assert.NotEqual(before, Values(run));
             Press(run, item.SellButton);
             run.Do("wait 1", "click SellPopup/Yes", "wait 1");
             Assert.Equal(0, up.InventionLevelDic[picked]);
+            Assert.Equal(before, Values(run));
             Assert.Equal(10000 - cost + cost / 2, up.Gem.Value);
 
             up.Gem.Value = 10;
