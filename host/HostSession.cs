@@ -77,6 +77,21 @@ namespace Host
                     }
                     Hold(arg, held);
                     break;
+                case "background":
+                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float away))
+                    {
+                        return Fail("background needs a number of seconds");
+                    }
+                    Engine.Background(away);
+                    Engine.Frame();
+                    break;
+                case "slide":
+                    if (!float.TryParse(words.Length > 2 ? words[2] : null, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+                    {
+                        return Fail("slide needs a name and a value");
+                    }
+                    Slide(arg, value);
+                    break;
                 case "drag":
                     Drag(arg, words.Length > 2 ? words[2] : null);
                     break;
@@ -173,6 +188,18 @@ namespace Host
                     ((Button)target).onClick.Invoke();
                 }
             });
+            Engine.Frame();
+        }
+
+        void Slide(string name, float value)
+        {
+            Slider slider = Find<Slider>(name, s => s.IsActive() && s.IsInteractable());
+            if (slider == null)
+            {
+                Fail("no active slider named " + name);
+                return;
+            }
+            Handle(() => slider.value = value);
             Engine.Frame();
         }
 

@@ -303,12 +303,19 @@ public class App : MonoBehaviour
 		Observable.EveryUpdate()
 			.Where(_ => UserProperty.IsLoadProcessFinished)
 			.First()
-			.Subscribe(_ => GameData.RefreshStatusValues());
+			.Subscribe(_ =>
+			{
+				GameData.RefreshStatusValues();
+				// The saved options, as the option window's buttons set them.
+				Application.targetFrameRate = UserProperty.EnergySave == 2 ? 30 : UserProperty.EnergySave == 1 ? 15 : 60;
+				Screen.sleepTimeout = UserProperty.PreventSleep ? SleepTimeout.NeverSleep : SleepTimeout.SystemSetting;
+			});
 	}
 
 	/// <summary>
-	/// Checks the clock. Without network there is nothing to check against, so the check is
-	/// ignored and false is returned.
+	/// Checks the clock: the one read at start, moved on by the time since, which runs on while
+	/// the game is in the background. Without network there is nothing to check against, so the
+	/// check is ignored and false is returned.
 	/// </summary>
 	public bool CheckTime()
 	{
@@ -319,7 +326,6 @@ public class App : MonoBehaviour
 			TimeErrorCode = eErrorTime.Ignored;
 			return false;
 		}
-		checkedTime = DateTime.Now;
 		TimeErrorCode = eErrorTime.Passed;
 		return true;
 	}
@@ -682,7 +688,15 @@ public class App : MonoBehaviour
 
 	public void ForceInsertCandy(int amount)
 	{
-		UserProperty.Gem.Value += amount;
+		LobbyPage lobby = CurrentPage as LobbyPage;
+		if (lobby != null)
+		{
+			lobby.AddCandy(amount);
+		}
+		else
+		{
+			UserProperty.Gem.Value += amount;
+		}
 	}
 
 	/// <summary>
@@ -980,7 +994,11 @@ public class App : MonoBehaviour
 			.Select(_ => CurrentPage as LobbyPage)
 			.Where(lobby => lobby != null && !loadingCurtain.gameObject.activeSelf)
 			.First()
-			.Subscribe(lobby => lobby.RecoveryPurchase(productID));
+			.Subscribe(lobby =>
+			{
+				lobby.RecoveryPurchase(productID);
+				lobby.RestoreRemoveAD(productID);
+			});
 	}
 
 	/// <summary>

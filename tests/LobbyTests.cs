@@ -59,13 +59,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StackRefillsUpToItsMaximum()
+        public void StackRefillsUpToItsMaximumAlsoForTheTimeAway()
         {
             var run = Lobby(up => up.NewbieStackCount = 0);
             run.Do("wait 6");
             Assert.InRange(run.App.UserProperty.NewbieStackCount, 1, 2);
             run.Do("wait 60");
             Assert.Equal(run.App.GameData.MaxZombieStackCount, run.App.UserProperty.NewbieStackCount);
+
+            run.App.UserProperty.NewbieStackCount = 0;
+            Assert.Contains("CurrentStackText: " + run.App.GameData.MaxZombieStackCount, run.Do("background 120", "screen"));
         }
 
         [Fact]

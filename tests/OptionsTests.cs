@@ -67,6 +67,13 @@ namespace Game.Tests
             Assert.Equal(eLang.JP, run.App.Lang.Current);
             Assert.Equal(eLang.JP, PhoneInfo.Language);
             Assert.Empty(run.Session.Errors);
+
+            // The saved energy save and prevent sleep apply at the next start.
+            run.Do("click ConfigButton", "wait 1", "click EnergySave", "click Sleep");
+            run = run.Restart();
+            run.Do("wait 8");
+            Assert.Equal(30, Application.targetFrameRate);
+            Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
         }
 
         [Fact]
@@ -147,6 +154,7 @@ namespace Game.Tests
             screen = run.Do("click LButton", "screen");
             Assert.Equal(310, run.App.UserProperty.Gem.Value);
             Assert.Contains("300", screen);
+            Assert.Contains("GemText: 310", screen);
 
             screen = run.Do("click LButton", "click Support", "click RButton", "wait 2", "screen");
             Assert.Contains("Title: No Response", screen);

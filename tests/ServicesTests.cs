@@ -148,7 +148,7 @@ namespace Game.Tests
         [Fact]
         public void ALevelUpReportsTheScoreFromExperienceAndSendsItsEvents()
         {
-            var run = GameRun.InLobby(up => { up.AddZombie(101); up.AddZombie(101); up.Gold.Value = 1000; up.EXP = 1.9; });
+            var run = GameRun.InLobby(up => { up.AddZombie(101); up.AddZombie(101); up.Gold.Value = 1000; up.AccountLevel = 11; up.EXP = App.Instance.GameData.AccountDic[11].EXP - 0.1; });
             run.Do("drag Zombie101(Clone) Zombie101(Clone)#2", "wait 2", "click PlayADBttn", "wait 2", "click CloseBttn", "wait 1");
             double exp = run.App.UserProperty.EXP;
             string services = Read(run, "GameServices.json");
@@ -156,7 +156,7 @@ namespace Game.Tests
             Assert.DoesNotContain("BEGINNER", services);
             Assert.Contains("\"LEARDERBOARD_ID\":" + (long)(Math.Log10(exp) * 100), services);
             Assert.Equal(new[] { "firstTimeExperience Game Title", "firstTimeExperience Try_login", "firstTimeExperience InGame_Main",
-                "firstTimeExperience user_level1", "retention Admob_Banner_Reward" }, IgaworksUnityPluginAOS.RecordedEvents);
+                "firstTimeExperience user_level12", "retention Admob_Banner_Reward" }, IgaworksUnityPluginAOS.RecordedEvents);
             Assert.Equal(new[] { "fb_mobile_activate_app", "fb_mobile_level_achieved" }, FB.LoggedEvents);
         }
 

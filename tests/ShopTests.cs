@@ -67,6 +67,16 @@ namespace Game.Tests
             var run = Lobby(up => { }, () => StandInStore.RecordPurchaseForTest("com.wzc.price2000"));
             run.Do("wait 2");
             Assert.Equal(100 + 100, run.App.UserProperty.Gem.Value);
+
+            // A remove-ads pack is restored: the ads go, with no candy.
+            run = run.Restart();
+            StandInStore.RecordPurchaseForTest("com.wzc.removeads.price10000");
+            run.Do("wait 8", "click Scene_Title/StartButton");
+            // The restore splash shows for about a second once the lobby is in.
+            string screen = run.Do(Enumerable.Repeat(new[] { "wait 0.5", "screen" }, 10).SelectMany(c => c).ToArray());
+            Assert.False(run.App.UserProperty.AllowADBanner);
+            Assert.Equal(100 + 100, run.App.UserProperty.Gem.Value);
+            Assert.Contains("Ads removed. Your purchase was restored.", screen);
         }
 
         [Fact]
@@ -119,6 +129,7 @@ namespace Game.Tests
             Assert.Equal(gold + reward.Gold / 2, up.Gold.Value);
             Assert.Equal(gems + reward.Gem / 2, up.Gem.Value);
             Assert.False(Bind.AccountLevelUpUI.PlayADObj.activeSelf);
+            Assert.Contains("no active button named PlayADBttn", run.Do("click PlayADBttn"));
         }
 
         [Fact]
@@ -168,7 +179,12 @@ namespace Game.Tests
         public void ReportShowsTheRecordsAndTheDropTableItsPopup()
         {
             var run = Lobby(up => { });
-            Assert.Contains("Value: 45", run.Do("click DropReportButton", "wait 1", "screen"));
+            string screen = run.Do("click DropReportButton", "wait 1", "screen");
+            Assert.Contains("Value: 45", screen);
+            // One to three news lines, each shown twice for the ticker, every placeholder filled.
+            string[] news = screen.Split('\n').Where(l => l.StartsWith("text   Joke: ")).ToArray();
+            Assert.InRange(news.Length, 2, 6);
+            Assert.All(news, l => Assert.DoesNotContain("{", l));
             run.Do("click ReportUI/Close", "wait 1");
             Assert.Contains("Title: Drop Table", run.Do("click DropTableButton", "screen"));
         }

@@ -340,8 +340,7 @@ namespace UnityEngine
             // Entries "/": the field's object, or each of its list's, sits in a holder object of its own.
             foreach (var (_, field) in rows.Where(r => r.cells[2] == "/"))
             {
-                var value = field.GetValue(target);
-                foreach (var held in (value is IEnumerable list ? list.Cast<object>() : new[] { value }).Select(TransformOf).Where(t => t != null))
+                foreach (var held in Each(field.GetValue(target)).Where(t => t != null))
                 {
                     MoveUnder(held, NewGameObject(held.go.name + "Holder", held.parentField?.go).transformField);
                 }
@@ -356,7 +355,38 @@ namespace UnityEngine
                     MoveUnder(moved, parent);
                 }
             }
+            // Entries "<Field": the field's object, or each of its list's, sits inside the object of that
+            // field of its owner.
+            foreach (var (cells, field) in rows.Where(r => r.cells[2].StartsWith("<")))
+            {
+                var into = TransformOf(Step(target, cells[2].Substring(1)));
+                foreach (var moved in Each(field.GetValue(target)).Where(t => t != null && into != null))
+                {
+                    MoveUnder(moved, into);
+                }
+            }
+            // Entries of numbers on an int, or a list of ints, at a dotted path (a number picks a list
+            // entry): its value, or its values ("80601-80603|80610").
+            foreach (var (cells, _) in rows.Where(r => char.IsDigit(r.cells[2][0]) && !r.cells[2].Contains('+')))
+            {
+                var to = cells[1].Split('.');
+                var holder = to.Take(to.Length - 1).Aggregate(target, Step);
+                var field = SerializedFields(holder.GetType()).First(f => f.Name == to[to.Length - 1]);
+                var values = cells[2].Split('|').Select(r => r.Split('-').Select(int.Parse).ToArray())
+                    .SelectMany(e => Enumerable.Range(e[0], e[e.Length - 1] - e[0] + 1)).Cast<object>().ToList();
+                if (field.FieldType == typeof(int))
+                {
+                    field.SetValue(holder, values[0]);
+                }
+                else if (ElementType(field.FieldType) == typeof(int))
+                {
+                    field.SetValue(holder, MakeCollection(field.FieldType, typeof(int), values));
+                }
+            }
         }
+
+        private static IEnumerable<Transform> Each(object value) =>
+            (value is IEnumerable list ? list.Cast<object>() : new[] { value }).Select(TransformOf);
 
         private static Transform TransformOf(object o) => (o as Component)?.transform ?? (o as GameObject)?.transform;
 

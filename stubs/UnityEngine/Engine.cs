@@ -80,6 +80,7 @@ namespace UnityEngine
             Input.Reset();
             Random.InitState(0);
             Application.targetFrameRate = -1;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             PlayerPrefs.Load();
             WorldReset?.Invoke();
         }
@@ -123,6 +124,14 @@ namespace UnityEngine
                     Messages.Call(mb, "OnApplicationPause", paused);
                 }
             }
+        }
+
+        // The game goes to the background for that long and comes back.
+        public static void Background(float seconds)
+        {
+            SendApplicationPause(true);
+            Time.PassInBackground(seconds);
+            SendApplicationPause(false);
         }
 
         // Frames until that much time has passed on the unscaled clock (so a paused game still returns).

@@ -9,11 +9,8 @@ namespace UnityEngine
 
         public static float dpi => 420f;
 
-        // Nothing here goes to sleep.
-        public static int sleepTimeout
-        {
-            set { }
-        }
+        // Nothing here goes to sleep; the setting is only kept.
+        public static int sleepTimeout { get; set; }
     }
 
     public static class SleepTimeout

@@ -35,6 +35,12 @@ namespace UnityEngine
             fixedAccumulator = 0;
         }
 
+        // The game is in the background: the clock runs on, no frame is run.
+        internal static void PassInBackground(double seconds)
+        {
+            unscaledNow += seconds;
+        }
+
         internal static void BeginFrame()
         {
             frameCount++;
