@@ -239,29 +239,29 @@ namespace UnityEngine
                 }
                 var idField = SerializedFields(element).First(f => f.FieldType == typeof(int));
                 var items = new List<object>();
-                foreach (var range in cells[2].Split('|'))
+                foreach (var id in Numbers(cells[2]))
                 {
-                    var ends = range.Split('-').Select(int.Parse).ToArray();
-                    for (var id = ends[0]; id <= ends[ends.Length - 1]; id++)
+                    var item = Value(element, field.Name, null, null, new List<object> { so }, 1);
+                    idField.SetValue(item, id);
+                    foreach (var f in SerializedFields(element).Where(f => typeof(Object).IsAssignableFrom(f.FieldType)))
                     {
-                        var item = Value(element, field.Name, null, null, new List<object> { so }, 1);
-                        idField.SetValue(item, id);
-                        foreach (var f in SerializedFields(element).Where(f => typeof(Object).IsAssignableFrom(f.FieldType)))
+                        var o = f.GetValue(item) as Object;
+                        var named = (o as Component)?.gameObject ?? o;
+                        if (named != null)
                         {
-                            var o = f.GetValue(item) as Object;
-                            var named = (o as Component)?.gameObject ?? o;
-                            if (named != null)
-                            {
-                                named.name = so.GetType().Name.Replace("Elements", "") + id;
-                            }
+                            named.name = so.GetType().Name.Replace("Elements", "") + id;
                         }
-                        AttachToListed(element, item, id);
-                        items.Add(item);
                     }
+                    AttachToListed(element, item, id);
+                    items.Add(item);
                 }
                 field.SetValue(so, MakeCollection(field.FieldType, element, items));
             }
         }
+
+        // The numbers that entries such as "101-140|150" give.
+        private static IEnumerable<int> Numbers(string ranges) =>
+            ranges.Split('|').Select(r => r.Split('-').Select(int.Parse).ToArray()).SelectMany(e => Enumerable.Range(e[0], e[e.Length - 1] - e[0] + 1));
 
         // Rows "Element,Field,101-140|150+Comp+Comp" on a list's element type: the field's object of the
         // entries with those IDs carries those components (the game's, or the engine's by name).
@@ -270,10 +270,9 @@ namespace UnityEngine
             foreach (var (cells, field) in Listed(element).Where(r => r.cells[2].Contains('+') && !r.cells[2].StartsWith("+")))
             {
                 var parts = cells[2].Split('+');
-                var ids = parts[0].Split('|').Select(r => r.Split('-').Select(int.Parse).ToArray());
                 var o = field.GetValue(item) as Object;
                 var go = o as GameObject ?? (o as Component)?.gameObject;
-                if (go == null || !ids.Any(e => e[0] <= id && id <= e[e.Length - 1]))
+                if (go == null || !Numbers(parts[0]).Contains(id))
                 {
                     continue;
                 }
@@ -372,8 +371,7 @@ namespace UnityEngine
                 var to = cells[1].Split('.');
                 var holder = to.Take(to.Length - 1).Aggregate(target, Step);
                 var field = SerializedFields(holder.GetType()).First(f => f.Name == to[to.Length - 1]);
-                var values = cells[2].Split('|').Select(r => r.Split('-').Select(int.Parse).ToArray())
-                    .SelectMany(e => Enumerable.Range(e[0], e[e.Length - 1] - e[0] + 1)).Cast<object>().ToList();
+                var values = Numbers(cells[2]).Cast<object>().ToList();
                 if (field.FieldType == typeof(int))
                 {
                     field.SetValue(holder, values[0]);
