@@ -3,8 +3,9 @@ using UnityEngine;
 /// <summary>
 /// A monster's death. A boss first tells its listeners (they kill its summons), so the boss is the
 /// last one taken off the monster list. The monster is then counted dead and its gold pops out as a
-/// coin that flies to the gold counter, its gems (where it has them) as a candy; the death effect
-/// plays, the bars and colliders go off, and after the death animation the object is hidden.
+/// coin that flies to the gold counter, its gems (where it has them) as a candy, and with the Candy
+/// Pockets' chance one candy more; the death effect plays, the bars and colliders go off, and after
+/// the death animation the object is hidden.
 /// </summary>
 public class MonsterStateDeath : FSMState
 {
@@ -56,6 +57,12 @@ public class MonsterStateDeath : FSMState
 		{
 			CommonResources.PopupGemReward.Value += gem;
 			App.Instance.BattleCandy.PopBattleObj(pos).Gem = gem;
+		}
+		// Candy Pockets: now and then one candy more.
+		if (Random.value < App.Instance.GameData.BattleStatusDic[eBattleStatus.DeathCandy])
+		{
+			CommonResources.PopupGemReward.Value += 1;
+			App.Instance.BattleCandy.PopBattleObj(pos).Gem = 1;
 		}
 
 		GameObject fxObj = Object.Instantiate(App.Instance.FXElements.MonDeathFX.gameObject);

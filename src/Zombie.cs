@@ -160,10 +160,16 @@ public class Zombie : Pawn
 	}
 
 	/// <summary>
+	/// True while the zombie flies as a launch's extra one (Twin Launcher).
+	/// </summary>
+	public bool IsDerived { get; private set; }
+
+	/// <summary>
 	/// Throws the zombie from the launcher along direction.
 	/// </summary>
-	public void Launch(Vector3 direction)
+	public void Launch(Vector3 direction, bool isDerived = false)
 	{
+		IsDerived = isDerived;
 		SetCurrentState(ePawnState.Launch);
 		Rb.velocity = (Vector2)direction.normalized * launchSpeed * CommonResources.GetTotalSpeedBuff();
 	}

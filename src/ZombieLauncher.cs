@@ -48,7 +48,11 @@ public class ZombieLauncher : MonoBehaviour
         return zom.ZombieID;
     }
 
-    public void LaunchZombie(Zombie launchThisTime, Action<int> refreshZomCount, bool isTouched = false)
+    /// <summary>
+    /// With the Twin Launcher's chance a launch brings one more zombie from the pool, flying with
+    /// the derived trail (isDerived).
+    /// </summary>
+    public void LaunchZombie(Zombie launchThisTime, Action<int> refreshZomCount, bool isTouched = false, bool isDerived = false)
     {
         // A launched zombie leaves the pool, so each one launches at most once per stage.
         candidZombies.Remove(launchThisTime);
@@ -64,7 +68,7 @@ public class ZombieLauncher : MonoBehaviour
 
         Vector3 direction = (random - launchThisTime.transform.position).normalized;
 
-        launchThisTime.Launch(direction);
+        launchThisTime.Launch(direction, isDerived);
 
         int zomID = launchThisTime.ZombieID;
         refreshZomCount.Invoke(zomID);
@@ -92,6 +96,10 @@ public class ZombieLauncher : MonoBehaviour
             {
                 App.Instance.Sound.Fx.Play(eSFXType.Battle, string.Format("Battle_ZombieLaunch_female{0}", UnityEngine.Random.Range(0, 3)), 0f, false);
             }
+        }
+        if (!isDerived && candidZombies.Count > 0 && UnityEngine.Random.value < App.Instance.GameData.BattleStatusDic[eBattleStatus.DeriveChance])
+        {
+            LaunchZombie(candidZombies[UnityEngine.Random.Range(0, candidZombies.Count)], refreshZomCount, isTouched, true);
         }
     }
     public void OnStageReady()

@@ -1,14 +1,17 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Rendering;
 
 /// <summary>
 /// A zombie thrown from the launcher: it flies on the UI layer, rolling, with its rocket trail,
-/// until it hits a monster or a wall (see Zombie).
+/// until it hits a monster or a wall (see Zombie); a Twin Launcher's extra one with the derived trail.
 /// </summary>
 public class ZombieStateLaunch : FSMState
 {
 	private Zombie zom;
-	private FXDeactiveSelf rocketFX;
+	// Each trail prefab's copy on this zombie, made on its first flight.
+	private Dictionary<FXDeactiveSelf, FXDeactiveSelf> rocketFX = new Dictionary<FXDeactiveSelf, FXDeactiveSelf>();
+	private FXDeactiveSelf flyingFX;
 
 	public ZombieStateLaunch(Zombie _owner)
 	{
@@ -23,12 +26,14 @@ public class ZombieStateLaunch : FSMState
 		owner.Animator.Play("Roll");
 		owner.Animator.speed = CommonResources.GetTotalSpeedBuff();
 
-		if (rocketFX == null)
+		FXDeactiveSelf prefab = zom.IsDerived ? App.Instance.FXElements.ZomDeriveRocketFX : App.Instance.FXElements.ZomRocketFX;
+		if (!rocketFX.TryGetValue(prefab, out flyingFX))
 		{
-			rocketFX = Object.Instantiate(App.Instance.FXElements.ZomRocketFX);
-			rocketFX.transform.SetParent(owner.transform, false);
+			flyingFX = Object.Instantiate(prefab);
+			flyingFX.transform.SetParent(owner.transform, false);
+			rocketFX.Add(prefab, flyingFX);
 		}
-		rocketFX.Play();
+		flyingFX.Play();
 	}
 
 	public override void Doing()
@@ -37,6 +42,6 @@ public class ZombieStateLaunch : FSMState
 
 	public override void Exit()
 	{
-		rocketFX.Stop();
+		flyingFX.Stop();
 	}
 }

@@ -80,11 +80,15 @@ namespace Game.Tests
         [Fact]
         public void AutoAttackTurnsOffAndAllAttackLaunchesEveryZombie()
         {
-            var run = Battle(new[] { 101, 101, 101 });
+            var run = Battle(new[] { 101, 101, 101 }, data: d => d.BattleStatusDic[eBattleStatus.DeriveChance] = 1f);
 
             run.Do("click OnOffButton", "wait 4");
             Assert.Equal(0, Launched);
             Assert.False(Scene.AutoAttackUI.OnImage.activeSelf);
+            // Twin Launcher: the touch brings an extra zombie, with the derived trail, counted as a launch.
+            run.Do("touch Zombie101(Clone)");
+            Assert.Equal(new[] { false, true }, CommonResources.CurrentZombie.Where(z => z.CurrentState == ePawnState.Launch).Select(z => z.IsDerived).OrderBy(d => d));
+            Assert.Equal(2, run.App.UserProperty.AchievementStatusDic[eAchieveItem.Launch_C]);
             run.Do("click ExcuteButton");
             Assert.Equal(3, Launched);
         }
@@ -92,12 +96,13 @@ namespace Game.Tests
         [Fact]
         public void KilledMonstersPayGoldAndTheNextStageFollows()
         {
-            var run = Battle(new[] { 140, 140 });
+            var run = Battle(new[] { 140, 140 }, data: d => d.BattleStatusDic[eBattleStatus.DeathCandy] = 1f);
 
             run.Do("click OnOffButton", "click ExcuteButton");
             WaitFor(run, () => Scene.StageCount.text == "2");
-            // Three monsters of 4 gold each; the coins fly to the counter.
+            // Three monsters of 4 gold each; the coins fly to the counter. Candy Pockets: a candy each.
             Assert.Equal(12, CommonResources.PopupGoldReward.Value);
+            Assert.Equal(3, CommonResources.PopupGemReward.Value);
             Assert.Equal(2, run.App.UserProperty.MaxClearedStage);
             WaitFor(run, () => Scene.GoldText.text == run.App.Lang.Gold(CommonResources.PopupGoldReward.Value), 10);
             Assert.False(Scene.CurtainFX.gameObject.activeSelf);
