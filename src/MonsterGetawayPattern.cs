@@ -87,6 +87,7 @@ public class MonsterGetawayPatternNormal :MonsterGetawayPattern {
         // Switching to Idle calls Exit, which puts the animator speed back.
         if( ( pushPos - pos ).magnitude < 0.1f){
 		    owner.SetCurrentState( ePawnState.Idle , false );
+		    return;
         }
         //移動速度を減らしていくよ
         awayForce = Mathf.Lerp (awayForce , 1f , Time.deltaTime);

@@ -23,10 +23,12 @@ public class StageBonusItem : MonoBehaviour
     IDisposable moveCancel;
 
     /// <summary>
-    /// Sets the item up for one pass. Each call subscribes a new mover and overwrites moveCancel.
+    /// Sets the item up for one pass. Each call ends the last pass's mover and subscribes a new one.
     /// </summary>
     public void Initialize(FXDestroySelf itemFX, System.Action itemAction, eStageBonus _type)
     {
+        if (moveCancel != null)
+            moveCancel.Dispose();
         preservedItemFX = itemFX;
         preservedItemFX.gameObject.SetActive(false);
         ItemAction = itemAction;
@@ -142,6 +144,7 @@ public class StageBonusItem : MonoBehaviour
 
     void OnDestroy()
     {
-        moveCancel.Dispose();
+        if (moveCancel != null)
+            moveCancel.Dispose();
     }
 }

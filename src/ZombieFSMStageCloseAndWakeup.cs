@@ -34,6 +34,7 @@ public class ZombieStateWakeup : FSMState
 {
     #region Variables and Constructor
     private Zombie zom;
+    private System.Action canceler;
 
     public ZombieStateWakeup( Zombie _owner )
     {
@@ -45,9 +46,8 @@ public class ZombieStateWakeup : FSMState
 
     public override void Enter()
     {
-        System.Action canceler = null;
-        // The subscription removes itself after the Wakeup animation ends or after death, so it
-        // never fires on a later cycle.
+        // The subscription removes itself after the Wakeup animation ends or after death, and Exit
+        // removes it when another state comes first, so it never fires on a later cycle.
         canceler = owner.OnFinishAnimeState.Subscribe( ( ePawnState state ) =>
         {
             if( owner.CurrentState == ePawnState.Death )
@@ -80,6 +80,7 @@ public class ZombieStateWakeup : FSMState
 
     public override void Exit()
     {
+        canceler();
         // The attack count icon appears only once the zombie leaves Wakeup.
         zom.AttackCountIcon.gameObject.SetActive( true );
         owner.Animator.speed = CommonResources.GetTotalSpeedBuff();

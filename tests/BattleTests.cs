@@ -1,5 +1,6 @@
 // The battle: entering a stage, launching zombies, hits and kills, stage clear, bonuses, bosses, game over and leaving.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -94,6 +95,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHitMonsterFleesAndThenIdlesAtItsOwnAnimationSpeed()
+        {
+            var run = Battle(new[] { 101 });
+            run.Do("click OnOffButton");
+            Monster monster = CommonResources.CurrentMonsters.First();
+            float speed = monster.Animator.speed;
+
+            monster.SetDamage(1f, false, monster.transform.position + Vector3.down);
+            Assert.Equal(ePawnState.Getaway, monster.CurrentState);
+            WaitFor(run, () => monster.CurrentState != ePawnState.Getaway, 10);
+            Assert.Equal(speed, monster.Animator.speed);
+        }
+
+        [Fact]
+        public void AZombieWakingUpWhenTheStageClosesStaysClosed()
+        {
+            var run = Battle(new[] { 101, 101, 101 });
+            Zombie zombie = null;
+            for (int i = 0; i < 300 && zombie == null; i++)
+            {
+                run.Do("wait 0.1");
+                zombie = CommonResources.CurrentZombie.FirstOrDefault(z => z.CurrentState == ePawnState.Wakeup);
+            }
+
+            CommonResources.MonsterAllKill();
+            // Closed, then waiting in the next stage, also when its wake-up animation ends meanwhile.
+            var states = new List<ePawnState>();
+            for (int i = 0; i < 15; i++)
+            {
+                states.Add(zombie.CurrentState);
+                run.Do("wait 0.1");
+            }
+            Assert.Equal(new[] { ePawnState.StageClose, ePawnState.Spawn }, states.Distinct());
+        }
+
+        [Fact]
         public void KilledMonstersPayGoldAndTheNextStageFollows()
         {
             var run = Battle(new[] { 140, 140 }, data: d => d.BattleStatusDic[eBattleStatus.DeathCandy] = 1f);
@@ -123,6 +160,31 @@ namespace Game.Tests
             Assert.True(CommonResources.StageItemBonusAttackRatio == 1.5f || CommonResources.StageItemBonusSpeedRatio == 1.5f
                 || CommonResources.CurrentMonsters.Count == 0);
             Assert.True(run.Session.Errors.Count == 0, string.Join("\n", run.Session.Errors));
+        }
+
+        [Fact]
+        public void ABonusItemSentOutAgainFliesOnlyItsNewPass()
+        {
+            var run = Battle(new[] { 101 }, data: d => d.BattleStatusDic[eBattleStatus.BonusBoxPercent] = 1f);
+            run.Do("click OnOffButton");
+            StageBonusItem item = GameRun.Find<StageBonusItem>();
+            var fx = new GameObject("fx").AddComponent<FXDestroySelf>();
+
+            // Sent out as the battle does, picked mid-flight (a pick hides it), and sent out again. The seeds
+            // set each pass's wait before it moves: 0.14 s, then 0.57 s.
+            Vector3 start = Vector3.zero;
+            foreach (int seed in new[] { 1, 2 })
+            {
+                item.gameObject.SetActive(false);
+                item.gameObject.SetActive(true);
+                item.IsEnable = true;
+                UnityEngine.Random.InitState(seed);
+                item.Initialize(fx, () => { }, eStageBonus.AttackUp);
+                start = item.transform.position;
+                run.Do("wait 0.4");
+            }
+            // The new pass still waits, and the one before is gone.
+            Assert.Equal(start, item.transform.position);
         }
 
         [Fact]
