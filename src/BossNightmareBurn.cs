@@ -182,11 +182,11 @@ public class BossNightmareBurn : Monster {
             CircleCollider2D coll2d = summonsMonster.GetComponent<CircleCollider2D>();
 
             Random.InitState( (int)System.DateTime.Now.Ticks );
-            // x is kept inside the fence by the minion's radius, but it is added to the boss
-            // position, so the result is an offset from the boss.
+            // x is a place inside the fence, kept in by the minion's radius; y is an offset below
+            // the boss.
             float randomXRange = Random.Range( minX + coll2d.radius, maxX - coll2d.radius );
             float randomYRandge = Random.Range( -2.8f, -1.8f );
-            Vector3 targetDir = new Vector3( randomXRange, randomYRandge );
+            Vector3 targetDir = new Vector3( randomXRange - transform.position.x, randomYRandge );
 
             summonsMonster.transform.position = transform.position + targetDir;
             CommonResources.CurrentMonsters.Add( summonsMonster );

@@ -260,10 +260,12 @@ public static class CommonResources
         int deadMonsterBaseID = deadMonster.MonsterID;
 
         // Summoned variants are counted under their base ID; the two plain boss IDs returned below
-        // still pay gold but never add kill counts.
+        // still pay gold and can clear the stage, but never add kill counts.
         if(deadMonsterBaseID == 3031)
             deadMonsterBaseID = 1011;
         
+        if((deadMonsterBaseID == 2006 || deadMonsterBaseID == 2007) && CurrentMonsters.Count == 0)
+            stageClearMIC.Say();
         if(deadMonsterBaseID == 2006)
             return; // 언데드 킹은 미션 카운팅 처리 안함
 

@@ -53,6 +53,7 @@ public class ElectricTowerMaker {
     public void ForceDestroyTowers() {
         if(updateCanceler != null) {
             updateCanceler.Dispose();
+            updateCanceler = null;
         }
 
         if(attackWholeZombieCanceler != null) {

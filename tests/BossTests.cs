@@ -83,6 +83,44 @@ namespace Game.Tests
         }
 
         [Theory]
+        [InlineData(100, 2006, 3061)]
+        [InlineData(110, 2007, 3071)]
+        public void ABossFormThatIsNeverCountedStillClearsTheStageWhenItDiesLast(int stage, int plain, int other)
+        {
+            var run = BossStage(stage);
+            run.Do("wait 6");
+            CommonResources.CurrentMonsters.Single(m => m.MonsterID == other).InstantDeath();
+            Monster boss = CommonResources.CurrentMonsters.Single();
+            Assert.Equal(plain, boss.MonsterID);
+            boss.InstantDeath();
+            for (int i = 0; i < 30 && Scene.StageCount.text == stage.ToString(); i++)
+            {
+                run.Do("wait 0.5");
+            }
+            Assert.Equal((stage + 1).ToString(), Scene.StageCount.text);
+            Assert.Equal(1, run.App.UserProperty.MonsterKillCountDic[plain]);
+        }
+
+        [Fact]
+        public void RadiowavesTowersRiseAgainAfterTheyWerePulledDown()
+        {
+            var run = BossStage(100);
+            run.Do("wait 6", "click OnOffButton");
+            var boss = (BossRadiowaveTV)CommonResources.CurrentMonsters.First(m => m.MonsterID == 2006);
+            Func<int> towers = () => Enumerable.Range(0, boss.transform.childCount).Count(i => boss.transform.GetChild(i).name.Contains("ElectricTower"));
+
+            boss.CreateElectricTower();
+            run.Do("wait 4.5");
+            Assert.Equal(4, towers());
+            boss.ForceDestroyTowers();
+            run.Do("wait 0.1");
+            Assert.Equal(0, towers());
+            boss.CreateElectricTower();
+            run.Do("wait 4.5");
+            Assert.Equal(4, towers());
+        }
+
+        [Theory]
         [InlineData(60, false)]
         [InlineData(70, false)]
         [InlineData(90, true)]
@@ -130,6 +168,26 @@ namespace Game.Tests
                 "BossNightmareBurn", "BossNightmareBurnOut" }, forms);
             Assert.Equal(16, minions);
             Assert.Equal("111", Scene.StageCount.text);
+        }
+
+        [Fact]
+        public void NightmaresMinionsComeInsideTheFenceAlsoWhenItStandsBesideTheCentre()
+        {
+            var run = BossStage(110);
+            run.Do("wait 6", "click OnOffButton");
+            var boss = (BossNightmareBurn)CommonResources.CurrentMonsters.First(m => m.MonsterID == 2007);
+            UnityEngine.Vector4 fence = CommonResources.PlayFence;
+            boss.transform.position = new UnityEngine.Vector3(fence.y - 0.5f, boss.transform.position.y, 0f);
+
+            boss.CreateSummonMonsters();
+            var xs = new List<float>();
+            for (int i = 0; i < 30; i++)
+            {
+                run.Do("wait 0.1");
+                xs.AddRange(CommonResources.CurrentMonsters.Where(m => m.MonsterID == 1031).Select(m => m.transform.position.x));
+            }
+            Assert.Equal(16, CommonResources.CurrentMonsters.Count(m => m.MonsterID == 1031));
+            Assert.All(xs, x => Assert.InRange(x, fence.x, fence.y));
         }
     }
 }
