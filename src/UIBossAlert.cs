@@ -153,8 +153,7 @@ public class UIBossAlert : MonoBehaviour
         AlertBottomTextObj.SetActive(true);
         borderImage.enabled = true;
 
-        // Stops the slide; the update subscription stays alive and keeps checking the flag each
-        // frame.
+        // Stops the slide; the update subscription then completes and puts the texts back.
         isPossibleTextSlide = false;
 
         alertBossText.fontSize = 80;
@@ -242,10 +241,10 @@ public class UIBossAlert : MonoBehaviour
 
     void MoveAlertText()
     {
-        // Each call adds a new subscription; the completion handler resetting the positions runs
-        // only if the stream completes.
+        // Each call adds a new subscription; it completes, and its handler resets the positions,
+        // on the first frame the slide is off, and it ends when this object is destroyed.
         Observable.EveryGameObjectUpdate()
-            .Where(_=> isPossibleTextSlide)
+            .TakeWhile(_=> isPossibleTextSlide)
             .Subscribe(_=>
             {
                 AlertTopTextObj.transform.Translate(Vector3.left * (TextSlideSpeed) * Time.deltaTime);
@@ -254,7 +253,7 @@ public class UIBossAlert : MonoBehaviour
             {
                 AlertTopTextObj.transform.position = alertTopTextOriPos;
                 AlertBottomTextObj.transform.position = alertBottomTextOriPos;
-            });
+            }).AddTo(this);
     }
 
     IEnumerator setAlertText(string text, float duration)

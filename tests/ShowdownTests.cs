@@ -51,7 +51,16 @@ namespace Game.Tests
             {
                 WaitFor(run, () => Scene.StageCount.text == stage.ToString(), 20);
                 Assert.Equal(run.App.GameData.ShowdownDic[stage].MonsterList, CommonResources.CurrentMonsters.Select(m => m.MonsterID).ToList());
-                WaitFor(run, () => !Scene.CurtainFX.gameObject.activeSelf && !Scene.BossAlert.gameObject.activeSelf, 20);
+                // Each boss alert's texts slide apart at the alert's speed, and are put back at its end.
+                UIBossAlert alert = Scene.BossAlert;
+                WaitFor(run, () => alert.gameObject.activeSelf, 20);
+                float x = alert.AlertTopTextObj.transform.position.x;
+                run.Do("wait 0.5");
+                Assert.Equal(x - alert.TextSlideSpeed * 0.5f, alert.AlertTopTextObj.transform.position.x, 3);
+                WaitFor(run, () => !Scene.CurtainFX.gameObject.activeSelf && !alert.gameObject.activeSelf, 20);
+                run.Do("wait 0.1");
+                Assert.Equal(alert.transform.position, alert.AlertTopTextObj.transform.position);
+                Assert.Equal(alert.transform.position, alert.AlertBottomTextObj.transform.position);
                 CommonResources.MonsterAllKill();
             }
             WaitFor(run, () => Scene.ShowdownCompleteUI.gameObject.activeSelf);
