@@ -286,7 +286,7 @@ public class BossDrChicken : Monster {
             new Vector2(1.72f, 6.05f),
             new Vector2(0, 5.4f),
             new Vector2(-2.8f, 5.08f),
-            new Vector2(2.08f, 5.08f),
+            new Vector2(2.8f, 5.08f),
             new Vector2(-0.9f, 4.31f),
             new Vector2(0.9f, 4.31f)
         };

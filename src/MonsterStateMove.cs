@@ -654,9 +654,8 @@ public class MonsterStateMove : FSMState
 			}
 
 			List<Zombie> availableZombies = CommonResources.GetZombieOnBattleField();
-			// With no zombies on the field targetPos is not reassigned here, so the boss heads for
-			// whatever target the previous move left.
-			if(availableZombies != null && availableZombies.Count != 0)
+			// With no zombies on the field every region is empty, and one is chosen at random.
+			if(availableZombies != null)
 			{
 				regionMove(battleFiledRegions, availableZombies);
 				

@@ -107,8 +107,9 @@ public class StageMover : MonoBehaviour
             stageObj[id].transform.position = getNextBackPos(id);
 
             // This recursive call applies the current frame's movement again to the copy that was
-            // just moved.
-            moveBackground(id);
+            // just moved, where the copy it was placed on has not moved yet this frame.
+            if (id == 0)
+                moveBackground(id);
 
             BroadcastMessage("OnPosChanged",SendMessageOptions.DontRequireReceiver);
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class TopWallInfo : MonoBehaviour
 {
-    float useBannerWallPosY;
+    float useBannerWallPosY = 1f;
     public void RefreshPosition()
     {
         Camera targetCamera = FindObjectOfType<Camera>();
