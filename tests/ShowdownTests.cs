@@ -51,7 +51,8 @@ namespace Game.Tests
             {
                 WaitFor(run, () => Scene.StageCount.text == stage.ToString(), 20);
                 Assert.Equal(run.App.GameData.ShowdownDic[stage].MonsterList, CommonResources.CurrentMonsters.Select(m => m.MonsterID).ToList());
-                // Each boss alert's texts slide apart at the alert's speed, and are put back at its end.
+                // Each boss alert's texts slide apart at the alert's speed, and are put back at its end (they start at the
+                // alert's own place).
                 UIBossAlert alert = Scene.BossAlert;
                 WaitFor(run, () => alert.gameObject.activeSelf, 20);
                 float x = alert.AlertTopTextObj.transform.position.x;
