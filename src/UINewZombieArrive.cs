@@ -26,9 +26,11 @@ public class UINewZombieArrive : MonoBehaviour
       {
         checkGO.Dispose();
         payReward();
+        IDisposable clickBackground = null;
         System.Action closeWindow = () =>
         {
-
+          // Closed by the back key, the background's one-shot click is dropped with it.
+          clickBackground.Dispose();
           app.Sound.Fx.Play(eSFXType.UI, "UI_ListClose");
           UIFX.Stop();
           UIFX.Clear();
@@ -37,7 +39,7 @@ public class UINewZombieArrive : MonoBehaviour
         App.Instance.BackKeyExecute.Push
           (closeWindow);
 
-        Background.OnClickAsObservable()
+        clickBackground = Background.OnClickAsObservable()
           .First().Subscribe(_ =>
           {
             App.Instance.BackKeyExecute.Pop();

@@ -88,6 +88,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NewZombieWindowClosedByTheBackKeyLeavesNoClickBehind()
+        {
+            var run = Lobby(up => { for (int i = 0; i < 4; i++) up.AddZombie(101); up.Gold.Value = 100000; });
+            UINewZombieArrive window = GameRun.Find<Scene_Lobby>().NewZombieArriveUI;
+            run.Do("drag Zombie101(Clone) Zombie101(Clone)#2", "wait 2", "key Escape", "wait 1");
+            Assert.False(window.gameObject.activeSelf);
+
+            run.Do("drag Zombie101(Clone) Zombie101(Clone)#2", "wait 2", "drag Zombie102(Clone) Zombie102(Clone)#2", "wait 2");
+            Assert.True(window.gameObject.activeSelf);
+            run.Do("click NewZombieArriveUI/Background", "wait 1");
+            Assert.False(window.gameObject.activeSelf);
+            Assert.Empty(run.App.BackKeyExecute);
+            Assert.Empty(run.Session.Errors);
+        }
+
+        [Fact]
         public void MergeWithoutEnoughGoldIsRefused()
         {
             var run = Lobby(up => { up.AddZombie(101); up.AddZombie(101); up.Gold.Value = 10; });
