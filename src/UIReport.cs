@@ -21,13 +21,13 @@ public class UIReport : MonoBehaviour
     {
         // Subscriptions are made once in Awake and cancelled in OnDestroy, so inactive children
         // found at that time still refresh later.
-        UIReportNews[] newsPages = GetComponentsInChildren<UIReportNews>();
+        UIReportNews[] newsPages = gameObject.GetComponentsInChildren<UIReportNews>(true);
         for (int i = 0; i < newsPages.Length; i++)
         {
             canceler.Add(OnRefreshReport.Subscribe(newsPages[i].Refresh));
         }
 
-        UIReportDetail[] detailPages = GetComponentsInChildren<UIReportDetail>();
+        UIReportDetail[] detailPages = gameObject.GetComponentsInChildren<UIReportDetail>(true);
         for (int i = 0; i < detailPages.Length; i++)
         {
             canceler.Add(OnRefreshReport.Subscribe(detailPages[i].Refresh));
@@ -41,12 +41,15 @@ public class UIReport : MonoBehaviour
             .Subscribe(next =>
             {
                 // The back key invokes the Close button, so it goes through the same First() close
-                // path.
-                App.Instance.BackKeyExecute.Push(Close.onClick.Invoke);
+                // path. A tap on Close or the background takes the back key's entry off itself.
+                Action backKey = Close.onClick.Invoke;
+                App.Instance.BackKeyExecute.Push(backKey);
                 disposer.Add(Close.OnClickAsObservable()
                     .First()
                     .Subscribe(click =>
                     {
+                        if (App.Instance.BackKeyExecute.Count > 0 && App.Instance.BackKeyExecute.Peek() == backKey)
+                            App.Instance.BackKeyExecute.Pop();
                         App.Instance.Sound.Fx.Play(eSFXType.UI, "UI_ListClose");
                         gameObject.SetActive(false);
                     }));
@@ -55,6 +58,8 @@ public class UIReport : MonoBehaviour
                     .First()
                     .Subscribe(click =>
                     {
+                        if (App.Instance.BackKeyExecute.Count > 0 && App.Instance.BackKeyExecute.Peek() == backKey)
+                            App.Instance.BackKeyExecute.Pop();
                         App.Instance.Sound.Fx.Play(eSFXType.UI, "UI_ListClose");
                         gameObject.SetActive(false);
                     }));

@@ -105,6 +105,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShopBuiltAfterTheStoreConnectsLatePaysAnAdOnce()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run.App.UserProperty.Tutorial = 250;
+            run.App.UserProperty.Gem.Value = 100;
+            run = run.Restart(offline: true);
+            run.Do("wait 3", "click RButton", "wait 8", "click Scene_Title/StartButton", "wait 5");
+            run.Do("net on", "background 1", "click ShopButton", "wait 3");
+            Assert.True(run.App.InAppMgr.IsConnected);
+            Assert.True(Bind.CandyShopUI.Item[3].BuyButton.enabled);
+
+            Bind.CandyShopUI.Item[3].BuyButton.onClick.Invoke();
+            run.Do("wait 3");
+            Assert.Equal(200, run.App.UserProperty.Gem.Value);
+        }
+
+        [Fact]
         public void WithAdsRemovedTheBuffComesAtOnce()
         {
             var run = Lobby(up => { });
@@ -186,6 +204,7 @@ namespace Game.Tests
             Assert.InRange(news.Length, 2, 6);
             Assert.All(news, l => Assert.DoesNotContain("{", l));
             run.Do("click ReportUI/Close", "wait 1");
+            Assert.Empty(run.App.BackKeyExecute);
             Assert.Contains("Title: Drop Table", run.Do("click DropTableButton", "screen"));
         }
     }
