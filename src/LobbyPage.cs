@@ -9,6 +9,7 @@ using UniRx.Triggers;
 public partial class LobbyPage : App.Page 
 {
 	private bool candyShopInitialized = false;
+	private bool adBuffsInitialized = false;
 	private const int candyADReward = 100;
 
 	private GameObject zombieParent;
@@ -131,10 +132,13 @@ public partial class LobbyPage : App.Page
         if (PhoneInfo.IsEnableNetwork == false)
             return;
 
-        // The ad buffs are wired here on every attempt that gets past the network check. When the
-        // store is not connected yet, that happens again on the retry. Each call adds another set
-        // of click subscriptions to the four ad buttons.
-        setADBuffs();
+        // The ad buffs are wired on the first attempt that gets past the network check, and only
+        // then, so a retry while the store is not connected yet adds no more click subscriptions.
+        if (adBuffsInitialized == false)
+        {
+            setADBuffs();
+            adBuffsInitialized = true;
+        }
 
         if (this.App.InAppMgr.IsConnected == false)
         {
