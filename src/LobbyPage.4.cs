@@ -300,7 +300,7 @@ public partial class LobbyPage : App.Page
             }
 
             RectTransform rt = item.gameObject.GetComponent<RectTransform>();
-            currentPos = rt.anchoredPosition3D;
+            rt.anchoredPosition3D = currentPos;
         }
 
         // Content bottom is the last unlocked entry's y, minus half a row and one trait box of

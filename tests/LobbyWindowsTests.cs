@@ -46,6 +46,12 @@ namespace Game.Tests
             UserProperty up = run.App.UserProperty;
             run.Do("click ResearchButton", "wait 1");
             UIFirmingZombieItem newbie = GameRun.FindAll<UIFirmingZombieItem>().Single(i => i.ID == 101);
+            // The list stacks its rows, each one below the one before.
+            float[] rows = GameRun.FindAll<UIFirmingZombieItem>().OrderBy(i => i.ID).Select(i => ((UnityEngine.RectTransform)i.transform).anchoredPosition3D.y).ToArray();
+            for (int i = 1; i < rows.Length; i++)
+            {
+                Assert.True(rows[i] < rows[i - 1]);
+            }
             long cost = run.App.GameData.ZombieDic[101].LevelProperty[1].LevelUpCost;
 
             Press(run, newbie.LevelUpBttn);
