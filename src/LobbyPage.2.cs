@@ -50,7 +50,7 @@ public partial class LobbyPage : App.Page
         }
 
         // This retries when rand is above every cumulative total reached.
-        return selectRandomZombieTrait(exceptType, ++repeatCount);
+        return selectRandomZombieTrait(exceptType, zomID, ++repeatCount);
     }
 
     bool levelUpBattleFactor(eBattleFirmType factor, long cost)
@@ -167,7 +167,7 @@ public partial class LobbyPage : App.Page
             case eProductFirmType.MaxNewbieStack:
                 func = App.LevelUpMaxNewbieStackCount;
                 refreshSlider = ()=>{
-                    bind.MaxStackText.text = string.Format("/{0})", App.GameData.MaxZombieStackCount);
+                    bind.MaxStackText.text = string.Format("/{0}", App.GameData.MaxZombieStackCount);
                 };
                 break;
             case eProductFirmType.AutoCompositeTime:

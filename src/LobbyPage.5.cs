@@ -79,8 +79,8 @@ public partial class LobbyPage : App.Page
 		
 		bind.CurrentZomCountText.text = up.ZombieList.Count.ToString();
 		bind.MaxZombieCountText.text = string.Format("/{0}", App.GameData.MaxZombieInvenCount);
-		bind.CurrentStackText.text = string.Format("({0}", up.NewbieStackCount);
-		bind.MaxStackText.text = string.Format("/{0})", App.GameData.MaxZombieStackCount);
+		bind.CurrentStackText.text = string.Format("{0}", up.NewbieStackCount);
+		bind.MaxStackText.text = string.Format("/{0}", App.GameData.MaxZombieStackCount);
 		bind.GoldText.text = App.Lang.Gold(up.Gold.Value);
 		bind.GemText.text = string.Format("{0:#,##0}", up.Gem.Value);
 		bind.AwarenessUI.AccountLevel.text = up.AccountLevel.ToString();
