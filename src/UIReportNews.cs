@@ -56,8 +56,8 @@ public class UIReportNews : MonoBehaviour
         });
 
         // Picks the first set whose AllowLevel is at or above the account level. When the level is
-        // beyond every set, the index stays -1 and indexing throws.
-        int levelSetIndex = -1;
+        // beyond every set, the last set, the highest, is taken.
+        int levelSetIndex = sortedSet.Count - 1;
         for (int i = 0; i < sortedSet.Count; i++)
         {
             if (accountLevel <= sortedSet[i].AllowLevel)
@@ -95,8 +95,7 @@ public class UIReportNews : MonoBehaviour
         }
     }
     /// <summary>
-    /// Returns count distinct indices below max. The shuffle uses a random comparer, so the order
-    /// is not uniform.
+    /// Returns count distinct indices below max, in a uniformly shuffled order.
     /// </summary>
     int[] getRandomOrder(int count, int max)
     {
@@ -108,10 +107,13 @@ public class UIReportNews : MonoBehaviour
             orgSet.Add(i);
         }
 
-        orgSet.Sort(delegate (int x, int y)
+        for (int i = orgSet.Count - 1; i > 0; i--)
         {
-            return UnityEngine.Random.Range(-1, 2);
-        });
+            int j = UnityEngine.Random.Range(0, i + 1);
+            int temp = orgSet[i];
+            orgSet[i] = orgSet[j];
+            orgSet[j] = temp;
+        }
 
         for (int i = 0; i < count; i++)
         {
@@ -192,9 +194,9 @@ public class UIReportNews : MonoBehaviour
                                     {
                                         maxNum = int.Parse(numString2);
                                         wrapWord.Max = maxNum;
-                                        // Add throws when the same placeholder appears twice in
-                                        // one sentence.
-                                        needConvWord.Add(entireWord, wrapWord);
+                                        // The same placeholder twice in one sentence is kept
+                                        // once, and Replace fills both with one word.
+                                        needConvWord[entireWord] = wrapWord;
                                         i = l;
                                         wordClosed = true;
                                         break;

@@ -30,9 +30,9 @@ public class UIReportNewsItem : MonoBehaviour
     IEnumerator RunTextScroll()
     {
         // A random 2 to 4 second delay and a small speed boost keep the rows out of step. The
-        // speed boost adds up each time the item is enabled.
+        // speed boost is drawn anew each time the item is enabled.
         yield return new WaitForSeconds(2.0f + (UnityEngine.Random.value * 2.0f));
-        scrollSpeed += UnityEngine.Random.value * 1.0f;
+        float speed = scrollSpeed + UnityEngine.Random.value * 1.0f;
 
         float textLength = Joke[0].rectTransform.rect.width;
 
@@ -42,7 +42,7 @@ public class UIReportNewsItem : MonoBehaviour
             int another = (head == 0 ? 1 : 0);
 
             var scrollPos = Joke[head].rectTransform.offsetMin;
-            scrollPos.x -= Time.deltaTime * scrollSpeed;
+            scrollPos.x -= Time.deltaTime * speed;
             Joke[head].rectTransform.offsetMin = scrollPos;
 
             var scrollPos2 = scrollPos;
