@@ -224,6 +224,7 @@ public partial class LobbyPage : App.Page
 					foreach (IDisposable canceler in scrollviewBttnCancelers) {
 						canceler.Dispose();
 					}
+					scrollviewBttnCancelers.Clear();
 					achievementInfoRefresh();
 				});
 				scrollviewBttnCancelers.Add (bttnCancler);
@@ -755,12 +756,11 @@ public partial class LobbyPage : App.Page
 	
 	public void firmingUIClear()
 	{
-		// The subscriptions are disposed but not removed, so the list keeps growing with handles
-		// that have already been disposed.
 		foreach (IDisposable canceler in scrollviewBttnCancelers)
 		{
 			canceler.Dispose();
 		}
+		scrollviewBttnCancelers.Clear();
 
 		bind.FirmingZombieUI.gameObject.SetActive (false);
 		bind.FirmingBattleUI.gameObject.SetActive (false);

@@ -110,7 +110,7 @@ public class UIVerticalScroller : MonoBehaviour
 
 	void OnMouseUp()
 	{
-		if (!isAllowed || !isTouchedMe)
+		if (!isTouchedMe)
 			return;
 
 		isTouchedMe = false;

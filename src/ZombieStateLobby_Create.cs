@@ -34,7 +34,8 @@ public class ZombieStateLobby_Create : FSMState
 
 	public override void Enter()
 	{
-		// Drawn above the others while rolling in; undone once it passes the pick height.
+		// Drawn above the others while rolling in; undone once it passes the pick height, or when it
+		// wakes below it.
 		zom.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder += 2;
 
 		// Spreads the target up to targetRange in each axis around the base point.
@@ -109,6 +110,8 @@ public class ZombieStateLobby_Create : FSMState
 			moveForce = 0f;
 			zom.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
 			owner.Animator.Play("WakeUp");
+			if (zom.ZomCollider.enabled == false)
+				zom.GetComponent<UnityEngine.Rendering.SortingGroup>().sortingOrder -= 2;
 			zom.ZomCollider.enabled = true;
 
 			// The handler unsubscribes itself once the wake animation ends, so the stroll state is
