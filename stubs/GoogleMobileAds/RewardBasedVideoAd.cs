@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads' RewardBasedVideoAd: no video is played; a shown ad opens, is watched to the end and closes over the next frames; showing is logged.
+// Stand-in for Google Mobile Ads' RewardBasedVideoAd: no video is played; a requested ad reports loaded on the next frame (failed, while a test's own call says so); a shown ad opens, is watched to the end and closes over the next frames; showing is logged.
 using System;
 using StandIns;
 using UnityEngine;
@@ -27,8 +27,20 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
+        // Tests only: while set, each load requested in this run fails.
+        public static bool FailLoadsForTest
+        {
+            get { return StandInRunner.Session<Holder>().FailLoads; }
+            set { StandInRunner.Session<Holder>().FailLoads = value; }
+        }
+
         public void LoadAd(AdRequest request, string adUnitId)
         {
+            if (FailLoadsForTest)
+            {
+                StandInRunner.NextFrame(() => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs()));
+                return;
+            }
             StandInRunner.NextFrame(() =>
             {
                 loaded = true;
@@ -70,6 +82,7 @@ namespace GoogleMobileAds.Api
         sealed class Holder
         {
             public readonly RewardBasedVideoAd Ad = new RewardBasedVideoAd();
+            public bool FailLoads;
         }
     }
 }
