@@ -130,15 +130,19 @@ public class ADsManager : MonoBehaviour
         if (isInTest == true)
             adUnitId = test_banner_id;
 
+        // A banner left from a failed load is destroyed before a new one replaces it; the new one
+        // gets its own callbacks and a fresh failed flag.
+        if (banner != null)
+            banner.Destroy();
         banner = new BannerView(adUnitId, AdSize.Banner, AdPosition.Top);
+        IsRegistedCallBack = false;
+        IsBannerFailedtoLoad = false;
         // Create an empty ad request.
         AdRequest request = new AdRequest.Builder().Build();
 
         // Load the banner with the request.
         banner.LoadAd(request);
 
-        // The callbacks are attached only to the first BannerView. A banner created after that
-        // never sets the loaded or failed flags.
         if (IsRegistedCallBack == false)
         {
             banner.OnAdLoaded += delegate (object sender, EventArgs args) { IsBannerLoaded = true; onLoadBanner.Say(); };
@@ -192,6 +196,7 @@ public class ADsManager : MonoBehaviour
 
             if (rewardBasedAd.IsLoaded() == false)
             {
+                App.Instance.Sound.Fx.Volumn = 1f;
                 // Two or more failures count as a network error, and one failure counts as no ad.
                 if (loadFailCount >= 2)
                 {
@@ -210,11 +215,13 @@ public class ADsManager : MonoBehaviour
 
         PlayRewardAD();
 
-        // Waits for the open event first, then for the close event. If the ad never opens, this
-        // waits forever.
-        while (isReserved)
+        // Waits for the open event first, then for the close event. An ad that has not opened
+        // within 10 seconds is given up, with no reward.
+        var elapsed = 0f;
+        while (isReserved && elapsed < 10f)
         {
             yield return null;
+            elapsed += Time.deltaTime;
         }
 
         while (isOpenAD)
@@ -225,8 +232,8 @@ public class ADsManager : MonoBehaviour
         yield return new WaitForSeconds(0.25f);
 
         // Success is reported only if a reward event arrived before the close, plus a 0.25 second
-        // grace period.
-        errorCode = (receiveRewardEvent) ? (int)eAdsPlayResult.Success : (int)eAdsPlayResult.Unknown;
+        // grace period; an ad that never opened counts as no ad.
+        errorCode = (receiveRewardEvent) ? (int)eAdsPlayResult.Success : (isReserved ? (int)eAdsPlayResult.NoAd : (int)eAdsPlayResult.Unknown);
 
         App.Instance.Sound.Fx.Volumn = 1f;
         next(errorCode);
@@ -405,7 +412,9 @@ public class ADsManager : MonoBehaviour
     public void HandleInterstitialAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         // Failed loads are requested again at once. The 7 second limit in RequestInterstitialAd
-        // keeps this from looping fast.
+        // keeps this from looping fast. The failed ad is destroyed before the new request
+        // replaces the interstitialAd field.
+        interstitialAd.Destroy();
         RequestInterstitialAd();
     }
 

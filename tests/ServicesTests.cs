@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Facebook.Unity;
+using GoogleMobileAds.Api;
 using IgaworksUnityAOS;
 using UnityEngine;
 using VoxelBusters.NativePlugins.Demo;
@@ -47,6 +48,18 @@ namespace Game.Tests
             run.Do("click ToBattleButton", "wait 1", "click SelectButton#1", "wait 3");
             Assert.False(Battle.BannerBack.gameObject.activeSelf);
             Assert.Empty(run.Session.Errors);
+        }
+
+        [Fact]
+        public void ABannerThatFailedToLoadLoadsAtTheNextLobby()
+        {
+            var run = GameRun.InLobby(up => { }, beforeTitle: () => BannerView.FailLoadsForTest = true);
+            var ads = run.App.ADs;
+            Assert.False(ads.IsBannerLoaded);
+            BannerView.FailLoadsForTest = false;
+            run.Do("click ToBattleButton", "wait 1", "click SelectButton#1", "wait 3", "click ExitGameBttn", "click Yes", "wait 5");
+            Assert.IsType<LobbyPage>(run.App.CurrentPage);
+            Assert.True(ads.IsBannerInitialized && ads.Banner.IsShown);
         }
 
         [Fact]
@@ -158,6 +171,17 @@ namespace Game.Tests
             Assert.Equal(new[] { "firstTimeExperience Game Title", "firstTimeExperience Try_login", "firstTimeExperience InGame_Main",
                 "firstTimeExperience user_level12", "retention Admob_Banner_Reward" }, IgaworksUnityPluginAOS.RecordedEvents);
             Assert.Equal(new[] { "fb_mobile_activate_app", "fb_mobile_level_achieved" }, FB.LoggedEvents);
+        }
+
+        [Fact]
+        public void ARewardedAdThatCannotLoadShowsTheErrorWithTheEffectsOn()
+        {
+            var run = GameRun.InLobby(up => { up.AddZombie(101); up.AddZombie(101); up.Gold.Value = 1000; up.AccountLevel = 11; up.EXP = App.Instance.GameData.AccountDic[11].EXP - 0.1; },
+                beforeTitle: () => RewardBasedVideoAd.FailLoadsForTest = true);
+            string screen = run.Do("drag Zombie101(Clone) Zombie101(Clone)#2", "wait 2", "click PlayADBttn", "wait 1", "screen");
+            Assert.Contains(run.App.Lang.Word(401001), screen);
+            Assert.Equal(1f, run.App.Sound.Fx.Volumn);
+            Assert.Contains(GameRun.FindAll<AudioSource>(), a => a.clip != null && a.clip.name == "UI_Error" && a.volume == 1f);
         }
 
         [Fact]
