@@ -61,9 +61,9 @@ public class LocalPushManager : MonoBehaviour {
         foreach (KeyValuePair<PushType, TimeSpan> item in remainTimes)
         {
             // remainTimes[mPushType] is the current best, not this item, so the first positive
-            // timer always replaces the Dispatch default.
+            // timer always replaces the Dispatch default, even when Dispatch itself is not pending.
             TimeSpan curTime = remainTimes[mPushType];
-            if (TimeSpan.Zero < curTime && curTime <= item.Value)
+            if (TimeSpan.Zero < item.Value && (!isExist || curTime <= item.Value))
             {
                 if (item.Key == PushType.Showdown)
                 {

@@ -130,6 +130,8 @@ namespace Game.Tests
                     up.Dispatch.ScheduledFinishTime = now.AddMinutes(1);
                     up.CoolTimeDic[eCoolTime.ShowdownClose] = Noon() + run.App.GameData.ShowdownOpenDuration;
                 }),
+                // A dispatch already over leaves the showdown to be picked.
+                ("Showdown open", (up, now) => up.Dispatch.ScheduledFinishTime = now.AddMinutes(-1)),
                 ("Overclock ready", (up, now) =>
                 {
                     up.CoolTimeDic[eCoolTime.ShowdownClose] = now;
