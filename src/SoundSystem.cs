@@ -539,23 +539,26 @@ public class SoundSystem : MonoBehaviour
         IEnumerator pausing(float duration, Action completed)
         {
             currentStatus = status.Pausing;
-            float startVolume = main.volume;
+            // The track playing now is the one faded and paused, even if a crossfade swaps main
+            // during the fade.
+            AudioSource source = main;
+            float startVolume = source.volume;
 
             float lastTime = 0f;
             // At 0.01s or below the pause happens at once, with no fade.
             if (duration > 0.01f)
             {
-                while (main.volume > 0f)
+                while (source.volume > 0f)
                 {
                     lastTime += Time.deltaTime;
-                    main.volume = startVolume - startVolume * (lastTime / duration);
+                    source.volume = startVolume - startVolume * (lastTime / duration);
                     yield return null;
                 }
             }
-            main.Pause();
+            source.Pause();
             // The starting volume is set back after pausing so the track can be unpaused at its
             // old level.
-            main.volume = startVolume; // rechage volume
+            source.volume = startVolume; // rechage volume
             
             if (requestQueue.Count > 0)
                 requestQueue.Dequeue()();
@@ -602,12 +605,14 @@ public class SoundSystem : MonoBehaviour
     {
         BgmSystem system;
 
-        float volumn;
+        float volumn = 1f;
 
         public bool AllowBGM
         {
             get
             {
+                // With no user settings loaded, music is treated as switched off.
+                if (null == App.Instance.UserProperty) return false;
                 return App.Instance.UserProperty.BGM;
             }
         }
@@ -635,8 +640,9 @@ public class SoundSystem : MonoBehaviour
             }
             set
             {
-                // Stored clamped to 0..1; the player does not read this value.
+                // Clamped to 0..1 and handed to the player, which applies it once a running fade ends.
                 volumn = Mathf.Clamp(value, 0, 1);
+                system.RequestChangeOptionVolumn(volumn);
             }
         }
 

@@ -77,6 +77,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MusicSwitchedOffAndOnAtOnceDuringTheOverloadTurnsToTheLobbyMusic()
+        {
+            var run = GameRun.InLobby(up => { up.AccountLevel = 45; up.Gem.Value = 10000; });
+            run.Do("click ResearchButton", "wait 1", "click FProductLevelUpButton", "wait 1");
+            GameRun.Find<Scene_Lobby>().FirmingProductUI.Item.Single(i => i.Itemtype == eProductFirmType.Overload).LevelUpBttn.onClick.Invoke();
+            run.Do("wait 1", "click FirmingBackButton", "click ConfigButton", "wait 1", "click OptionUI/BGM", "click OptionUI/BGM", "wait 1");
+            Assert.True(run.App.UserProperty.BGM);
+            Assert.Contains(GameRun.FindAll<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name == "Lobby");
+        }
+
+        [Fact]
         public void PushConsentShowsItsResultAndTheLinksAndShortIdShow()
         {
             var run = Options();
