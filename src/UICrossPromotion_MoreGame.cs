@@ -71,9 +71,11 @@ public class UICrossPromotion_MoreGame : MonoBehaviour
         ReservedToShowOnTitle = true;
         MoreGameWindow.SetActive(false);
         countryISO = app.GetNativeInfo.CountryISOCode.ToUpper();
+        // The native layer may report the country later, so it is read again each frame.
         while (string.IsNullOrEmpty(countryISO))
         {
             yield return null;
+            countryISO = app.GetNativeInfo.CountryISOCode.ToUpper();
         }
         Close.OnClickAsObservable().First().Repeat()
             .Subscribe(_ =>
@@ -203,9 +205,7 @@ public class UICrossPromotion_MoreGame : MonoBehaviour
             SelfCanvasScaler.matchWidthOrHeight = 1f;
         }
 
-        candidList.Sort((s1, s2)=>{
-            return UnityEngine.Random.Range(-1, 2);
-        });
+        candidList = candidList.OrderBy(s => UnityEngine.Random.value).ToList();
         for (int idx = 0; idx < GameButtons.Length; idx++)
         {
             string appName = candidList[idx];
@@ -237,7 +237,7 @@ public class UICrossPromotion_MoreGame : MonoBehaviour
 
     void makeCandidList()
     {
-        var empty = countryISO.Equals("empty");
+        var empty = countryISO.Equals("EMPTY");
 
         foreach (var singleGame in gameInfoDic)
         {
@@ -301,9 +301,10 @@ public class UICrossPromotion_MoreGame : MonoBehaviour
     {
         foreach (string gameApp in candidList)
         {
-            using (var currentActivityAJO = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (var unityPlayerAJC = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (var currentActivityAJO = unityPlayerAJC.GetStatic<AndroidJavaObject>("currentActivity"))
+            using (var packageJO = currentActivityAJO.Call<AndroidJavaObject>("getPackageManager"))
             {
-                var packageJO = currentActivityAJO.Call<AndroidJavaObject>("getPackageManager");
                 AndroidJavaObject getLaunchIntent = null;
                 try
                 {
@@ -313,6 +314,7 @@ public class UICrossPromotion_MoreGame : MonoBehaviour
                 if (getLaunchIntent != null)
                 {
                     gameInfoDic[gameApp].IsInstalled = true;
+                    getLaunchIntent.Dispose();
                 } else
                 {
                     gameInfoDic[gameApp].IsInstalled = false;
