@@ -50,8 +50,8 @@ public class UIStringController : MonoBehaviour
 		App app = App.Instance;
 		stringID = StringID;
 
-		// Applied once at start, then again on every language change.
-		setWordAndStyleSet(app, PhoneInfo.Language);
+		// Applied once at start in the app's current language, then again on every language change.
+		setWordAndStyleSet(app, app.Lang.Current);
 
 
 		canceler = app.OnChangeLang.Subscribe((lang) =>

@@ -34,8 +34,8 @@ public class UISwitchIconPlatform : MonoBehaviour
 
 		float scaleForAdjust = 1.0f;
 
-		// Only the Android factor is applied here, on every platform.
-		scaleForAdjust *= AdjustSizeAndroid;
+		// The iOS factor on iOS; any other platform uses the Android factor, as it uses the Android sprite.
+		scaleForAdjust *= Application.platform == RuntimePlatform.IPhonePlayer ? AdjustSizeiOS : AdjustSizeAndroid;
 
 		if (scaleForAdjust != 1.0f)
 			GetComponent<RectTransform>().sizeDelta *= scaleForAdjust;

@@ -82,7 +82,8 @@ public class UITextMeshShadow : MonoBehaviour
     public float LifeTime = 1f;
     void Start()
     {
-        activeShadow = true;
+        // Applies the flag as set so far, so a shadow turned off before Start stays off.
+        ActiveShadow = activeShadow;
         var upRenderer = UpText.GetComponent<MeshRenderer>();
         // Both meshes must share one size, or the shadow will not line up behind the text.
         ShadowText.fontSize = UpText.fontSize;
