@@ -331,8 +331,9 @@ public class UserProperty
         //CL에게 파일을 전해주면 CL에서 각 파일별로 값을 세팅한다.
         //파일을 읽고 CL로 전해주기까지, AES의 복호화만 수행한다.
         try {
-			// The loaders add to the lists and dictionaries created by InitializeUserProperty.
-			// Calling them twice without reinitialising duplicates zombies and quests.
+			// The loaders add to the lists and dictionaries created by InitializeUserProperty, so
+			// they are made anew first: a load that failed partway before leaves nothing behind.
+			InitializeUserProperty();
 			LoadZombieData(totalSaveData[eFile.Lobby]);
 			LoadZombieFirmData(totalSaveData[eFile.GroupInfo]);
 			LoadResearchData(totalSaveData[eFile.Research]);
@@ -1146,6 +1147,7 @@ public class UserProperty
 
 				try
 				{
+					InitializeUserProperty();
 					LoadZombieData(totalSaveData[eFile.Lobby]);
 					LoadZombieFirmData(totalSaveData[eFile.GroupInfo]);
 					LoadResearchData(totalSaveData[eFile.Research]);
@@ -1158,7 +1160,7 @@ public class UserProperty
 				catch (Exception)
 				{
 					// The loaders may already have appended data from this slot before the
-					// exception, and the next slot loads on top of it.
+					// exception; the next slot makes the containers anew before it loads.
 					fileErrorCode = 100 + 41;
 					continue;
 				}
@@ -1980,11 +1982,12 @@ public class UserProperty
 
     /// <summary>
     /// Falls straight through to onOkay when no notice exists for this language and version. The
-    /// counter is increased only when a popup is actually shown, and checkPopupComplete decreases
-    /// it.
+    /// counter is increased on every call, as onOkay (checkPopupComplete) decreases it once either
+    /// way.
     /// </summary>
     private void showUpdateGuideWindow(System.Action onOkay, string showVer)
     {
+        queueUpdataPopupCount++;
         eLang lang = PhoneInfo.Language;
         //안내 설정이 없으면 바로 종료
         if (updateGuideString.ContainsKey(lang) == false)
@@ -2023,7 +2026,6 @@ public class UserProperty
         noticeWindow.WidthSize = 150;
         noticeWindow.HeightSize = 105;
 
-        queueUpdataPopupCount++; 
         App.Instance.ShowPopupWindow(noticeWindow);
     }
     #region Setter

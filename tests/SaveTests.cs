@@ -1,6 +1,7 @@
 // Game data, the player's save across restarts, damaged saves, backups and the language.
 using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -93,6 +94,71 @@ namespace Game.Tests
 
             Assert.Contains("ECode : 100", screen);
             Assert.Equal(777, run.App.UserProperty.Gold.Value);
+        }
+
+        // The score loader, which runs after the zombies' loader, throws on a save that lacks a zombie's count.
+        const int Uncounted = 110;
+
+        [Fact]
+        public void BackupsLoadOnFreshDataAfterALoadThatFailedPartway()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run.App.UserProperty.AddZombie(101);
+            run.App.UserProperty.AddZombie(103);
+            run.Do("key Escape", "click LButton");
+            run = new GameRun(dataPath: run.DataPath);
+            run.Do("wait 8", "wait 601", "key Escape", "click LButton");
+            run = new GameRun(dataPath: run.DataPath);
+            run.Do("wait 8");
+            run.App.UserProperty.ZombieMakeCountDic.Remove(Uncounted);
+            // Each start's clock starts anew: the next backup is due 600 s after the last one.
+            run.Do("wait 1210", "key Escape", "click LButton");
+
+            // The save fails to load after the zombies are read; the newest backup comes instead.
+            run = new GameRun(dataPath: run.DataPath);
+            Assert.Contains("ECode : 100", run.Do("wait 8", "screen"));
+            Assert.Equal(new[] { 101, 103 }, run.App.UserProperty.ZombieList.ConvertAll(z => z.ID));
+
+            // That backup's slot now holds the failing save; the slot before it is loaded.
+            run.Do("click RButton", "wait 8", "wait 1210", "key Escape", "click LButton");
+            File.WriteAllText(PhoneInfo.GetSavePath(eFile.Property), "not a save file");
+            run = new GameRun(dataPath: run.DataPath);
+            Assert.Contains("ECode : 100", run.Do("wait 8", "screen"));
+            Assert.Equal(new[] { 101, 103 }, run.App.UserProperty.ZombieList.ConvertAll(z => z.ID));
+        }
+
+        [Fact]
+        public void StartingOverAfterALoadThatFailedPartwayKeepsNothing()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            run.App.UserProperty.AddZombie(101);
+            run.App.UserProperty.ZombieMakeCountDic.Remove(Uncounted);
+            run = run.Restart();
+            Assert.Contains("ECode : 403", run.Do("wait 8", "screen"));
+
+            run.Do("click RButton", "wait 8");
+            Assert.True(run.App.UserProperty.IsLoadProcessFinished);
+            Assert.Empty(run.App.UserProperty.ZombieList);
+            Assert.Equal(0, run.App.UserProperty.ZombieMakeCountDic[Uncounted]);
+        }
+
+        [Fact]
+        public void AnOldSaveDueARefundFinishesLoadingWithoutANoticeInItsLanguage()
+        {
+            var run = new GameRun();
+            run.Do("wait 8");
+            UserProperty up = run.App.UserProperty;
+            PhoneInfo.Language = eLang.DE;
+            up.LoadedSaveSystemVersion = "1.0.0";
+            up.ProductLevelDic[eProductFirmType.AutoProductTime] = 1;
+            up.IsLoadProcessFinished = false;
+            up.DataModifyByUpdate();
+
+            Assert.True(up.Gem.Value > 0);
+            Assert.True(up.IsLoadProcessFinished);
+            Assert.Equal(Application.version, up.LoadedSaveSystemVersion);
         }
 
         [Fact]
