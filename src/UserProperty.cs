@@ -353,17 +353,20 @@ public class UserProperty
 
 	/// <summary>
 	/// Applies cloud data, which SetLoadData has already copied into dataForCloudDic. State is
-	/// reset only when the cloud version data resolves to Player. The cloud dictionary entries are
-	/// replaced by their decrypted text in place, and the result is then re-saved locally.
+	/// reset only when the cloud version data resolves to Player and every file decrypts and
+	/// passes its hash check; otherwise the local user ID, device and version, which
+	/// LoadVersionData overwrote, are put back. The cloud dictionary entries are replaced by their
+	/// decrypted text in place, and the result is then re-saved locally.
 	/// </summary>
 	private LoadType LoadAllUserDataCloud()
 	{
+		string localUserID = this.UserID;
+		string localUserDevice = this.UserDevice;
+		string localVersion = this.LoadedSaveSystemVersion;
 		//버전 데이터의 SHA1 테스트를 제외하고, 디코딩 성공한 데이터만 나온다.
 		LoadType result = this.LoadVersionData(UserProperty.getDecryptData(eFile.Version, dataForCloudDic[eFile.Version.ToString()]));
 		if (result == LoadType.Player)
 		{
-			InitializeUserProperty();
-
 			foreach (eFile type in Enum.GetValues(typeof(eFile)))
 			{
 				if (type == eFile.Version)
@@ -374,7 +377,16 @@ public class UserProperty
 				// Version data is decrypted first, so hashDic holds the cloud hashes before the
 				// files they protect are checked.
 				dataForCloudDic[type.ToString()] = UserProperty.getDecryptData(type, dataForCloudDic[type.ToString()]);
+				if (dataForCloudDic[type.ToString()] == null)
+				{
+					result = LoadType.FileError;
+				}
 			}
+		}
+
+		if (result == LoadType.Player)
+		{
+			InitializeUserProperty();
 
 			LoadZombieData(dataForCloudDic[eFile.Lobby.ToString()]);
 			LoadZombieFirmData(dataForCloudDic[eFile.GroupInfo.ToString()]);
@@ -385,6 +397,12 @@ public class UserProperty
 			LoadScoreData(dataForCloudDic[eFile.Score.ToString()]);
 			LoadOptionData(dataForCloudDic[eFile.Option.ToString()]);
 			SaveAllData();
+		}
+		else
+		{
+			this.UserID = localUserID;
+			this.UserDevice = localUserDevice;
+			this.LoadedSaveSystemVersion = localVersion;
 		}
 
 		return result;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -141,6 +142,46 @@ namespace Game.Tests
             run.Do("click MButton", "click OptionUI/BackgroundBttn", "wait 1", "click ConfigButton", "wait 1");
             Assert.False(Window.CloudUp.enabled);
             Assert.False(Window.CloudDown.enabled);
+        }
+
+        const string Download = "click CloudDown|click RButton|click RButton|click RButton|wait 6|click SelectServer|wait 1";
+
+        [Fact]
+        public void CloudDataWithADamagedFileIsRefusedAndTheLocalDataKept()
+        {
+            var run = Options(up => { up.Gold.Value = 777; up.AddZombie(101); });
+            run.Do("click CloudUp", "click RButton", "click RButton", "wait 1", "click MButton");
+            run = new GameRun(dataPath: run.DataPath);
+            run.Do("wait 8");
+            // The cloud's copy of the lobby file is cut short.
+            var saved = JsonSerializer.Deserialize<Dictionary<string, string>>(NPBindingCloud());
+            saved["Lobby"] = saved["Lobby"].Substring(0, saved["Lobby"].Length / 2);
+            VoxelBusters.NativePlugins.NPBinding.CloudServices.SetString("com.velrovo.wzc", JsonSerializer.Serialize(saved));
+            run.App.UserProperty.Gold.Value = 5;
+            run.Do("click Scene_Title/StartButton", "wait 5", "click ConfigButton", "wait 1");
+
+            Assert.Contains("Title: Load Failed", run.Do(Download.Split('|').Append("screen").ToArray()));
+            Assert.Equal(new[] { 101 }, run.App.UserProperty.ZombieList.ConvertAll(z => z.ID));
+            run = run.Restart();
+            run.Do("wait 8");
+            Assert.Equal(5, run.App.UserProperty.Gold.Value);
+            Assert.Equal(new[] { 101 }, run.App.UserProperty.ZombieList.ConvertAll(z => z.ID));
+        }
+
+        [Fact]
+        public void AnotherAccountsCloudDataIsRefusedAndTheGameStillSaves()
+        {
+            var other = Options(up => up.Gold.Value = 777);
+            other.Do("click CloudUp", "click RButton", "click RButton", "wait 1", "click MButton");
+            var run = Options(up => up.Gold.Value = 5);
+            File.Copy(Path.Combine(other.DataPath, "CloudKeyValueStore.json"), Path.Combine(run.DataPath, "CloudKeyValueStore.json"));
+
+            Assert.Contains("Title: Load Failed", run.Do(Download.Split('|').Append("screen").ToArray()));
+            run.Do("click MButton");
+            run.App.UserProperty.Gold.Value = 4321;
+            run = run.Restart();
+            run.Do("wait 8");
+            Assert.Equal(4321, run.App.UserProperty.Gold.Value);
         }
 
         [Fact]
