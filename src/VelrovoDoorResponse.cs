@@ -32,8 +32,8 @@ public class VelrovoDoorResponse : MonoBehaviour
 	{
 		yield return www;
 
-		if (www.error == null) {
-			var remainCount = int.Parse(www.text);
+		int remainCount;
+		if (www.error == null && int.TryParse(www.text, out remainCount)) {
 			if (remainCount <= 0) {
 				OnResponseNotYet.Invoke();
 			} else {

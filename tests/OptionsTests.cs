@@ -206,6 +206,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEmptySupportAnswerShowsNoResponseAndFreesTheScreen()
+        {
+            var run = Options();
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            string address = "127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // The rewards server answers, but with an empty body.
+            using (var server = new System.Net.HttpListener())
+            {
+                server.Prefixes.Add("http://" + address + "/");
+                server.Start();
+                server.GetContextAsync().ContinueWith(t => t.Result.Response.Close(new byte[0], false));
+                WWW.HostMap["rewards.example"] = address;
+
+                Assert.Contains("Title: No Response", run.Do("click Support", "click RButton", "wait 2", "screen"));
+                run.Do("click LButton");
+                Assert.False(run.App.Blocker.activeSelf);
+                Assert.Null(GameRun.Find<VelrovoDoorResponse>());
+                Assert.Empty(run.Session.Errors);
+            }
+        }
+
+        [Fact]
         public void NewGameRefusesAWrongWordThenWipesTheSaveAndStartsOver()
         {
             var run = Options(up => { up.Gold.Value = 5000; up.AddZombie(105); });
