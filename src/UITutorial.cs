@@ -915,6 +915,7 @@ public class UITutorial : MonoBehaviour
 
         yield return Outro();
 
+        App.RequestWaitBackkey--;
     }
 
     System.Collections.IEnumerator LevelUp()

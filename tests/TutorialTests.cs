@@ -88,6 +88,9 @@ namespace Game.Tests
             run.Do("wait 4");
             Assert.Equal(110, run.App.UserProperty.Tutorial);
             Assert.False(run.App.TouchBlockInBattle);
+            // Once the tutorial is over, the back key opens the battle's exit window.
+            run.Do("wait 2", "key Escape");
+            Assert.True(GameRun.Find<Scene_Battle>().ExitGameUI.gameObject.activeSelf);
         }
 
         [Fact]
