@@ -134,9 +134,9 @@ public partial class TitlePage_Mobile : TitlePage
                 };
 
                 showRetryConnectPopup(retryConnect);
-                // The loop waits for Retry. If the user presses Ignore instead, the outer loop
-                // condition ends it.
-                while (retryIAPInit == false)
+                // The loop waits for Retry or Ignore; after Ignore the outer loop condition ends
+                // the store wait too.
+                while (retryIAPInit == false && ignoreIAPInit == false)
                 {
                     // 재시도 이벤트가 들어올 때 까지 대기
                     yield return null;

@@ -32,7 +32,7 @@ public partial class TitlePage_Unity : TitlePage
         isIAPInitializePassed = true;
 
         int tryCount = 0;
-        while (PhoneInfo.IsEnableNetwork == false)
+        while (PhoneInfo.IsEnableNetwork == false && ignoreIAPInit == false)
         {
             tryCount++;
             // This branch cannot run on the first pass, since the loop condition just found the
@@ -79,7 +79,7 @@ public partial class TitlePage_Unity : TitlePage
                     });
                 showRetryConnectPopup(info);
 
-                while(isWaitFlagNetwork)
+                while(isWaitFlagNetwork && ignoreIAPInit == false)
                 {
                     yield return null;
                 }
