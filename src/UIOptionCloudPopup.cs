@@ -155,9 +155,7 @@ public class UIOptionCloudPopup
         errorWindow.LBttnAction = delegate { App.BlockerNoIndicator.SetActive(false); };
 
         errorWindow.RBActive = true;
-        // The confirm label reuses the upload word key (90090002) even though this is the download
-        // flow.
-        errorWindow.RBttnText = App.Lang.Word(90090002);	//"업로드"
+        errorWindow.RBttnText = App.Lang.Word(90091004);	//"다운로드"
         errorWindow.RBttnAction = delegate {
             App.BlockerNoIndicator.SetActive(false);
             App.ShowPopupWindow(GetPopupSecondCloudDownload());

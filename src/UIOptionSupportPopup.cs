@@ -109,8 +109,8 @@ public class UIOptionSupportPopup
             App.ForceInsertCandy(rewardNum);
             App.UserProperty.SaveAllData(false);
 
-            App.ShowPopupWindow(GetCandyPaybackPopup(rewardNum));
             App.BlockerNoIndicator.SetActive(false);
+            App.ShowPopupWindow(GetCandyPaybackPopup(rewardNum));
         };
         rewardWindow.WidthSize = 155;
         rewardWindow.HeightSize = 80;
