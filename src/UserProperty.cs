@@ -331,8 +331,9 @@ public class UserProperty
         //CL에게 파일을 전해주면 CL에서 각 파일별로 값을 세팅한다.
         //파일을 읽고 CL로 전해주기까지, AES의 복호화만 수행한다.
         try {
-			// The loaders add to the lists and dictionaries created by InitializeUserProperty.
-			// Calling them twice without reinitialising duplicates zombies and quests.
+			// The loaders add to the lists and dictionaries created by InitializeUserProperty, so
+			// they are made anew first: a load that failed partway before leaves nothing behind.
+			InitializeUserProperty();
 			LoadZombieData(totalSaveData[eFile.Lobby]);
 			LoadZombieFirmData(totalSaveData[eFile.GroupInfo]);
 			LoadResearchData(totalSaveData[eFile.Research]);
@@ -352,17 +353,20 @@ public class UserProperty
 
 	/// <summary>
 	/// Applies cloud data, which SetLoadData has already copied into dataForCloudDic. State is
-	/// reset only when the cloud version data resolves to Player. The cloud dictionary entries are
-	/// replaced by their decrypted text in place, and the result is then re-saved locally.
+	/// reset only when the cloud version data resolves to Player and every file decrypts and
+	/// passes its hash check; otherwise the local user ID, device and version, which
+	/// LoadVersionData overwrote, are put back. The cloud dictionary entries are replaced by their
+	/// decrypted text in place, and the result is then re-saved locally.
 	/// </summary>
 	private LoadType LoadAllUserDataCloud()
 	{
+		string localUserID = this.UserID;
+		string localUserDevice = this.UserDevice;
+		string localVersion = this.LoadedSaveSystemVersion;
 		//버전 데이터의 SHA1 테스트를 제외하고, 디코딩 성공한 데이터만 나온다.
 		LoadType result = this.LoadVersionData(UserProperty.getDecryptData(eFile.Version, dataForCloudDic[eFile.Version.ToString()]));
 		if (result == LoadType.Player)
 		{
-			InitializeUserProperty();
-
 			foreach (eFile type in Enum.GetValues(typeof(eFile)))
 			{
 				if (type == eFile.Version)
@@ -373,7 +377,16 @@ public class UserProperty
 				// Version data is decrypted first, so hashDic holds the cloud hashes before the
 				// files they protect are checked.
 				dataForCloudDic[type.ToString()] = UserProperty.getDecryptData(type, dataForCloudDic[type.ToString()]);
+				if (dataForCloudDic[type.ToString()] == null)
+				{
+					result = LoadType.FileError;
+				}
 			}
+		}
+
+		if (result == LoadType.Player)
+		{
+			InitializeUserProperty();
 
 			LoadZombieData(dataForCloudDic[eFile.Lobby.ToString()]);
 			LoadZombieFirmData(dataForCloudDic[eFile.GroupInfo.ToString()]);
@@ -384,6 +397,12 @@ public class UserProperty
 			LoadScoreData(dataForCloudDic[eFile.Score.ToString()]);
 			LoadOptionData(dataForCloudDic[eFile.Option.ToString()]);
 			SaveAllData();
+		}
+		else
+		{
+			this.UserID = localUserID;
+			this.UserDevice = localUserDevice;
+			this.LoadedSaveSystemVersion = localVersion;
 		}
 
 		return result;
@@ -1146,6 +1165,7 @@ public class UserProperty
 
 				try
 				{
+					InitializeUserProperty();
 					LoadZombieData(totalSaveData[eFile.Lobby]);
 					LoadZombieFirmData(totalSaveData[eFile.GroupInfo]);
 					LoadResearchData(totalSaveData[eFile.Research]);
@@ -1158,7 +1178,7 @@ public class UserProperty
 				catch (Exception)
 				{
 					// The loaders may already have appended data from this slot before the
-					// exception, and the next slot loads on top of it.
+					// exception; the next slot makes the containers anew before it loads.
 					fileErrorCode = 100 + 41;
 					continue;
 				}
@@ -1980,11 +2000,12 @@ public class UserProperty
 
     /// <summary>
     /// Falls straight through to onOkay when no notice exists for this language and version. The
-    /// counter is increased only when a popup is actually shown, and checkPopupComplete decreases
-    /// it.
+    /// counter is increased on every call, as onOkay (checkPopupComplete) decreases it once either
+    /// way.
     /// </summary>
     private void showUpdateGuideWindow(System.Action onOkay, string showVer)
     {
+        queueUpdataPopupCount++;
         eLang lang = PhoneInfo.Language;
         //안내 설정이 없으면 바로 종료
         if (updateGuideString.ContainsKey(lang) == false)
@@ -2023,7 +2044,6 @@ public class UserProperty
         noticeWindow.WidthSize = 150;
         noticeWindow.HeightSize = 105;
 
-        queueUpdataPopupCount++; 
         App.Instance.ShowPopupWindow(noticeWindow);
     }
     #region Setter
