@@ -86,6 +86,8 @@ namespace Game.Tests
             run.Do("wait 1", "click FirmingBackButton", "click ConfigButton", "wait 1", "click OptionUI/BGM", "click OptionUI/BGM", "wait 1");
             Assert.True(run.App.UserProperty.BGM);
             Assert.Contains(GameRun.FindAll<AudioSource>(), a => a.isPlaying && a.clip != null && a.clip.name == "Lobby");
+            // The overload's flag outlives this run, as it would not outlive the app: off for the next test.
+            CommonResources.IsInOverloadProcess = false;
         }
 
         [Fact]
