@@ -8,10 +8,10 @@ public class Pawn : MonoBehaviour
 {
     public Dictionary<ePawnState, FSMState> StateList = new Dictionary<ePawnState, FSMState>();
 
-    private Broadcaster<ePawnState>.MIC onChangeStageMIC = new Broadcaster<ePawnState>.MIC();
+    private Broadcaster<ePawnState>.MIC onChangeStateMIC = new Broadcaster<ePawnState>.MIC();
     public Broadcaster<ePawnState> OnChangeState
     {
-        get { return onChangeStageMIC.Broadcaster; }
+        get { return onChangeStateMIC.Broadcaster; }
     }
 
     private Broadcaster<ePawnState>.MIC onFinishAnimeMIC = new Broadcaster<ePawnState>.MIC();
@@ -125,7 +125,7 @@ public class Pawn : MonoBehaviour
         // Unlike SetCurrentState this calls no Exit, so it is used to start a fresh cycle such as
         // a respawn.
         StateList[currentState].Enter();
-        onChangeStageMIC.Say(currentState);
+        onChangeStateMIC.Say(currentState);
         stateDoing = new Action(StateList[currentState].Doing);
     }
 
@@ -148,7 +148,7 @@ public class Pawn : MonoBehaviour
 		StateList[currentState].Exit();
 		currentState = state;
 		StateList[currentState].Enter();
-		onChangeStageMIC.Say(currentState);
+		onChangeStateMIC.Say(currentState);
         stateDoing = new Action(StateList[currentState].Doing);
 	}
     
