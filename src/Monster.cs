@@ -268,9 +268,9 @@ public class Monster : Pawn
 
 
     #region Resource, Tool 등..
-    public virtual void OnStageChange(eStageState _stageStage)
+    public virtual void OnStageChange(eStageState _stageState)
     {
-        if (_stageStage == eStageState.Ready)
+        if (_stageState == eStageState.Ready)
         {
             gameObject.SetActive(true);
             InitializeState(ePawnState.Spawn);
