@@ -151,7 +151,7 @@ public class UIAttackCount : MonoBehaviour
         int loopCount = totalCount;
 
         // 5개짜리부터
-        bool containTen = false;
+        bool existFive = false;
         float lastPosition = -0.400f;
         turnOnFiveCount = 0;
         for (int i = 0; i < FiveCountList.Count; i++)
@@ -162,7 +162,7 @@ public class UIAttackCount : MonoBehaviour
             // standInOneCount.
             loopCount -= 5;
 
-            containTen = true;
+            existFive = true;
             turnOnFiveCount++;
         }
 
@@ -172,7 +172,7 @@ public class UIAttackCount : MonoBehaviour
             OneCountList[i].SetActive(false);
         }
         turnOnOneCount = 0;
-        standInOneCount(lastPosition, containTen, loopCount);
+        standInOneCount(lastPosition, existFive, loopCount);
     }
 
     /// <summary>
