@@ -73,18 +73,18 @@ public class ElectricTowerMaker {
         GameObject electricTower = GameObject.Instantiate( Tower.gameObject );
         electricTower.transform.parent = boss.transform;
 
-        float variable = 1;
+        float inset = 1;
         Vector2 targetPos = Vector2.zero;
         // Towers go clockwise from top-left, each inset one unit from the fence: with fence x
         // -5..5 and y 0..10, positions are (-4,9), (4,9), (4,1), (-4,1).
         if(currentCreateNum == 0) {
-            targetPos = new Vector2( firstPos.x + variable, secondPos.y - variable);
+            targetPos = new Vector2( firstPos.x + inset, secondPos.y - inset);
         } else if (currentCreateNum == 1) {
-            targetPos = new Vector2( secondPos.x - variable, secondPos.y - variable );
+            targetPos = new Vector2( secondPos.x - inset, secondPos.y - inset );
         } else if(currentCreateNum == 2) {
-            targetPos = new Vector2( secondPos.x - variable, firstPos.y + variable );
+            targetPos = new Vector2( secondPos.x - inset, firstPos.y + inset );
         } else if(currentCreateNum == 3) {
-            targetPos = new Vector2( firstPos.x + variable, firstPos.y + variable );
+            targetPos = new Vector2( firstPos.x + inset, firstPos.y + inset );
         }
 
         electricTower.transform.position = targetPos;
