@@ -75,10 +75,10 @@ public class BossPhantomShip : Monster
 
     public void CreateSummonsMonster()
     {
-        // Assumes the active phase is a BossSummonsPhase; if it isn't, or no phase is active, mgr
-        // is null and the loop throws.
-        BossSummonsPhase mgr = this.PhaseManager.ActivatePhase as BossSummonsPhase;
-        for (int i = 0; i < mgr.SummonsMonsterNum; i++)
+        // Assumes the active phase is a BossSummonsPhase; if it isn't, or no phase is active, the
+        // phase is null and the loop throws.
+        BossSummonsPhase phase = this.PhaseManager.ActivatePhase as BossSummonsPhase;
+        for (int i = 0; i < phase.SummonsMonsterNum; i++)
         {
             this.PlaySummonsMonsterFX(this.transform.position);
 
