@@ -140,7 +140,7 @@ public class BossPhantomShip : Monster
     {
         // Instantiated with no parent, so the effect stays where it is spawned; FXDestroySelf is
         // expected to remove it after playing.
-        GameObject go = GameObject.Instantiate(fxObj) as GameObject;
+        GameObject go = GameObject.Instantiate(fxObj);
         go.transform.position = targetPos;
 
         FXDestroySelf fxSelf = go.GetComponent<FXDestroySelf>();

@@ -188,7 +188,7 @@ public class BossPrince : Monster
 
     void playFx(FXDestroySelf fx, Vector3 targetFxPos)
     {
-        GameObject go = GameObject.Instantiate(fx.gameObject) as GameObject;
+        GameObject go = GameObject.Instantiate(fx.gameObject);
         go.transform.position = targetFxPos;
 
         FXDestroySelf fxSelf = go.GetComponent<FXDestroySelf>();

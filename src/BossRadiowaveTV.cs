@@ -236,7 +236,7 @@ public class BossRadiowaveTV : Monster
 
     GameObject PlayFx(FXDestroySelf targetFX, Vector3 targetFxPos)
     {
-        GameObject go = GameObject.Instantiate(targetFX.gameObject) as GameObject;
+        GameObject go = GameObject.Instantiate(targetFX.gameObject);
         go.transform.position = targetFxPos;
 
         FXDestroySelf fxSelf = go.GetComponent<FXDestroySelf>();

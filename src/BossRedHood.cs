@@ -187,7 +187,7 @@ public class BossRedHood : Monster
 
     GameObject playFx(GameObject fxObj, Vector3 targetFxPos)
     {
-        GameObject go = GameObject.Instantiate(fxObj) as GameObject;
+        GameObject go = GameObject.Instantiate(fxObj);
         go.transform.position = targetFxPos;
 
         FXDestroySelf fxSelf = go.GetComponent<FXDestroySelf>();

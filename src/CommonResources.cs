@@ -718,7 +718,7 @@ public static class CommonResources
     {
         var gameData = App.Instance.GameData;
         var monsterStatus = App.Instance.GameData.GetMonsterStatus(MonsterId);
-        var monsterObj = GameObject.Instantiate(monsterStatus.Prefab) as GameObject;
+        var monsterObj = GameObject.Instantiate(monsterStatus.Prefab);
         // Status, firm-up values and parenting are set here; placing and activating the monster is
         // left to the caller.
         monsterObj.transform.parent = monsterParent;

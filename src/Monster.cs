@@ -130,7 +130,7 @@ public class Monster : Pawn
         currentShHP = maxShield;
 
         UIHPBar UIObj = App.FXElements.Gauge;
-        GameObject objOfHP = Instantiate(UIObj.gameObject) as GameObject;
+        GameObject objOfHP = Instantiate(UIObj.gameObject);
         objOfHP.transform.parent = transform;
         Vector3 pos = BottomPos;
         pos.y -= 0.33f;
@@ -144,7 +144,7 @@ public class Monster : Pawn
         // and callers check for it.
         if (maxShield > 0f)
         {
-            GameObject objOfShHP = Instantiate(UIObj.gameObject) as GameObject;
+            GameObject objOfShHP = Instantiate(UIObj.gameObject);
             objOfShHP.transform.parent = transform;
             Vector3 shPos = pos;
             // Sits the shield bar just above the HP bar.

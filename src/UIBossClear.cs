@@ -96,7 +96,7 @@ public class UIBossClear : MonoBehaviour
     void PlayBossClearFX()
     {
         FXDestroySelf originFx = App.Instance.FXElements.BossClearFX;
-        GameObject instance = GameObject.Instantiate(originFx.gameObject) as GameObject;
+        GameObject instance = GameObject.Instantiate(originFx.gameObject);
         instance.transform.position = transform.position;
         FXDestroySelf fxSelf = instance.GetComponent<FXDestroySelf>();
         fxSelf.Play();
