@@ -70,7 +70,7 @@ public class BossJosajang : MonoBehaviour
         // Random.Range with ints excludes the upper bound, so HP is 1 to 6 taps.
         this.HP = Random.Range(1, 7);
         // When set, the run makes one turn near the center before leaving.
-        this.fakeRunDir = (Random.value < 0.5) ? true : false;
+        this.fakeRunDir = Random.value < 0.5;
 
         this.Animator.SetBool("IsMove", false);
     }

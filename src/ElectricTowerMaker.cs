@@ -41,7 +41,7 @@ public class ElectricTowerMaker {
 
         // The filter stops timing once four towers exist; the subscription itself stays alive
         // until ForceDestroyTowers or the boss is destroyed.
-        updateCanceler = Observable.EveryUpdate().Where( _ => currentCreateNum < MAX_CREATE_NUM ? true : false ).Subscribe( _ => {
+        updateCanceler = Observable.EveryUpdate().Where( _ => currentCreateNum < MAX_CREATE_NUM ).Subscribe( _ => {
             elapsedTime += Time.deltaTime;
 
             if(elapsedTime >= CREATE_TIME) {
