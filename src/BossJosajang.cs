@@ -77,7 +77,7 @@ public class BossJosajang : MonoBehaviour
 
     public bool IsInBound(Vector2 inputPos)
     {
-        Vector2 jo = (Vector2)this.transform.position;
+        Vector2 jo = this.transform.position;
         jo.y += 0.11f;
 
         if ((jo - inputPos).magnitude <= 0.85f)
@@ -97,7 +97,7 @@ public class BossJosajang : MonoBehaviour
         }
         else if (isRun)
         {
-            Vector2 pos = (Vector2)this.transform.position;
+            Vector2 pos = this.transform.position;
             pos = pos + faceDir * Time.deltaTime * 4f;
             this.transform.position = pos;
 
@@ -130,7 +130,7 @@ public class BossJosajang : MonoBehaviour
         // WannaGo and also clears IsWalk.
         if (IsStroll)
         {
-            Vector2 pos = Vector2.Lerp((Vector2)this.transform.position, WannaGo, Time.deltaTime * 0.75f);
+            Vector2 pos = Vector2.Lerp(this.transform.position, WannaGo, Time.deltaTime * 0.75f);
             this.transform.position = pos;
             if ((WannaGo - pos).magnitude < 0.3f)
             {
@@ -148,7 +148,7 @@ public class BossJosajang : MonoBehaviour
         // trigger.
         int rewardType = (Random.value < 0.2) ? 0 : 1;
         this.Animator.SetTrigger(TriggerName[rewardType]);
-        App.Instance.BattleDmgFX.PopBattleObj( (Vector2)this.transform.position);
+        App.Instance.BattleDmgFX.PopBattleObj(this.transform.position);
 
         if (rewardType == 0)
         {
@@ -156,7 +156,7 @@ public class BossJosajang : MonoBehaviour
             int gem = UnityEngine.Random.Range(1, 50);
             CommonResources.PopupGemReward.Value += gem;
 
-            var candy = App.Instance.BattleCandy.PopBattleObj((Vector2)this.transform.position);
+            var candy = App.Instance.BattleCandy.PopBattleObj(this.transform.position);
             candy.Gem = gem;
 
             App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_CoinDrop");
@@ -168,7 +168,7 @@ public class BossJosajang : MonoBehaviour
             long gold = UnityEngine.Random.Range(1, 4000) * this.rewardRate;
             CommonResources.AddPopupGold( gold, out gold);
 
-            var goldcoin = App.Instance.BattleGoldCoin.PopBattleObj((Vector2)this.transform.position);
+            var goldcoin = App.Instance.BattleGoldCoin.PopBattleObj(this.transform.position);
             goldcoin.Gold = gold;
 
             App.Instance.Sound.Fx.Play(eSFXType.Battle, "Battle_CoinDrop");

@@ -93,7 +93,7 @@ public class Monster : Pawn
         Vector3 normalized = force2.normalized;
         float d = force;
         force2 = normalized * d;
-        targetZombie.PushSlowZombie((Vector2)force2, breakForce, noDamage);
+        targetZombie.PushSlowZombie(force2, breakForce, noDamage);
     }
     #endregion
 

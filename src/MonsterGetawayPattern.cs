@@ -54,7 +54,7 @@ public class MonsterGetawayPatternNormal :MonsterGetawayPattern {
         Vector4 playFence = CommonResources.PlayFence;
 
         //	押す位置取得
-        pushPos = (Vector2)(owner.transform.position + owner.PushDir*owner.PushDist);
+        pushPos = owner.transform.position + owner.PushDir*owner.PushDist;
         // Clamp the target 0.5 inside each edge. Example: fence x from -5 to 5 and a raw x of 6.2
         // gives 4.5.
         float fWidth = 0.5f;
@@ -62,7 +62,7 @@ public class MonsterGetawayPatternNormal :MonsterGetawayPattern {
         pushPos.x = Mathf.Min( pushPos.x , playFence.y - fWidth );
         pushPos.y = Mathf.Max( pushPos.y , playFence.z + fWidth );
         pushPos.y = Mathf.Min( pushPos.y  , playFence.w - fWidth );
-        Vector2 pos = (Vector2)owner.transform.position;
+        Vector2 pos = owner.transform.position;
         // The face direction comes from the clamped target, so a push into a wall turns the
         // monster along the wall.
         owner.SetFaceDir( (pushPos - pos).normalized );
@@ -83,7 +83,7 @@ public class MonsterGetawayPatternNormal :MonsterGetawayPattern {
         // Lerp covers a fraction of the remaining gap each frame, so the monster slows near the
         // target and never lands on it exactly; hence the 0.1 threshold below.
         owner.transform.position = Vector2.Lerp( owner.transform.position , pushPos , Time.deltaTime * owner.MoveSpeed * awayForce );
-        Vector2 pos = (Vector2)owner.transform.position;
+        Vector2 pos = owner.transform.position;
         // Switching to Idle calls Exit, which puts the animator speed back.
         if( ( pushPos - pos ).magnitude < 0.1f){
 		    owner.SetCurrentState( ePawnState.Idle , false );

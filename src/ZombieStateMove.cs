@@ -27,7 +27,7 @@ public class ZombieStateMove : FSMState
         // Starting at searchFreq makes the first Doing pick a target at once instead of waiting
         // 0.75 seconds.
         elapsedTime = searchFreq;
-        moveDir = (Vector2)zom.FaceDir;
+        moveDir = zom.FaceDir;
         zom.Rb.velocity = Vector3.zero;
 
         zom.Animator.SetBool("IsMove", true);
@@ -64,7 +64,7 @@ public class ZombieStateMove : FSMState
         speedBuff = CommonResources.GetTotalSpeedBuff();
         // Easing moveDir toward FaceDir turns the zombie smoothly; at 50 fps with no buff the
         // blend factor is 0.4 per step.
-        moveDir = Vector2.Lerp( moveDir, (Vector2)zom.FaceDir, Time.deltaTime * 20 * speedBuff );
+        moveDir = Vector2.Lerp( moveDir, zom.FaceDir, Time.deltaTime * 20 * speedBuff );
         moveForceApplyStageMove.x = moveDir.x;
         moveForceApplyStageMove.y = moveDir.y;
         // Normalizing keeps speed constant while moveDir is mid-blend and shorter than one.
