@@ -77,9 +77,7 @@ public class Monster : Pawn
     public virtual void PushZombieToWall(Zombie targetZombie, bool noDamage = false, float force = 25f)
     {
         Vector3 force2 = targetZombie.transform.position - base.transform.position;
-        Vector3 normalized = force2.normalized;
-        float d = force;
-        force2 = normalized * d;
+        force2 = force2.normalized * force;
         targetZombie.pushZombie(force2, noDamage);
     }
 
@@ -90,9 +88,7 @@ public class Monster : Pawn
     public void RedhoodPushZombieToWall(Zombie targetZombie, float force = 50f, float breakForce = 5f, bool noDamage = false)
     {
         Vector3 force2 = targetZombie.transform.position - base.transform.position;
-        Vector3 normalized = force2.normalized;
-        float d = force;
-        force2 = normalized * d;
+        force2 = force2.normalized * force;
         targetZombie.PushSlowZombie(force2, breakForce, noDamage);
     }
     #endregion
