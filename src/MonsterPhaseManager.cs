@@ -11,9 +11,8 @@ public class BossBasicPhase
         IsUsed = false;
         HpCondition = hpCondition;
         ActivePhaseHpFloat = bossMaxHp * hpCondition;
-        float multipliedActivePhaseHpFloat = bossMaxHp * hpCondition;
         // Convert.ToInt64 rounds to the nearest whole number rather than truncating.
-        this.ActivePhaseHp = System.Convert.ToInt64(multipliedActivePhaseHpFloat);
+        this.ActivePhaseHp = System.Convert.ToInt64(bossMaxHp * hpCondition);
     }
 
     public bool IsUsed
@@ -136,8 +135,7 @@ public class BossBasicPhaseManager
         var findAllUsedPhases =
             phaseList.FindAll(
                 delegate (BossBasicPhase phase) {
-            bool isEqualHpCondition = ActivatePhase.HpCondition <= phase.HpCondition;
-            return isEqualHpCondition;
+            return ActivatePhase.HpCondition <= phase.HpCondition;
         }
             );
 
@@ -157,21 +155,18 @@ public class BossBasicPhaseManager
         var findAllUnusedPhases =
             phaseList.FindAll(
                 delegate (BossBasicPhase phase) {
-            bool isAllUsedPhaseCondition = (!phase.IsUsed);
-            return isAllUsedPhaseCondition;
+            return !phase.IsUsed;
         }
             );
 
-        bool isFinishedAllPhase = findAllUnusedPhases.Count == 0;
-        return isFinishedAllPhase;
+        return findAllUnusedPhases.Count == 0;
     }
 
     List<BossBasicPhase> findConditionalPhases(Monster boss)
     {
         long currentBossHp = System.Convert.ToInt64(boss.CurrentHP);
 
-        var foundPhases =
-            phaseList.FindAll(
+        return phaseList.FindAll(
                 delegate (BossBasicPhase currentPhase) {
             bool isCondition = currentBossHp <= currentPhase.ActivePhaseHp;
             if (currentPhase.IsUsed)
@@ -179,8 +174,6 @@ public class BossBasicPhaseManager
             return isCondition;
         }
             );
-
-        return foundPhases;
     }
 
     void DebugSortPhase(ref List<BossBasicPhase> foundPhases)
