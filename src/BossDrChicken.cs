@@ -263,8 +263,7 @@ public class BossDrChicken : Monster {
         CommonResources.CurrentMonsters.Add( monster );
 
         // Returns null if the summoned monster with this ID is not a BossStaffWireFence.
-        BossStaffWireFence fence = monster as BossStaffWireFence;
-        return fence;
+        return monster as BossStaffWireFence;
     }
 
     public void CreateSmallFences() {

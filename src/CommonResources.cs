@@ -349,9 +349,7 @@ public static class CommonResources
     /// </summary>
     public static void AddPopupGold(long gold, out long applyBonusGold)
     {
-        var t_TotalBonusGoldAffect = BonusGoldAffectSum;
-
-        var t_GetBonusGold = Convert.ToInt64(gold * t_TotalBonusGoldAffect);
+        var t_GetBonusGold = Convert.ToInt64(gold * BonusGoldAffectSum);
 
         applyBonusGold = (gold + t_GetBonusGold) * BuffGoldAffect;
 
@@ -423,7 +421,7 @@ public static class CommonResources
     public static List<Zombie> GetZombieOnBattleField()
     {
         // Active zombies in Idle or Move; always returns a list, never null.
-        var useableZombieList = CurrentZombie.FindAll((zombie)=>
+        return CurrentZombie.FindAll((zombie)=>
         {
             if(zombie.gameObject.activeSelf == false)
                 return false;
@@ -433,8 +431,6 @@ public static class CommonResources
             else
                 return false;
         });
-
-        return useableZombieList;
     }
 
     public static Zombie GetRandomZombie()
