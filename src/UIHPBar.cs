@@ -103,7 +103,6 @@ public class UIHPBar : MonoBehaviour
     private void setGauge(float _ratio)
     {
         float newWidth = _ratio * maxWidth;
-        Vector3 newPos = Vector3.zero;
 
         newGaugePos(1, newWidth);
         newGaugePos(2, newWidth);
