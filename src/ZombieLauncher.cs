@@ -13,12 +13,11 @@ public class ZombieLauncher : MonoBehaviour
     /// </summary>
     public ZombieLauncher()
     {
-        List<int> temp = new List<int>();
-        temp.Add(117);
-        temp.Add(121);
-        temp.Add(122);
-        temp.Add(123);
-        feZomID = temp;
+        feZomID = new List<int>();
+        feZomID.Add(117);
+        feZomID.Add(121);
+        feZomID.Add(122);
+        feZomID.Add(123);
     }
     // Use this for initialization
     void Start ()
