@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class MonsterIdlePatternBossRadiowaveTV : MonsterIdlePattern {
     /// <summary>
-    /// Not used in the shown code.
+    /// Not used.
     /// </summary>
     private const float FREEZE_ATTACK_PER = 0.1f;
 
@@ -27,7 +27,7 @@ public class MonsterIdlePatternBossRadiowaveTV : MonsterIdlePattern {
             if (randVal > 0.5f) {
                 owner.SetCurrentState(ePawnState.Move, false);
             } else {
-                // Choosing Idle again presumably re-enters through EnterAction, which resets the
+                // Choosing Idle again re-enters through EnterAction, which resets the
                 // timer, so the wait starts over.
                 owner.SetCurrentState(ePawnState.Idle, false);
             }
