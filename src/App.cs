@@ -684,7 +684,7 @@ public class App : MonoBehaviour
 
 	#endregion
 
-	#region Lobby, battle and store (their issues)
+	#region Lobby, battle and store
 
 	public void ForceInsertCandy(int amount)
 	{
