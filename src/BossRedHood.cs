@@ -175,7 +175,7 @@ public class BossRedHood : Monster
 
     public void PlayMoveFx(Vector3 targetFxPos)
     {
-        FXDestroySelf fx = App.Instance.FXElements.BossRedHoddMoveFX;
+        FXDestroySelf fx = App.Instance.FXElements.BossRedHoodMoveFX;
         this.playFx(fx.gameObject, targetFxPos);
     }
 

@@ -205,7 +205,7 @@ public class FXElements : ScriptableObject
     {
         get { return overloadCompositeFX; }
     }
-    public FXDestroySelf BossRedHoddMoveFX
+    public FXDestroySelf BossRedHoodMoveFX
     {
         get { return bossRedHoodMoveFX; }
     }
