@@ -255,11 +255,11 @@ public class MonsterElements : ScriptableObject
         for (int i = 0; i < partsSet.Length; i++)
         {
             int coutCheck = 0;
-            MonsterPartsSet refa = partsSet[i];
+            MonsterPartsSet entry = partsSet[i];
 
             foreach (MonsterPartsSet data in partsSet)
             {
-                if (refa.ID == data.ID)
+                if (entry.ID == data.ID)
                 {
                     coutCheck++;
                     if (coutCheck > 1)
@@ -272,11 +272,11 @@ public class MonsterElements : ScriptableObject
         for (int i = 0; i < bossPartsSet.Length; i++)
         {
             int coutCheck = 0;
-            MonsterPartsSet refa = bossPartsSet[i];
+            MonsterPartsSet entry = bossPartsSet[i];
 
             foreach (MonsterPartsSet data in bossPartsSet)
             {
-                if (refa.ID == data.ID)
+                if (entry.ID == data.ID)
                 {
                     coutCheck++;
                     if (coutCheck > 1)
@@ -294,11 +294,11 @@ public class MonsterElements : ScriptableObject
     public GameObject GetPrefab(int id)
     {
         GameObject result = null;
-        foreach (MonsterPartsSet refa in this.PartList)
+        foreach (MonsterPartsSet entry in this.PartList)
         {
-            if (refa.ID == id)
+            if (entry.ID == id)
             {
-                result = refa.Prefab;
+                result = entry.Prefab;
                 break;
             }
         }
@@ -312,11 +312,11 @@ public class MonsterElements : ScriptableObject
     public GameObject GetBossPrefab(int id)
     {
         GameObject result = null;
-        foreach (MonsterPartsSet refa in this.BossPartList)
+        foreach (MonsterPartsSet entry in this.BossPartList)
         {
-            if (refa.ID == id)
+            if (entry.ID == id)
             {
-                result = refa.Prefab;
+                result = entry.Prefab;
                 break;
             }
         }
