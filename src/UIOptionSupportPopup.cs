@@ -84,7 +84,7 @@ public class UIOptionSupportPopup
         };
 
         // An error is shown to the player the same way as a not-yet answer.
-        doorResponse.OnReponseError = delegate ()
+        doorResponse.OnResponseError = delegate ()
         {
             App.ShowPopupWindow(GetNoResponsePopup());
         };

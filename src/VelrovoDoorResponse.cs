@@ -8,7 +8,7 @@ public class VelrovoDoorResponse : MonoBehaviour
 
 	public System.Action OnResponseNotYet = delegate () { };
 	public System.Action<int> OnResponseReward = delegate (int rewardNum) { };
-	public System.Action OnReponseError = delegate () { };
+	public System.Action OnResponseError = delegate () { };
 
 	void Awake()
 	{
@@ -41,7 +41,7 @@ public class VelrovoDoorResponse : MonoBehaviour
 				OnResponseReward.Invoke(total);
 			}
 		} else {
-			OnReponseError.Invoke();
+			OnResponseError.Invoke();
 		}
 		www.Dispose();
 	    App.Blocker.SetActive(false);
