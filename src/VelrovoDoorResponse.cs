@@ -18,11 +18,11 @@ public class VelrovoDoorResponse : MonoBehaviour
 	void Start ()
 	{
 		var uid = PhoneInfo.UID;
-		var lastTwoWord = uid.Substring(uid.Length - 12, 12);
-		lastTwoWord = lastTwoWord.ToUpper();
+		var shortUID = uid.Substring(uid.Length - 12, 12);
+		shortUID = shortUID.ToUpper();
 
 		WWWForm form = new WWWForm();
-		form.AddField("idx", lastTwoWord);
+		form.AddField("idx", shortUID);
 		form.AddField("gameid", velrovoGameID);
 		var www = new WWW("http://rewards.example:33364/VelrovoGameData/GameReward.aspx", form);
 		StartCoroutine(WaitForRequest(www));
