@@ -37,8 +37,7 @@ public class VelrovoDoorResponse : MonoBehaviour
 			if (remainCount <= 0) {
 				OnResponseNotYet.Invoke();
 			} else {
-				var total = remainCount;
-				OnResponseReward.Invoke(total);
+				OnResponseReward.Invoke(remainCount);
 			}
 		} else {
 			OnResponseError.Invoke();
