@@ -21,7 +21,7 @@ public class CloudSaveManager : MonoBehaviour
 	void OnEnable ()
 	{
 		// Register for events
-		CloudServices.KeyValueStoreDidInitialiseEvent += onInitizlieCompleted;
+		CloudServices.KeyValueStoreDidInitialiseEvent += onInitializeCompleted;
 		CloudServices.KeyValueStoreDidSynchroniseEvent += OnKeyValueStoreDidSynchronise;
 		CloudServices.KeyValueStoreDidChangeExternallyEvent += OnKeyValueStoreChanged;
 	}
@@ -29,7 +29,7 @@ public class CloudSaveManager : MonoBehaviour
 	void OnDisable ()
 	{
 		// Un-Register for events
-		CloudServices.KeyValueStoreDidInitialiseEvent -= onInitizlieCompleted;
+		CloudServices.KeyValueStoreDidInitialiseEvent -= onInitializeCompleted;
 		CloudServices.KeyValueStoreDidSynchroniseEvent -= OnKeyValueStoreDidSynchronise;		
 		CloudServices.KeyValueStoreDidChangeExternallyEvent -= OnKeyValueStoreChanged;
     }
@@ -62,7 +62,7 @@ public class CloudSaveManager : MonoBehaviour
 		NPBinding.CloudServices.Initialise ();
 	}
 	
-	public void onInitizlieCompleted (bool isSuccess)
+	public void onInitializeCompleted (bool isSuccess)
     {
         if(isSuccess)
         {
