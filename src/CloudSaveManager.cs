@@ -145,8 +145,7 @@ public class CloudSaveManager : MonoBehaviour
 	
 	public string GetString ()
     {
-		string dataReceived = NPBinding.CloudServices.GetString(WZC_DATA_KEY);
-		return dataReceived;
+		return NPBinding.CloudServices.GetString(WZC_DATA_KEY);
 	}
 
     private void RemoveKey(string cloudKey)
