@@ -1012,9 +1012,7 @@ public class UserProperty
 		string slotPath = PhoneInfo.GetBackupSavePath(slot);
 		string fileName = string.Format("{0}.data", type);
 
-		string backupSavefilePath = Path.Combine(slotPath, fileName);
-
-		return backupSavefilePath;
+		return Path.Combine(slotPath, fileName);
 	}
 
 	/// <summary>
@@ -1374,9 +1372,7 @@ public class UserProperty
 		dataForCloudDic["Candy"] = Gem.Value.ToString();
 		dataForCloudDic["DateTime"] = LastSavedTime.ToString();
 
-		string jsonStr = Json.Serialize(dataForCloudDic);
-
-		return jsonStr;
+		return Json.Serialize(dataForCloudDic);
 	}
 
 	public void SaveZombieData()
