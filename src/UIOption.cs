@@ -221,7 +221,7 @@ public class UIOption : MonoBehaviour
 
         var supportDis = Support.OnClickAsObservable().First().Repeat().Subscribe(enabled =>
         {
-            App.ShowPopupWindow(SupportPopup.GetPopupSupprt());
+            App.ShowPopupWindow(SupportPopup.GetPopupSupport());
         });
         cancelers.Add(supportDis);
 

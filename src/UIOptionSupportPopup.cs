@@ -19,7 +19,7 @@ public class UIOptionSupportPopup
     /// The blocker goes up as soon as the description is built, so the caller is expected to show
     /// this window right away.
     /// </summary>
-    public UIWindowInfo GetPopupSupprt()
+    public UIWindowInfo GetPopupSupport()
     {
         App.BlockerNoIndicator.SetActive(true);
 
