@@ -211,15 +211,15 @@ public class UIOption : MonoBehaviour
         });
         cancelers.Add(cloudUpDis);
 
-        var cloudDownitLater = CloudDown.OnClickAsObservable().First().Repeat().Subscribe(en =>
+        var cloudDownDis = CloudDown.OnClickAsObservable().First().Repeat().Subscribe(en =>
         {
             App.ShowPopupWindow(CloudPopup.GetPopupFirstCloudDownload());
 
             SpriteColorInitialize();
         });
-        cancelers.Add(cloudDownitLater);
+        cancelers.Add(cloudDownDis);
 
-        var supportDis = Support.OnClickAsObservable().First().Repeat().Subscribe(enabled =>
+        var supportDis = Support.OnClickAsObservable().First().Repeat().Subscribe(en =>
         {
             App.ShowPopupWindow(SupportPopup.GetPopupSupport());
         });
