@@ -48,7 +48,7 @@ public class UINewGame : MonoBehaviour
         {
           isWindowOpen = true;
 
-          IDisposable noOperation = BackgroundBttn.OnClickAsObservable()
+          IDisposable bgBttn = BackgroundBttn.OnClickAsObservable()
             .First().Subscribe((b) =>
             {
               closeAndPop();
@@ -71,7 +71,7 @@ public class UINewGame : MonoBehaviour
                 });
             });
 
-          cancelers.Add(noOperation);
+          cancelers.Add(bgBttn);
           cancelers.Add(backBttn);
           cancelers.Add(yesBttn);
         }

@@ -86,7 +86,7 @@ public class UINewGameFinalCheck : MonoBehaviour
                 this.App.ShowSplash(App.Lang.Word(600055));
             });
 
-          IDisposable noOperation = BackgroundBttn.OnClickAsObservable()
+          IDisposable bgBttn = BackgroundBttn.OnClickAsObservable()
             .First().Subscribe((i) =>
             {
               closeAndPop();
@@ -99,7 +99,7 @@ public class UINewGameFinalCheck : MonoBehaviour
             });
 
           cancelers.Add(yesBttn);
-          cancelers.Add(noOperation);
+          cancelers.Add(bgBttn);
           cancelers.Add(backBttn);
         }
       });
