@@ -40,7 +40,7 @@ public partial class TitlePage_Mobile : TitlePage
         // This watcher object is not parented to bind, so it outlives the page unless the sign-in
         // callback fires.
         GameObject gsInitObj = new GameObject("WaitForGameServiceConnect");
-        var obs1 = gsInitObj.UpdateAsObservable()
+        var gsInitBind = gsInitObj.UpdateAsObservable()
             .Where(x => (isGSProcessComplete))
             .First()
             .Subscribe(_ =>
