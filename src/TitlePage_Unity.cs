@@ -46,7 +46,7 @@ public partial class TitlePage_Unity : TitlePage
             else
             {
                 bool isWaitFlagNetwork = true;
-                var info = new Action(() =>
+                var retryConnect = new Action(() =>
                     {
                         App.RequestWaitBackkey++;
 
@@ -77,7 +77,7 @@ public partial class TitlePage_Unity : TitlePage
                             isWaitFlagNetwork = false;
                         }
                     });
-                showRetryConnectPopup(info);
+                showRetryConnectPopup(retryConnect);
 
                 while(isWaitFlagNetwork && ignoreIAPInit == false)
                 {
