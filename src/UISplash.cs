@@ -21,7 +21,7 @@ public class UISplash : MonoBehaviour
     {
         splashPool = new ObjectPool<UISplashElement>(3, 3, () =>
         {
-            var newObj = (GameObject)GameObject.Instantiate(RefSplashObj.gameObject);
+            var newObj = GameObject.Instantiate(RefSplashObj.gameObject);
             newObj.transform.SetParent(transform);
             newObj.transform.localScale = Vector3.one;
             newObj.transform.localPosition = RefSplashObj.transform.localPosition;
