@@ -21,7 +21,7 @@ public class CloudSaveManager : MonoBehaviour
 	void OnEnable ()
 	{
 		// Register for events
-		CloudServices.KeyValueStoreDidInitialiseEvent += onInitizlieCompleted;
+		CloudServices.KeyValueStoreDidInitialiseEvent += onInitializeCompleted;
 		CloudServices.KeyValueStoreDidSynchroniseEvent += OnKeyValueStoreDidSynchronise;
 		CloudServices.KeyValueStoreDidChangeExternallyEvent += OnKeyValueStoreChanged;
 	}
@@ -29,7 +29,7 @@ public class CloudSaveManager : MonoBehaviour
 	void OnDisable ()
 	{
 		// Un-Register for events
-		CloudServices.KeyValueStoreDidInitialiseEvent -= onInitizlieCompleted;
+		CloudServices.KeyValueStoreDidInitialiseEvent -= onInitializeCompleted;
 		CloudServices.KeyValueStoreDidSynchroniseEvent -= OnKeyValueStoreDidSynchronise;		
 		CloudServices.KeyValueStoreDidChangeExternallyEvent -= OnKeyValueStoreChanged;
     }
@@ -62,7 +62,7 @@ public class CloudSaveManager : MonoBehaviour
 		NPBinding.CloudServices.Initialise ();
 	}
 	
-	public void onInitizlieCompleted (bool isSuccess)
+	public void onInitializeCompleted (bool isSuccess)
     {
         if(isSuccess)
         {
@@ -145,8 +145,7 @@ public class CloudSaveManager : MonoBehaviour
 	
 	public string GetString ()
     {
-		string dataReceived = NPBinding.CloudServices.GetString(WZC_DATA_KEY);
-		return dataReceived;
+		return NPBinding.CloudServices.GetString(WZC_DATA_KEY);
 	}
 
     private void RemoveKey(string cloudKey)

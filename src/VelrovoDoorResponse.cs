@@ -8,7 +8,7 @@ public class VelrovoDoorResponse : MonoBehaviour
 
 	public System.Action OnResponseNotYet = delegate () { };
 	public System.Action<int> OnResponseReward = delegate (int rewardNum) { };
-	public System.Action OnReponseError = delegate () { };
+	public System.Action OnResponseError = delegate () { };
 
 	void Awake()
 	{
@@ -18,11 +18,11 @@ public class VelrovoDoorResponse : MonoBehaviour
 	void Start ()
 	{
 		var uid = PhoneInfo.UID;
-		var lastTwoWord = uid.Substring(uid.Length - 12, 12);
-		lastTwoWord = lastTwoWord.ToUpper();
+		var shortUID = uid.Substring(uid.Length - 12, 12);
+		shortUID = shortUID.ToUpper();
 
 		WWWForm form = new WWWForm();
-		form.AddField("idx", lastTwoWord);
+		form.AddField("idx", shortUID);
 		form.AddField("gameid", velrovoGameID);
 		var www = new WWW("http://rewards.example:33364/VelrovoGameData/GameReward.aspx", form);
 		StartCoroutine(WaitForRequest(www));
@@ -37,11 +37,10 @@ public class VelrovoDoorResponse : MonoBehaviour
 			if (remainCount <= 0) {
 				OnResponseNotYet.Invoke();
 			} else {
-				var total = remainCount;
-				OnResponseReward.Invoke(total);
+				OnResponseReward.Invoke(remainCount);
 			}
 		} else {
-			OnReponseError.Invoke();
+			OnResponseError.Invoke();
 		}
 		www.Dispose();
 	    App.Blocker.SetActive(false);
