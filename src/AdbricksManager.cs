@@ -228,13 +228,13 @@ public class AdbricksManager : MonoBehaviour
         if(0 <= userLevel && userLevel < 30){
             return true;
         }else if(30 <= userLevel && userLevel < 60){
-            return (userLevel % 5 == 0) ? true : false;
+            return userLevel % 5 == 0;
         }else if(60 <= userLevel && userLevel < 100){
-            return (userLevel % 10 == 0) ? true : false;
+            return userLevel % 10 == 0;
         }else if(100 <= userLevel && userLevel < 200){
-            return (userLevel % 50 == 0) ? true : false;
+            return userLevel % 50 == 0;
         }else if(200 <= userLevel && userLevel <= 500){
-            return (userLevel % 100 == 0) ? true : false;
+            return userLevel % 100 == 0;
         }else if(500 < userLevel) {
             return false;
         }
@@ -252,11 +252,11 @@ public class AdbricksManager : MonoBehaviour
             if(1 == stageNumber){
                 return true;
             }
-            return ((stageNumber - 1) % 10 == 0) ? true : false;
+            return (stageNumber - 1) % 10 == 0;
         }else if(300 <= stageNumber && stageNumber < 500){
-            return ((stageNumber - 1) % 50 == 0) ? true : false;
+            return (stageNumber - 1) % 50 == 0;
         }else if(500 <= stageNumber && stageNumber <= 900){
-            return ((stageNumber - 1) % 100 == 0) ? true : false;
+            return (stageNumber - 1) % 100 == 0;
         }else if(900 < stageNumber){
             return false;
         }
