@@ -105,7 +105,7 @@ public class UICrossPromotion_MoreGame : MonoBehaviour
                         DENY_APPID = deny_id.Split('|');
                     }
                     // 등장할 비율을 조정한다.
-                    var rate = (double)Convert.ToDouble(dic["RATE"]) * 0.01;
+                    var rate = Convert.ToDouble(dic["RATE"]) * 0.01;
                     // default state is Rate.Value: 0 == nothing to be shown
                     var randValue = (double)UnityEngine.Random.value;
                     if (randValue > rate)
