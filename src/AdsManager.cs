@@ -438,8 +438,7 @@ public class ADsManager : MonoBehaviour
 
     public bool IsTestDevice()
     {
-        bool result = TestDeviceList.Contains(PhoneInfo.UID);
-        return result;
+        return TestDeviceList.Contains(PhoneInfo.UID);
     }
 
 }
