@@ -249,7 +249,7 @@ public class SoundSystem : MonoBehaviour
                 eSFX_Priority lowestP = eSFX_Priority.High;
                 // Starting at the lowest float lets the first equal-priority channel win, and then
                 // the one playing longest wins among equals.
-                float shortestElapsedTime = float.MinValue;
+                float longestElapsedTime = float.MinValue;
                 ProcessingSfxInfo emptyFxInfo = null;
 
                 foreach (var fxInfo in fxInfoArray)
@@ -267,14 +267,14 @@ public class SoundSystem : MonoBehaviour
                     {
                         targetSfx = fxInfo;
                         lowestP = fxInfo.Priority;
-                        shortestElapsedTime = fxInfo.ElapsedTime;
+                        longestElapsedTime = fxInfo.ElapsedTime;
                     }
                     else if (cp == rp)
                     {
-                        if (fxInfo.ElapsedTime > shortestElapsedTime)
+                        if (fxInfo.ElapsedTime > longestElapsedTime)
                         {
                             targetSfx = fxInfo;
-                            shortestElapsedTime = fxInfo.ElapsedTime;
+                            longestElapsedTime = fxInfo.ElapsedTime;
                         }
                     }
                 }
