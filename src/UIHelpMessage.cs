@@ -33,8 +33,8 @@ public class UIHelpMessage : MonoBehaviour
 			index++;
 			index = index > maxIndex ? 0 : index;
 
-			int rnd = HelpMessageIDs[index];
-			selfString.ChangeStringID(rnd);
+			int messageID = HelpMessageIDs[index];
+			selfString.ChangeStringID(messageID);
 			elapsedTime = 0;
 		}
 	}
