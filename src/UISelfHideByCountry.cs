@@ -11,7 +11,7 @@ public class UISelfHideByCountry : MonoBehaviour
     Action canceler;
     void Awake()
     {
-        Action<eLang> event1 = delegate (eLang lang)
+        Action<eLang> applyLang = delegate (eLang lang)
         {
             for (int i = 0; i < AllowLang.Count; i++)
             {
@@ -25,9 +25,9 @@ public class UISelfHideByCountry : MonoBehaviour
             gameObject.SetActive(false);
         };
 
-        canceler = App.Instance.OnChangeLang.Subscribe(event1);
+        canceler = App.Instance.OnChangeLang.Subscribe(applyLang);
         // Applied once immediately, because the subscription only fires on later changes.
-        event1(App.Instance.Lang.Current);
+        applyLang(App.Instance.Lang.Current);
     }
 
     void OnDestroy()
