@@ -13,7 +13,7 @@ public class AndroidPermssionManager : MonoBehaviour {
 
     Action cbOnPermmissionsSetComplete = null;
     /// <summary>
-    /// Placeholder: the completion callback is never called, so callers waiting on it will never
+    /// Does nothing: the completion callback is never called, so callers waiting on it will never
     /// continue.
     /// </summary>
     public void CheckPermission(Action onPermissionSetComplete, Action<Action> previousCheckPermission)
