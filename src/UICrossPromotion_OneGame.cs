@@ -124,21 +124,21 @@ public class UICrossPromotion_OneGame : MonoBehaviour
 		
 		// Once in the lobby, the popup is dropped if the image is not loaded yet, if the tutorial
 		// value is 200 or less, or if the more-games window is open.
-		this.UpdateAsObservable().Where(beforeLobby => app.CurrentScene == eScene.Lobby). 
+		this.UpdateAsObservable().Where(_ => app.CurrentScene == eScene.Lobby). 
 			Where(x=>app.IsLoadedCrossPromotion_OneGame==false).
 			Subscribe(_ =>
 		{
 			SelfDestroy();
 		});
 
-		this.UpdateAsObservable().Where(beforeLobby => app.CurrentScene == eScene.Lobby).
+		this.UpdateAsObservable().Where(_ => app.CurrentScene == eScene.Lobby).
 			Where(x=> app.UserProperty.Tutorial <=200).
 			Subscribe(_ =>
 		{
 			SelfDestroy();
 		});
 
-		this.UpdateAsObservable().Where(beforeLobby => app.CurrentScene == eScene.Lobby).
+		this.UpdateAsObservable().Where(_ => app.CurrentScene == eScene.Lobby).
 			Where(x => app.CrossPromotionMoreWindow.MoreGameWindow.activeSelf).
 			Subscribe(_ =>
 		{
