@@ -553,7 +553,7 @@ public partial class LobbyPage : App.Page
                 addInfoObj.SetActive(true);
                 addInfoTxt.text = ment;
             }
-            if (level == candyADReward)
+            if (level == 100)
             {
                 shrink();
                 ment += string.Format(App.Lang.Word(8000007), App.Lang.Word(300080));

@@ -699,7 +699,7 @@ public partial class LobbyPage : App.Page
             //하드모드
             if (b.Itemtype == eProductFirmType.DeadlyMachineUpgrade)
             {
-                if (randBaseValue >= candyADReward)
+                if (randBaseValue >= 100)
                 {
                     b.gameObject.SetActive(true);
                 }

@@ -112,9 +112,9 @@ public partial class LobbyPage : App.Page
                 }
             }
 
-            // The trait section only appears past the candyADReward level threshold;
+            // The trait section only appears past level 100;
             // orderFirmingZombieUI applies the same rule when it sizes the list.
-            if (thisLevel > candyADReward)
+            if (thisLevel > 100)
             {
                 itemInfo.TraitObj.gameObject.SetActive(true);
 
@@ -199,11 +199,11 @@ public partial class LobbyPage : App.Page
 
             float nextPower = gameData.ZombieDic[thisID].LevelProperty[thisLevel + 1].AttackPower;
             int levelUpPower = Mathf.RoundToInt(nextPower - thisPower);
-            // Above the threshold, each level step that lands on a multiple of candyADReward uses
+            // Above level 100, each level step that lands on a multiple of 100 uses
             // a different preview text (100014) from ordinary steps (100011).
-            if (thisLevel > candyADReward && thisLevel <= 1000)
+            if (thisLevel > 100 && thisLevel <= 1000)
             {
-                if ((thisLevel + 1) % candyADReward != 0)
+                if ((thisLevel + 1) % 100 != 0)
                 {
                     itemInfo.LevelUpValue.text = String.Format(this.App.Lang.Word(100011), this.App.Lang.Unit(levelUpPower));
                 }
@@ -217,7 +217,7 @@ public partial class LobbyPage : App.Page
                 // At or below the threshold, the preview also reports attack-count gains. Reaching
                 // the threshold exactly uses its own text (100013).
                 int nextAttackCount = gameData.ZombieDic[thisID].LevelProperty[thisLevel + 1].AttackCount;
-                if (thisLevel == candyADReward)
+                if (thisLevel == 100)
                 {
                     itemInfo.LevelUpValue.text = String.Format(this.App.Lang.Word(100013), this.App.Lang.Unit(levelUpPower));
                 }
@@ -233,7 +233,7 @@ public partial class LobbyPage : App.Page
             }
         }
 
-        if (thisLevel > candyADReward)
+        if (thisLevel > 100)
         {
             var traitType = up.ZombieTraitDic[thisID];
             int traitTitleID = (int)traitType;
@@ -288,7 +288,7 @@ public partial class LobbyPage : App.Page
             if (id <= up.MaxGradeZombieID)
                 defaultContentDepth = currentPos.y;
 
-            if (level > candyADReward)
+            if (level > 100)
             {
                 item.TraitObj.gameObject.SetActive(true);
                 currentContentDepth = baseHeight + baseItemTraitBox.rect.height;
