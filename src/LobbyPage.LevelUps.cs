@@ -686,20 +686,20 @@ public partial class LobbyPage : App.Page
                 // Buttons at max level are disabled but keep their current color.
                 item.LevelUpBttn.enabled = false;
             }else{
-                bool isGold = true;
+                bool useGem = true;
 
-                // isGold ends up false for gold-priced types, which are checked against up.Gold.
+                // useGem ends up false for gold-priced types, which are checked against up.Gold.
                 // The rest are checked against up.Gem.
                 if(item.Itemtype == eBattleFirmType.AttackPowerGold
                    || item.Itemtype == eBattleFirmType.CriticalChanceGold
                    || item.Itemtype == eBattleFirmType.CriticalRatioGold
                    || item.Itemtype == eBattleFirmType.AddGoldGold )
                 {
-                    isGold = false;
+                    useGem = false;
                 }
 
-                if( (isGold == false && up.Gold.Value >= cost) || 
-                    (isGold == true && up.Gem.Value >= cost ) )
+                if( (useGem == false && up.Gold.Value >= cost) || 
+                    (useGem == true && up.Gem.Value >= cost ) )
                 {
                     item.LevelUpBttn.enabled = true;
                     item.LevelUpBttn.image.color = enableColor;
