@@ -439,8 +439,8 @@ public partial class LobbyPage : App.Page
 				//이벤트 등록
 				IDisposable dis = item.LevelUpBttn.OnClickAsObservable().Subscribe(a => {
 
-					int maxInven = up.ProductLevelDic[item.Itemtype];
-					long levelUpCost = getProductLevelUpCost(item.Itemtype, maxInven);
+					int level = up.ProductLevelDic[item.Itemtype];
+					long levelUpCost = getProductLevelUpCost(item.Itemtype, level);
 
 					if (levelUpProductFactor(item.Itemtype, levelUpCost) == false)
 						return;
@@ -464,8 +464,8 @@ public partial class LobbyPage : App.Page
                 // buyable.
                 IDisposable dis = item.LevelUpBttn.OnClickAsObservable().Subscribe(a =>
                 {
-                    int maxInven = up.ProductLevelDic[item.Itemtype];
-                    long levelUpCost = getProductLevelUpCost(item.Itemtype, maxInven);
+                    int level = up.ProductLevelDic[item.Itemtype];
+                    long levelUpCost = getProductLevelUpCost(item.Itemtype, level);
 
                     if (levelUpProductFactor(item.Itemtype, levelUpCost) == false)
                         return;
@@ -559,7 +559,7 @@ public partial class LobbyPage : App.Page
 		//초기값 설정
 		float currentValue = 0f;
 		float nextValue = 0f;
-		int randBaseValue = up.AccountLevel;
+		int accountLevel = up.AccountLevel;
 
 		bool isMax = false;
 		long levelUpCost = getProductLevelUpCost(b.Itemtype, lv);
@@ -699,7 +699,7 @@ public partial class LobbyPage : App.Page
             //하드모드
             if (b.Itemtype == eProductFirmType.DeadlyMachineUpgrade)
             {
-                if (randBaseValue >= 100)
+                if (accountLevel >= 100)
                 {
                     b.gameObject.SetActive(true);
                 }
@@ -712,7 +712,7 @@ public partial class LobbyPage : App.Page
         else if(b.Itemtype == eProductFirmType.Overload)
         {
             // Overload is shown only at account level 35 or higher.
-            if (randBaseValue >= 35)//이벤트 오버클럭 허용
+            if (accountLevel >= 35)//이벤트 오버클럭 허용
             {
                 b.LevelUpCost.text = levelUpCost.ToString();
                 b.gameObject.SetActive(true);
