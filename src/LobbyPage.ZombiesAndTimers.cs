@@ -116,14 +116,14 @@ public partial class LobbyPage : App.Page
 			};
 			App.BackKeyExecute.Push (closeWindow);
 
-			Action walker = () => {
+			Action closeAndPop = () => {
 				App.BackKeyExecute.Pop ();
 				closeWindow ();
 			};
 
 			// First() limits this to one click. The subscription is also tracked so firmingUIClear
 			// can drop it.
-			IDisposable bttnCanceler = completeWindow.BackgroundBttn.OnClickAsObservable().First().Subscribe(x => walker());
+			IDisposable bttnCanceler = completeWindow.BackgroundBttn.OnClickAsObservable().First().Subscribe(x => closeAndPop());
 			scrollviewBttnCancelers.Add (bttnCanceler);
 		});
 	}
@@ -305,9 +305,9 @@ public partial class LobbyPage : App.Page
 		var zombies = App.GetCurrentZombies ();
 		float fenceBottomLine = CommonResources.LobbyFence.w - 0.075f;
 		Vector2 startPos = new Vector2 (-2.325f, fenceBottomLine);
-		var userProp = App.GameData;
+		var gameData = App.GameData;
 
-		int inventoryCount = userProp.MaxZombieInvenCount;
+		int inventoryCount = gameData.MaxZombieInvenCount;
 		// Rows are packed tighter when the inventory can exceed 35. There are 5 columns, xgap is
 		// 4.65/4 ≈ 1.1625, and the rows step down from the fence line.
 		float yValue = (inventoryCount > 35) ? 0.1025f : 0;
@@ -501,18 +501,18 @@ public partial class LobbyPage : App.Page
 					yield return null;
 				}
 
-				int buffer = -1;
-				App.AutoCompositeZombie (out buffer);
+				int resultCode = -1;
+				App.AutoCompositeZombie (out resultCode);
 				up.AutoCompositeTimer = 0;
-				if (buffer == 0)
+				if (resultCode == 0)
 				{
 					bind.AutoCompositeMsg.text = App.Lang.Word(10000);
 				}
-				else if (buffer == 1)
+				else if (resultCode == 1)
 				{
 					bind.AutoCompositeMsg.text = App.Lang.Word(10001);
 				}
-				else if (buffer == 2)
+				else if (resultCode == 2)
 				{
 					bind.AutoCompositeMsg.text = App.Lang.Word(10002);
 				}
