@@ -34,7 +34,7 @@ public partial class LobbyPage : App.Page
         // rand falls in [0, chanceSum], so when chanceSum is 0 it is always 0.
         float rand = UnityEngine.Random.value * chanceSum;
 
-        int temp = 0;
+        int chanceTotal = 0;
         var dic = App.GameData.TraitDic;
         // Types are walked in enum declaration order. Each skipped type also leaves out its
         // PickChance, so the running total matches a sum that excludes it.
@@ -44,8 +44,8 @@ public partial class LobbyPage : App.Page
 
             // This is a cumulative pick. With chances 50, 30 and 20, a rand of 65 passes 50 and
             // stops at 80, so the second type wins.
-            temp += dic[type].PickChance;
-            if (rand <= temp)
+            chanceTotal += dic[type].PickChance;
+            if (rand <= chanceTotal)
                 return type;
         }
 
@@ -515,20 +515,20 @@ public partial class LobbyPage : App.Page
 
             var isFirst = true;
             string ment = string.Empty;
-            Action shrink = () => {
+            Action addLineBreak = () => {
                 if (isFirst){
                     isFirst = false;
                 }else{
                     ment += '\n';
                 }
             };
-            // shrink puts a newline between entries but not before the first one.
+            // addLineBreak puts a newline between entries but not before the first one.
             if(prevDispatchDB.Minutes < doLevelUpDispatchDB.Minutes) {
-                shrink();
+                addLineBreak();
                 ment += App.Lang.Word(8000011);
             }
             if(prevDispatchDB.AllowCount < doLevelUpDispatchDB.AllowCount) {
-                shrink();
+                addLineBreak();
                 ment += App.Lang.Word(8000012);
             }
 
@@ -542,20 +542,20 @@ public partial class LobbyPage : App.Page
             // These lines are appended after the visibility check, so they force the panel on even
             // when ment was empty.
             if(level == 35) {
-                shrink();
+                addLineBreak();
                 ment += string.Format(App.Lang.Word(8000007), App.Lang.Word(300070));
                 addInfoObj.SetActive(true);
                 addInfoTxt.text = ment;
             }
             if(level == 40) {
-                shrink();
+                addLineBreak();
                 ment += App.Lang.Word(8000005);
                 addInfoObj.SetActive(true);
                 addInfoTxt.text = ment;
             }
             if (level == 100)
             {
-                shrink();
+                addLineBreak();
                 ment += string.Format(App.Lang.Word(8000007), App.Lang.Word(300080));
                 addInfoObj.SetActive(true);
                 addInfoTxt.text = ment;
