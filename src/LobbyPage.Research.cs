@@ -18,7 +18,7 @@ public partial class LobbyPage : App.Page
 		foreach (var kv in inventDic)
 		{
 			//Item 생성
-			GameObject go = GameObject.Instantiate(origin) as GameObject;
+			GameObject go = GameObject.Instantiate(origin);
 			go.name = string.Format("Invention {0}", kv.Key);
 			go.transform.SetParent(parent);
 			go.transform.localScale = Vector3.one;
@@ -349,7 +349,7 @@ public partial class LobbyPage : App.Page
 		int lv = up.InventionLevelDic[type];
 
 		int stringNameID = (int)type;
-		itemInfo.Name.text = App.Lang.Word((int)stringNameID);
+		itemInfo.Name.text = App.Lang.Word(stringNameID);
 		// The description string ID is the name ID plus one, so the string table must keep name
 		// and description adjacent.
 		string discriptFormat = App.Lang.Word(stringNameID + 1);
@@ -807,7 +807,7 @@ public partial class LobbyPage : App.Page
 			// The first zombie reuses the template object, and later ones are clones of it.
 			if (i > 0)
 			{
-				go = GameObject.Instantiate(origin) as GameObject;
+				go = GameObject.Instantiate(origin);
 				go.name = string.Format("Firm Item {0}", i);
 				go.transform.SetParent(parent);
 				go.transform.localScale = Vector3.one;

@@ -586,7 +586,7 @@ public partial class LobbyPage : App.Page
             // 생성
             if (lineIndex > 0)
             {
-                var copyLineObj = GameObject.Instantiate(stageLineBase.gameObject) as GameObject;
+                var copyLineObj = GameObject.Instantiate(stageLineBase.gameObject);
                 // The name counts from 2 for index 1, so copies are named from Line (3) onward.
                 copyLineObj.name = $"Line ({lineIndex + 2})";
 
@@ -606,7 +606,7 @@ public partial class LobbyPage : App.Page
                 // 4개의 아이템 생성
                 for (int itemIndex = 1; itemIndex < 5; itemIndex++)
                 {
-                    var copyItemObj = GameObject.Instantiate(stageItemBase.gameObject) as GameObject;
+                    var copyItemObj = GameObject.Instantiate(stageItemBase.gameObject);
                     copyItemObj.name = $"Item ({itemIndex + 1})";
                     copyItemObj.transform.SetParent(itemRoot);
                     copyItemObj.transform.localScale = Vector3.one;

@@ -679,7 +679,7 @@ public partial class LobbyPage : App.Page
             int gold = App.GameData.ZombieDic[zomID].Dispatch1mReward;
             // The level multiplier is the level divided by 8, rounded down, with a minimum of 1.
             // For example, level 20 gives 2.5, truncated to 2, and level 5 gives 1.
-            int lv = (int)Mathf.Max(1f, (float)(up.ZombieLevelDic[zomID] * 0.125f));
+            int lv = (int)Mathf.Max(1f, up.ZombieLevelDic[zomID] * 0.125f);
             // `gold * lv` is computed in int and only then widened to long, so very large products
             // can overflow.
             long finValue = gold * lv;

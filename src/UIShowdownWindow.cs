@@ -43,7 +43,7 @@ public class UIShowdownWindow : MonoBehaviour
 		// nothing.
 		for (int monsterID = 2002; monsterID < (monsterKnownMaxID + 1); monsterID++)
 		{
-			GameObject obj	= Instantiate(BaseItem.gameObject) as GameObject;
+			GameObject obj	= Instantiate(BaseItem.gameObject);
 			obj.transform.SetParent(transform);
 			obj.transform.localScale = Vector3.one;
 			
