@@ -189,7 +189,7 @@ public partial class LobbyPage : App.Page
 			// The reward appears 0.66 s after the arrival; the helper object exists only to drive
 			// the delay and destroys itself after firing once.
 			waitObj.UpdateAsObservable()
-					.DelaySubscription(TimeSpan.FromSeconds(.6600000262260437d))
+					.DelaySubscription(TimeSpan.FromSeconds(0.66f))
 					.Subscribe(_ =>
 					{
 						int reward = App.GameData.ZombieDic[zomID].FirstCompositeReward;
