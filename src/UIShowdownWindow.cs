@@ -22,7 +22,7 @@ public class UIShowdownWindow : MonoBehaviour
 	{
 		App app = App.Instance;
 		
-		Transform transform	= BaseItem.transform.parent;
+		Transform itemParent	= BaseItem.transform.parent;
 		int monsterKnownMaxID = app.UserProperty.GetKnownMaxMonsterID();
 
 		Items = new List<UIShowdownWindowItem>();
@@ -44,7 +44,7 @@ public class UIShowdownWindow : MonoBehaviour
 		for (int monsterID = 2002; monsterID < (monsterKnownMaxID + 1); monsterID++)
 		{
 			GameObject obj	= Instantiate(BaseItem.gameObject);
-			obj.transform.SetParent(transform);
+			obj.transform.SetParent(itemParent);
 			obj.transform.localScale = Vector3.one;
 			
 			UIShowdownWindowItem item = obj.GetComponent<UIShowdownWindowItem>();
