@@ -11,7 +11,7 @@ public class ZombieStateLobby_Stroll : FSMState
 	const float		aroundRange = 0.33f;
 	Vector2			aroundPos;
 	Vector3			spawnedPos;
-	float			idiotTime = 3f;
+	float			idleTime = 3f;
 
 	Func<bool>	strollPattern;
 	Func<bool>	strollPattern_Move;
@@ -32,15 +32,15 @@ public class ZombieStateLobby_Stroll : FSMState
 		owner.transform.rotation = Quaternion.Euler(Vector3.zero);
 		owner.SetFaceDir(new Vector3(UnityEngine.Random.value - 0.5f, -1f, 0f).normalized);
 		// Random first idle time up to 3 seconds; later idles add up from here.
-		idiotTime = UnityEngine.Random.value * idiotTime;
+		idleTime = UnityEngine.Random.value * idleTime;
 
 		strollPattern_Move = () => 
 		{
 			// Outside the fence it moves faster so it gets back in quickly.
 			float lerpT = outOfFence ? Time.deltaTime * 1.2f : Time.deltaTime * aroundRange;
 			owner.transform.position = Vector3.Lerp(owner.transform.position, aroundPos, lerpT);
-			Vector2 dist = owner.transform.position;
-			if ((aroundPos - dist).magnitude < 0.1f)
+			Vector2 curPos = owner.transform.position;
+			if ((aroundPos - curPos).magnitude < 0.1f)
 			{
 				owner.Animator.speed = CommonResources.GetTotalSpeedBuff();
 				return true;
@@ -52,7 +52,7 @@ public class ZombieStateLobby_Stroll : FSMState
 		strollPattern_Idle = () =>
 		{
 			elapedTime += Time.deltaTime;
-			if (elapedTime > idiotTime && UnityEngine.Random.value > 0.5f)
+			if (elapedTime > idleTime && UnityEngine.Random.value > 0.5f)
 			{
 				elapedTime = 0f;
 				owner.Animator.speed = CommonResources.GetTotalSpeedBuff();
@@ -90,7 +90,7 @@ public class ZombieStateLobby_Stroll : FSMState
 				owner.Animator.Play("Idle");
 				// Each idle grows the wait by up to its own size, so idle times get longer over
 				// time.
-				idiotTime = idiotTime + UnityEngine.Random.value * idiotTime;
+				idleTime = idleTime + UnityEngine.Random.value * idleTime;
 				strollPattern = strollPattern_Idle;
 			}
 		}
@@ -103,7 +103,7 @@ public class ZombieStateLobby_Stroll : FSMState
 
 	void calcNewAroundPos()
 	{
-		Vector2 dist = owner.transform.position;
+		Vector2 curPos = owner.transform.position;
 		// LobbyFence holds min x, max x, min y, max y.
 		if (spawnedPos.x < CommonResources.LobbyFence.x ||
 			spawnedPos.x > CommonResources.LobbyFence.y ||
@@ -111,7 +111,7 @@ public class ZombieStateLobby_Stroll : FSMState
 			spawnedPos.y > CommonResources.LobbyFence.w)
 		{
 			// Steps 0.5 units toward the lobby centre and uses that as the new home point.
-			aroundPos = dist + (CommonResources.LobbyCenter - dist).normalized * aroundRange * 1.5f;
+			aroundPos = curPos + (CommonResources.LobbyCenter - curPos).normalized * aroundRange * 1.5f;
 			spawnedPos = aroundPos;
 			outOfFence = true;
 		}
@@ -124,7 +124,7 @@ public class ZombieStateLobby_Stroll : FSMState
 			aroundPos = spawnedPos + new Vector3(aroundX, aroundY, 0f);
 		}
 
-		Vector2 moveDir = aroundPos - dist;
+		Vector2 moveDir = aroundPos - curPos;
 		owner.SetFaceDir(moveDir);
 	}
 }
