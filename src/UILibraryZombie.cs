@@ -146,10 +146,10 @@ public class UILibraryZombie : UIScrollView
         int level = up.ZombieLevelDic[id];
         itemList[id].Level = level;
 
-        int divAsTen = level / rewardRepeat;
-        int divAsTenRepeat = divAsTen * rewardRepeat;
+        int rewardSteps = level / rewardRepeat;
+        int rewardableLevel = rewardSteps * rewardRepeat;
 
-        bool rewardLimitOver = up.LibZomLvRewardAcceptDic[id] >= divAsTenRepeat;
+        bool rewardLimitOver = up.LibZomLvRewardAcceptDic[id] >= rewardableLevel;
         if (rewardLimitOver)
         {
           itemList[id].RemainCount = 0;
@@ -169,8 +169,8 @@ public class UILibraryZombie : UIScrollView
           itemList[id].CandyAmount.text = string.Format("{0:#,###}", rewardAmount);
           itemList[id].CandyAbleObj.SetActive(true);
 
-          int target10reward = divAsTenRepeat - up.LibZomLvRewardAcceptDic[id];
-          int reward = target10reward / rewardRepeat;
+          int unclaimedLevels = rewardableLevel - up.LibZomLvRewardAcceptDic[id];
+          int reward = unclaimedLevels / rewardRepeat;
           itemList[id].RemainCount = reward;
         }
       }
@@ -234,9 +234,9 @@ public class UILibraryZombie : UIScrollView
         continue;
 
       int level = up.ZombieLevelDic[key];
-      int divAsTen = level / rewardRepeat;
-      int divAsTenRepeat = divAsTen * rewardRepeat;
-      if(up.LibZomLvRewardAcceptDic[key] >= divAsTenRepeat)
+      int rewardSteps = level / rewardRepeat;
+      int rewardableLevel = rewardSteps * rewardRepeat;
+      if(up.LibZomLvRewardAcceptDic[key] >= rewardableLevel)
         continue;
 
       RewardNoticeIcon.SetActive(true);
