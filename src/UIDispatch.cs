@@ -95,9 +95,9 @@ public class UIDispatch : MonoBehaviour
             if (Slots[j].ZomInSlot == null) continue;
 
             int zombieID = Slots[j].ZomInSlot.ZombieID;
-            int denominator = zds[zombieID].Dispatch1mReward;
+            int rewardPerMinute = zds[zombieID].Dispatch1mReward;
             int level = (int)Mathf.Max(1, up.ZombieLevelDic[zombieID] * 0.125f);
-            Int64 giveRate = denominator * level;
+            Int64 giveRate = rewardPerMinute * level;
             expectSumZombieIncRate += giveRate;
         }
         #endregion
