@@ -99,7 +99,7 @@ public class UIReportNews : MonoBehaviour
     /// </summary>
     int[] getRandomOrder(int count, int max)
     {
-        int[] irr = new int[count];
+        int[] order = new int[count];
 
         List<int> orgSet = new List<int>();
         for (int i = 0; i < max; i++)
@@ -117,10 +117,10 @@ public class UIReportNews : MonoBehaviour
 
         for (int i = 0; i < count; i++)
         {
-            irr[i] = orgSet[i];
+            order[i] = orgSet[i];
         }
 
-        return irr;
+        return order;
     }
     public enum eWord
     {
