@@ -49,32 +49,32 @@ public class UIReportDetailItem : MonoBehaviour
                 break;
             case eReport.AddGoldSum:
                 {
-                    float attackSum = app.GameData.BattleStatusDic[eBattleStatus.GoldReward] * 100;
-                    valueStr = string.Format(app.Lang.Word(300062), attackSum);
+                    float goldSum = app.GameData.BattleStatusDic[eBattleStatus.GoldReward] * 100;
+                    valueStr = string.Format(app.Lang.Word(300062), goldSum);
                 }
                 break;
             case eReport.CriChanceSum:
                 {
-                    float attackSum = app.GameData.BattleStatusDic[eBattleStatus.CriChance] * 100;
-                    valueStr = string.Format(app.Lang.Word(300062), attackSum);
+                    float criChanceSum = app.GameData.BattleStatusDic[eBattleStatus.CriChance] * 100;
+                    valueStr = string.Format(app.Lang.Word(300062), criChanceSum);
                 }
                 break;
             case eReport.CriPowerSum:
                 {
-                    float attackSum = app.GameData.BattleStatusDic[eBattleStatus.CriRatio] * 100;
-                    valueStr = string.Format(app.Lang.Word(300062), attackSum);
+                    float criPowerSum = app.GameData.BattleStatusDic[eBattleStatus.CriRatio] * 100;
+                    valueStr = string.Format(app.Lang.Word(300062), criPowerSum);
                 }
                 break;
             case eReport.AddMoveSum:
                 {
-                    float attackSum = app.GameData.BattleStatusDic[eBattleStatus.MoveSpeed] * 100;
-                    valueStr = string.Format(app.Lang.Word(300062), attackSum);
+                    float moveSum = app.GameData.BattleStatusDic[eBattleStatus.MoveSpeed] * 100;
+                    valueStr = string.Format(app.Lang.Word(300062), moveSum);
                 }
                 break;
             case eReport.UpgradeChanceSum:
                 {
-                    float attackSum = app.GameData.LobbyStatusDic[eLobbyStatus.CompUpgradeChance] * 100;
-                    valueStr = string.Format(app.Lang.Word(300062), attackSum);
+                    float upgradeChanceSum = app.GameData.LobbyStatusDic[eLobbyStatus.CompUpgradeChance] * 100;
+                    valueStr = string.Format(app.Lang.Word(300062), upgradeChanceSum);
                 }
                 break;
             case eReport.NewbieProductTime:
@@ -94,11 +94,11 @@ public class UIReportDetailItem : MonoBehaviour
                 break;
             case eReport.DiscountComp:
                 {
-                    float attackSum = app.GameData.LobbyStatusDic[eLobbyStatus.DiscountComposite];
+                    float discount = app.GameData.LobbyStatusDic[eLobbyStatus.DiscountComposite];
                     // The stored value is a cost multiplier, so 0.8 is shown as a 20 percent
                     // discount.
-                    attackSum = (1 - attackSum) * 100;
-                    valueStr = string.Format(app.Lang.Word(300062), Mathf.RoundToInt(attackSum));
+                    discount = (1 - discount) * 100;
+                    valueStr = string.Format(app.Lang.Word(300062), Mathf.RoundToInt(discount));
                 }
                 break;
             case eReport.AddAccountLvReward:
