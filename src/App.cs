@@ -65,7 +65,7 @@ public class App : MonoBehaviour
 
 	[SerializeField] Camera mainCamera;
 	[SerializeField] SoundSystem sound;
-	[SerializeField] AdbricksManager adbricksMgr;
+	[SerializeField] AdbrixManager adbrixMgr;
 	[SerializeField] ADsManager ads;
 	[SerializeField] InAppPurchaseManager inAppMgr;
 	[SerializeField] GameServiceManager gameServiceMgr;
@@ -91,7 +91,7 @@ public class App : MonoBehaviour
 
 	public Camera MainCamera { get { return mainCamera; } }
 	public SoundSystem Sound { get { return sound; } }
-	public AdbricksManager AdbricksMgr { get { return adbricksMgr; } }
+	public AdbrixManager AdbrixMgr { get { return adbrixMgr; } }
 	public ADsManager ADs { get { return ads; } }
 	public InAppPurchaseManager InAppMgr { get { return inAppMgr; } }
 	public GameServiceManager GameServiceMgr { get { return gameServiceMgr; } }

@@ -392,7 +392,7 @@ public class BattlePage : App.Page
 		}
 
 		OnStageCleared(currentStage);
-		App.AdbricksMgr.SendPlayInfo(eAdbricksType.StageClear);
+		App.AdbrixMgr.SendPlayInfo(eAdbrixType.StageClear);
 		yield return bind.CurtainFX.StageClosing();
 
 		for (int i = field.childCount - 1; i >= 0; i--)

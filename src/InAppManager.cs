@@ -210,7 +210,7 @@ public class InAppPurchaseManager : MonoBehaviour
 
             if (!isRemoveAdsProduct(skuID))
             {
-                App.Instance.AdbricksMgr.AdbricksPurchase(skuID);
+                App.Instance.AdbrixMgr.AdbrixPurchase(skuID);
 
                 float cost = 0f;
                 string isoCaurrencyCode = string.Empty;
@@ -239,7 +239,7 @@ public class InAppPurchaseManager : MonoBehaviour
             {
                 cost = InAppProductList[skuID].Price;
                 isoCaurrencyCode = InAppProductList[skuID].isoCurrencyCode;
-                App.Instance.AdbricksMgr.AdbricksPurchase(skuID);
+                App.Instance.AdbrixMgr.AdbrixPurchase(skuID);
 
                 App.Instance.FBAppEventMgr.LogPurchase(FBAppEventManager.EventName.SpentCredits, cost, isoCaurrencyCode);
             }

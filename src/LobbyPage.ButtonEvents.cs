@@ -42,7 +42,7 @@ public partial class LobbyPage : App.Page
                 {
                     App.GameData.RequestStartStage = stageNumber;
                     App.Sound.Fx.Play(eSFXType.UI, "UI_SelectBattleStage");
-                    App.AdbricksMgr.SendEnterStageNumber(stageNumber);
+                    App.AdbrixMgr.SendEnterStageNumber(stageNumber);
                     App.UserProperty.SaveAllData();
                     mainAsset.GetUnloadObservable().DoOnCompleted(()=>
                     {
@@ -95,7 +95,7 @@ public partial class LobbyPage : App.Page
                 }
             }
 
-            App.AdbricksMgr.SendPlayInfo(eAdbricksType.ShowdownUIOpen);
+            App.AdbrixMgr.SendPlayInfo(eAdbrixType.ShowdownUIOpen);
             App.FadeInWindow(bind.ShowdownWindow.gameObject, 16f, true).Subscribe(next =>
             {
                 for(int i = 0;i < bttns.Count;i ++) {
@@ -422,7 +422,7 @@ public partial class LobbyPage : App.Page
         bind.CandyBackButton.onClick.AddListener(() => 
         {
             backButton(); 
-            App.AdbricksMgr.SendPlayInfo(eAdbricksType.CloseShop);
+            App.AdbrixMgr.SendPlayInfo(eAdbrixType.CloseShop);
         });
 
         bind.FZombieLevelUpButton.onClick.AddListener(() =>
@@ -436,7 +436,7 @@ public partial class LobbyPage : App.Page
                 bind.FirmingZombieUI.gameObject.SetActive(true);
                 App.Sound.Fx.Play(eSFXType.UI, "UI_ListOpen");
                 bind.ResearchAnimation.playAutomatically = false;
-                App.AdbricksMgr.SendPlayInfo(eAdbricksType.ZombieResearchUIOpen);
+                App.AdbrixMgr.SendPlayInfo(eAdbrixType.ZombieResearchUIOpen);
             }
         });
 
@@ -475,7 +475,7 @@ public partial class LobbyPage : App.Page
                 inventionListRefresh();
                 bind.InventionUI.ScrollView.SetActive(true);
                 App.Sound.Fx.Play(eSFXType.UI, "UI_ListOpen");
-                App.AdbricksMgr.SendPlayInfo(eAdbricksType.InventionUIOpen);
+                App.AdbrixMgr.SendPlayInfo(eAdbrixType.InventionUIOpen);
             }
         });
 
@@ -535,7 +535,7 @@ public partial class LobbyPage : App.Page
                 scrollviewBttnCancelers.Add(goBttn);
                 App.BackKeyExecute.Push(()=>bind.DispatchBackButton.onClick.Invoke());
                 isDispatchWindowOpen = true;
-                App.AdbricksMgr.SendPlayInfo(eAdbricksType.DispatchUIOpen);
+                App.AdbrixMgr.SendPlayInfo(eAdbrixType.DispatchUIOpen);
             }
         });
 

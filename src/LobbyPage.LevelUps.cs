@@ -16,7 +16,7 @@ public partial class LobbyPage : App.Page
             var type = up.ZombieTraitDic[zomID];
             up.ZombieTraitDic[zomID] = selectRandomZombieTrait(type, zomID);
             zombieLevelUpButtonRefresh();
-            App.AdbricksMgr.SendPlayInfo(eAdbricksType.ZombieTraitChange);
+            App.AdbrixMgr.SendPlayInfo(eAdbrixType.ZombieTraitChange);
             return true;
         }
         return false;
@@ -213,7 +213,7 @@ public partial class LobbyPage : App.Page
                     up.SaveAllData();
                     App.ShowSplash(App.Lang.Word(300077));
                     App.Sound.Bgm.Pause(0.4f);
-                    App.AdbricksMgr.SendPlayInfo(eAdbricksType.Overclock);
+                    App.AdbrixMgr.SendPlayInfo(eAdbrixType.Overclock);
                     // Switching the music and starting the overload loops waits 0.5 s, after the
                     // splash and the BGM pause.
                     Observable.Timer(TimeSpan.FromSeconds(0.5))
@@ -319,7 +319,7 @@ public partial class LobbyPage : App.Page
         accountLevelUpQueue.Enqueue( ()=>{
             SetZombieDisableTouch();
             bind.AwarenessUI.AccountLevel.text = level.ToString();
-            App.AdbricksMgr.SendLevelUp(level);
+            App.AdbrixMgr.SendLevelUp(level);
             var rewardGold = App.GameData.AccountDic[level].Gold;
             var rewardGem = App.GameData.AccountDic[level].Gem;
             long rewardBonusGold = 0;
@@ -456,7 +456,7 @@ public partial class LobbyPage : App.Page
 
                                         // 선저장.
                                         up.SaveAllData();
-                                        App.AdbricksMgr.SendPlayInfo(eAdbricksType.ADLevelUp);
+                                        App.AdbrixMgr.SendPlayInfo(eAdbrixType.ADLevelUp);
                                         App.FBAppEventMgr.LogAppEvent(FBAppEventManager.EventName.AchievedLevel);
                                         requestRewardAD(eRewardAD.LevelUpBonus, execute);
                                     });

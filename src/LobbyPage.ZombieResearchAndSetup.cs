@@ -721,7 +721,7 @@ public partial class LobbyPage : App.Page
                 this.bind.QuestUI.CheckQuestComplete();
             }
 
-            this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.InGameMain);
+            this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.InGameMain);
         };
     }
 

@@ -355,7 +355,7 @@ public partial class LobbyPage : App.Page
 		bind.CurrentZomCountText.text = count.ToString ();
 
 		up.ZombieMakeCountDic [App.GameData.NewbieID]++;
-		App.AdbricksMgr.SendPlayInfo (eAdbricksType.ZombieProduction);
+		App.AdbrixMgr.SendPlayInfo (eAdbrixType.ZombieProduction);
 	}
 
 	IEnumerator productTimeUpdate()
@@ -908,7 +908,7 @@ public partial class LobbyPage : App.Page
 				}
 				zombieLevelUpButtonRefresh ();
 
-				App.AdbricksMgr.SendPlayInfo (eAdbricksType.ZombieResearchLevelUp);
+				App.AdbrixMgr.SendPlayInfo (eAdbrixType.ZombieResearchLevelUp);
 				return true;
 			} else {
 				return false;

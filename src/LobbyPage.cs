@@ -363,7 +363,7 @@ public partial class LobbyPage : App.Page
                         buyCandyProcess(item.Key);
                         // A first-purchase event is sent on every successful purchase, not only
                         // the first.
-                        this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.FirstPurchaseComplete);
+                        this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.FirstPurchaseComplete);
                     }
                     item.Value.BuyButton.enabled = true;
                     item.Value.BuyButton.image.color = enableColor;
@@ -378,8 +378,8 @@ public partial class LobbyPage : App.Page
                 };
 
                 this.App.InAppMgr.BuyInAppProduct(item.Key, buySuccessAction, whenFail);
-                this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.FirstPurchaseTry);
-                this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.BuyItemInShop);
+                this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.FirstPurchaseTry);
+                this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.BuyItemInShop);
             });
 
             OnDisposed.SubscribeOnce(cancel.Dispose);
@@ -499,7 +499,7 @@ public partial class LobbyPage : App.Page
                 this.up.CoolTimeDic[eCoolTime.ADGoldBuff] = this.App.CurrentTime + this.App.GameData.CoolTimeADBuff[eCoolTime.ADGoldBuff];
                 this.checkButton(eCoolTime.ADGoldBuff, 0);
 
-                this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.ADGoldBuff);
+                this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.ADGoldBuff);
             };
             requestRewardAD(eRewardAD.BuffGold, successCallback);
         });
@@ -520,7 +520,7 @@ public partial class LobbyPage : App.Page
                 this.up.CoolTimeDic[eCoolTime.ADAttBuff] = this.App.CurrentTime + this.App.GameData.CoolTimeADBuff[eCoolTime.ADAttBuff];
                 this.checkButton(eCoolTime.ADAttBuff, 1);
 
-                this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.ADATKBuff);
+                this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.ADATKBuff);
             };
             requestRewardAD(eRewardAD.BuffAtt, successCallback);
         });
@@ -540,7 +540,7 @@ public partial class LobbyPage : App.Page
                 this.up.CoolTimeDic[eCoolTime.ADSpeedBuff] = this.App.CurrentTime + this.App.GameData.CoolTimeADBuff[eCoolTime.ADSpeedBuff];
                 this.checkButton(eCoolTime.ADSpeedBuff, 2);                
 
-                this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.ADSpeedBuff);
+                this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.ADSpeedBuff);
             };
             requestRewardAD(eRewardAD.BuffSpeed, successCallback);
         });
@@ -559,7 +559,7 @@ public partial class LobbyPage : App.Page
                 this.changeGem(candyADReward, true, true);
                 this.up.CoolTimeDic[eCoolTime.ADCandy] = this.App.CurrentTime + this.App.GameData.CoolTimeADBuff[eCoolTime.ADCandy];
                 this.checkButton(eCoolTime.ADCandy, 3);
-                this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.ADCandyBuff);
+                this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.ADCandyBuff);
             };
             requestRewardAD(eRewardAD.GetCandy, successCallback);
         });
@@ -598,7 +598,7 @@ public partial class LobbyPage : App.Page
         setCandyShopButtonState();
         refreshButton();
         setADButtonTitle();
-        this.App.AdbricksMgr.SendPlayInfo(eAdbricksType.OpenShop);
+        this.App.AdbrixMgr.SendPlayInfo(eAdbrixType.OpenShop);
     }
 
     private void checkButton(eCoolTime coolTime, int i)

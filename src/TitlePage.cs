@@ -72,7 +72,7 @@ public partial class TitlePage : App.Page
         var gameInfoInitBind = Observable.FromCoroutine(gameInfoInit).Subscribe();
         OnDisposed.SubscribeOnce(gameInfoInitBind.Dispose);
 
-        App.AdbricksMgr.SendPlayInfo(eAdbricksType.GameTitle);
+        App.AdbrixMgr.SendPlayInfo(eAdbrixType.GameTitle);
     }
 
     private IEnumerator gameInfoInit()

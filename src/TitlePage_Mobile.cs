@@ -16,7 +16,7 @@ public partial class TitlePage_Mobile : TitlePage
 
     protected override void InitializeByPlatform()
     {
-        App.AdbricksMgr.SendPlayInfo(eAdbricksType.GameServiceTryLogin);
+        App.AdbrixMgr.SendPlayInfo(eAdbrixType.GameServiceTryLogin);
 
         // GameService를 초기 연결한다.
         App.GameServiceMgr.SignIn(

@@ -331,7 +331,7 @@ public class UITutorial : MonoBehaviour
 
         machineButton.ClearDummy();
         Arrow.SetActive(false);
-        App.AdbricksMgr.SendPlayInfo(eAdbricksType.TutoZombieProduct);
+        App.AdbrixMgr.SendPlayInfo(eAdbrixType.TutoZombieProduct);
 
         yield return ChangeText(App.Lang.Word(70000202));
 
@@ -381,7 +381,7 @@ public class UITutorial : MonoBehaviour
             yield return null;
         }
 
-        App.AdbricksMgr.SendPlayInfo(eAdbricksType.TutoZombieCombine);
+        App.AdbrixMgr.SendPlayInfo(eAdbrixType.TutoZombieCombine);
 
         yield return ChangeText(" ");
 
@@ -737,7 +737,7 @@ public class UITutorial : MonoBehaviour
         App.UserProperty.Tutorial = 40;
 
         yield return Outro();
-        App.AdbricksMgr.SendPlayInfo(eAdbricksType.TutoZombieLevelUp);
+        App.AdbrixMgr.SendPlayInfo(eAdbrixType.TutoZombieLevelUp);
     }
 
     System.Collections.IEnumerator GoAttack()
@@ -1018,7 +1018,7 @@ public class UITutorial : MonoBehaviour
         App.RequestWaitBackkey--;
         App.SetZombieEnableTouch();
 
-        App.AdbricksMgr.SendPlayInfo(eAdbricksType.TutoProductResearch);
+        App.AdbrixMgr.SendPlayInfo(eAdbrixType.TutoProductResearch);
     }
 
     System.Collections.IEnumerator Dispatch()

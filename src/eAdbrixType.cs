@@ -2,7 +2,7 @@
 /// Values are implicit and count from zero, so inserting or reordering members shifts every later
 /// number.
 /// </summary>
-public enum eAdbricksType
+public enum eAdbrixType
 {
 	GameTitle,									/**< タイトル.				*/
 	GameServiceTryLogin,						/**< タイトル・GameService.	*/

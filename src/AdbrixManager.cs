@@ -2,66 +2,66 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Sends game milestones and purchases to Adbrix; every send method except AdbricksPurchase returns
+/// Sends game milestones and purchases to Adbrix; every send method except AdbrixPurchase returns
 /// without sending when PhoneInfo.IsEnableNetwork is false.
 /// </summary>
-public class AdbricksManager : MonoBehaviour 
+public class AdbrixManager : MonoBehaviour 
 {
-    private System.Collections.Generic.Dictionary<eAdbricksType, string> activityNames;
+    private System.Collections.Generic.Dictionary<eAdbrixType, string> activityNames;
 
     /// <summary>
     /// The name table is filled in the constructor so it exists before Awake; a type missing from
     /// it makes SendPlayInfo throw KeyNotFoundException.
     /// </summary>
-    public AdbricksManager()
+    public AdbrixManager()
     {
-        activityNames = new System.Collections.Generic.Dictionary<eAdbricksType, string>() 
+        activityNames = new System.Collections.Generic.Dictionary<eAdbrixType, string>() 
         {  
-            { eAdbricksType.GameTitle,              "Game Title" },                      // 게임 타이틀 진입시
-            { eAdbricksType.GameServiceTryLogin,    "Try_login" },                       // 게임 서비스 로그인 버튼 클릭시
-            { eAdbricksType.InGameMain,             "InGame_Main" },                     // 메인 화면 진입시
-            { eAdbricksType.TutoZombieProduct,      "Zombie-Production" },               // 튜토리얼 - 좀비 생산
-            { eAdbricksType.TutoZombieCombine,      "Zombie-Combine" },                  // 튜토리얼 - 좀비 합치기
-            { eAdbricksType.TutoZombieLevelUp,      "Zombie-Level Up" },                 // 튜토리얼 - 좀비 레벨업
-            { eAdbricksType.TutoProductResearch,    "Production - Research" },           // 튜토리얼 - 연구 개시
-            { eAdbricksType.EnterStage,             "Stage(N) {0} Start" },         // 스테이지 진입
-            { eAdbricksType.LevelUp,                "user_level" },                      // 유저 레벨
-            { eAdbricksType.FirstPurchaseTry,       "first purchase_try" },              // 첫 과금 시도
-            { eAdbricksType.FirstPurchaseComplete,  "first purchase_complete" },         // 첫 과금
-            { eAdbricksType.OpenShop,               "open_shop" },                       // 상점 진입
-            { eAdbricksType.BuyItemInShop,          "shop_buy_item" },                   // 상점에서 물건 구매
-            { eAdbricksType.CloseShop,              "close_shop" },                      // 상점 탈출
-            { eAdbricksType.DispatchUIOpen,         "Dispatch" },                        // 발전기
-            { eAdbricksType.ShowdownUIOpen,         "Show Down" },                       // 결투장
-            { eAdbricksType.ZombieResearchUIOpen,   "Zombie-Research" },                 // 좀비 연구
-            { eAdbricksType.ZombieResearchLevelUp,  "Zombie-Level-up" },                 // 좀비연구 레벨업
-            { eAdbricksType.ZombieTraitChange,      "Zombie-Change Perconality" },       // 좀비 소질 바꾸기
-            { eAdbricksType.WaitingRoomUpgrade,     "Upgrade Waiting Room" },            // 대기실 업그레이드
-            { eAdbricksType.DeadlyMachineSpeedUpgrade, "Improve Deadly Machine Speed" }, // 살인기계 속도 개선
-            { eAdbricksType.DeadlyMachineCapacityUpgrade, "Increase Deadly Machine Capacity" }, // 살인기계 수용량 확대
-            { eAdbricksType.AutoMergeRetraining,    "Auto Merge Retraining" },           // 자동 합체 돌입
-            { eAdbricksType.AutoAddProduction,      "Add Auto Production" },             // 자동 생산 추가
-            { eAdbricksType.Jackpot,                "Jackpot!" },                        // 잭팟!
-            { eAdbricksType.Overclock,              "Overclock" },                       // 오버 클락
-            { eAdbricksType.AttackIncreaseFromGold, "ATK increases" },                   // 공격력 증폭
-            { eAdbricksType.CriticalPerIncreaseFromGold, "CRIT RATE increases" },        // 크리티컬 확률 증폭
-            { eAdbricksType.CriticalDamageIncreaseFromGold, "Crit DMG increases" },      // 크리티컬 데미지 증폭
-            { eAdbricksType.AcquireGoldIncreaseFromGold,    "Acquired Gold increases" }, // 획득 골드 증폭
-            { eAdbricksType.AutoLaunchTimeDecreasedFromCandy,   "Auto Launch Time is decreased" },   // 자동공격 증폭
-            { eAdbricksType.AttackIncreaseFromCandy,            "Bonus ATK increases" },             // 보너스 공격력 증폭
-            { eAdbricksType.CriticalPerIncreaseFromCandy,       "Bonus CRIT RATE increases" },       // 보너스 크리티컬 확률 증폭
-            { eAdbricksType.CriticalDamageIncreaseFromCandy,    "Bonus CRIT DMG increases" },        // 보너스 크리티컬 데미지 증폭
-            { eAdbricksType.AcquiredGoldBonusCandy,             "Acquired Gold Bonus increases" },   // 획득 골드용 보너스 증폭
-            { eAdbricksType.InventionUIOpen,        "Invention" },                       // 발명
-            { eAdbricksType.ZombieProduction,       "Zombie-Production" },               // 좀비 생산
-            { eAdbricksType.ZombieCombine,          "Zombie-Combine" },                  // 좀비 합치기
-            { eAdbricksType.StageClear,             "Stage Clear" },                     // 스테이지 클리어
-            { eAdbricksType.ADGoldBuff,             "Admob_Video_Gold" },                // 광고(비디오) 시청 - 골드버프
-            { eAdbricksType.ADATKBuff,              "Admob_Video_ATK" },                 // 광고(비디오) 시청 - 공격력 버프
-            { eAdbricksType.ADSpeedBuff,            "Admob_Video_Speed" },               // 광고(비디오) 시청 - 자동발사 버프
-            { eAdbricksType.ADCandyBuff,            "Admob_Video_Candy" },               // 광고(비디오) 시청 - 얻는사탕 버프
-            { eAdbricksType.ADInterstitial,         "Admob_Banner" },                    // 광고(베너) 시청 - 이익형
-            { eAdbricksType.ADLevelUp,              "Admob_Banner_Reward" },             // 광고(베너) 시청 - 레벨업 보상
+            { eAdbrixType.GameTitle,              "Game Title" },                      // 게임 타이틀 진입시
+            { eAdbrixType.GameServiceTryLogin,    "Try_login" },                       // 게임 서비스 로그인 버튼 클릭시
+            { eAdbrixType.InGameMain,             "InGame_Main" },                     // 메인 화면 진입시
+            { eAdbrixType.TutoZombieProduct,      "Zombie-Production" },               // 튜토리얼 - 좀비 생산
+            { eAdbrixType.TutoZombieCombine,      "Zombie-Combine" },                  // 튜토리얼 - 좀비 합치기
+            { eAdbrixType.TutoZombieLevelUp,      "Zombie-Level Up" },                 // 튜토리얼 - 좀비 레벨업
+            { eAdbrixType.TutoProductResearch,    "Production - Research" },           // 튜토리얼 - 연구 개시
+            { eAdbrixType.EnterStage,             "Stage(N) {0} Start" },         // 스테이지 진입
+            { eAdbrixType.LevelUp,                "user_level" },                      // 유저 레벨
+            { eAdbrixType.FirstPurchaseTry,       "first purchase_try" },              // 첫 과금 시도
+            { eAdbrixType.FirstPurchaseComplete,  "first purchase_complete" },         // 첫 과금
+            { eAdbrixType.OpenShop,               "open_shop" },                       // 상점 진입
+            { eAdbrixType.BuyItemInShop,          "shop_buy_item" },                   // 상점에서 물건 구매
+            { eAdbrixType.CloseShop,              "close_shop" },                      // 상점 탈출
+            { eAdbrixType.DispatchUIOpen,         "Dispatch" },                        // 발전기
+            { eAdbrixType.ShowdownUIOpen,         "Show Down" },                       // 결투장
+            { eAdbrixType.ZombieResearchUIOpen,   "Zombie-Research" },                 // 좀비 연구
+            { eAdbrixType.ZombieResearchLevelUp,  "Zombie-Level-up" },                 // 좀비연구 레벨업
+            { eAdbrixType.ZombieTraitChange,      "Zombie-Change Perconality" },       // 좀비 소질 바꾸기
+            { eAdbrixType.WaitingRoomUpgrade,     "Upgrade Waiting Room" },            // 대기실 업그레이드
+            { eAdbrixType.DeadlyMachineSpeedUpgrade, "Improve Deadly Machine Speed" }, // 살인기계 속도 개선
+            { eAdbrixType.DeadlyMachineCapacityUpgrade, "Increase Deadly Machine Capacity" }, // 살인기계 수용량 확대
+            { eAdbrixType.AutoMergeRetraining,    "Auto Merge Retraining" },           // 자동 합체 돌입
+            { eAdbrixType.AutoAddProduction,      "Add Auto Production" },             // 자동 생산 추가
+            { eAdbrixType.Jackpot,                "Jackpot!" },                        // 잭팟!
+            { eAdbrixType.Overclock,              "Overclock" },                       // 오버 클락
+            { eAdbrixType.AttackIncreaseFromGold, "ATK increases" },                   // 공격력 증폭
+            { eAdbrixType.CriticalPerIncreaseFromGold, "CRIT RATE increases" },        // 크리티컬 확률 증폭
+            { eAdbrixType.CriticalDamageIncreaseFromGold, "Crit DMG increases" },      // 크리티컬 데미지 증폭
+            { eAdbrixType.AcquireGoldIncreaseFromGold,    "Acquired Gold increases" }, // 획득 골드 증폭
+            { eAdbrixType.AutoLaunchTimeDecreasedFromCandy,   "Auto Launch Time is decreased" },   // 자동공격 증폭
+            { eAdbrixType.AttackIncreaseFromCandy,            "Bonus ATK increases" },             // 보너스 공격력 증폭
+            { eAdbrixType.CriticalPerIncreaseFromCandy,       "Bonus CRIT RATE increases" },       // 보너스 크리티컬 확률 증폭
+            { eAdbrixType.CriticalDamageIncreaseFromCandy,    "Bonus CRIT DMG increases" },        // 보너스 크리티컬 데미지 증폭
+            { eAdbrixType.AcquiredGoldBonusCandy,             "Acquired Gold Bonus increases" },   // 획득 골드용 보너스 증폭
+            { eAdbrixType.InventionUIOpen,        "Invention" },                       // 발명
+            { eAdbrixType.ZombieProduction,       "Zombie-Production" },               // 좀비 생산
+            { eAdbrixType.ZombieCombine,          "Zombie-Combine" },                  // 좀비 합치기
+            { eAdbrixType.StageClear,             "Stage Clear" },                     // 스테이지 클리어
+            { eAdbrixType.ADGoldBuff,             "Admob_Video_Gold" },                // 광고(비디오) 시청 - 골드버프
+            { eAdbrixType.ADATKBuff,              "Admob_Video_ATK" },                 // 광고(비디오) 시청 - 공격력 버프
+            { eAdbrixType.ADSpeedBuff,            "Admob_Video_Speed" },               // 광고(비디오) 시청 - 자동발사 버프
+            { eAdbrixType.ADCandyBuff,            "Admob_Video_Candy" },               // 광고(비디오) 시청 - 얻는사탕 버프
+            { eAdbrixType.ADInterstitial,         "Admob_Banner" },                    // 광고(베너) 시청 - 이익형
+            { eAdbrixType.ADLevelUp,              "Admob_Banner_Reward" },             // 광고(베너) 시청 - 레벨업 보상
         };
     }
 
@@ -71,7 +71,7 @@ public class AdbricksManager : MonoBehaviour
     }
 
     //InAppManager중 결제 성공시 호출(유니티 결제 실제 성공일 수도 있지만 검증 실패할때도 호출됨!)
-    public void AdbricksPurchase(string productID)
+    public void AdbrixPurchase(string productID)
     {
         // Unknown product IDs are dropped quietly, so nothing is reported for products missing
         // from the in-app list.
@@ -88,7 +88,7 @@ public class AdbricksManager : MonoBehaviour
         double price = item.Price;
         // Currency codes not mapped below are reported as KRW, so the price is sent unconverted
         // under KRW.
-        string currencyCode = GetAdbricxCurrencyCode(item.isoCurrencyCode);
+        string currencyCode = GetAdbrixCurrencyCode(item.isoCurrencyCode);
         // Quantity is always 1, and the trailing category argument is always empty.
         IgaworksUnityAOS.IgaworksUnityPluginAOS.Adbrix.purchase(orderID, productID, item.DisplayName, price, 1, currencyCode, string.Empty);
     }
@@ -101,7 +101,7 @@ public class AdbricksManager : MonoBehaviour
 
         // Only some levels are sent, thinned out as the level grows; see isSendPossibleLevel.
         if(true == isSendPossibleLevel(userLevel)){
-            eAdbricksType type = eAdbricksType.LevelUp;
+            eAdbrixType type = eAdbrixType.LevelUp;
             // The level is appended with no separator, so level 35 becomes "user_level35".
             string activityName = activityNames[type] + userLevel.ToString();
             IgaworksUnityAOS.IgaworksUnityPluginAOS.Adbrix.firstTimeExperience(activityName);
@@ -117,7 +117,7 @@ public class AdbricksManager : MonoBehaviour
         // Only some stage numbers are sent, thinned out as the number grows; see
         // isSendPossibleEnterStageNumber.
         if(true == isSendPossibleEnterStageNumber(stageNumber)){
-            eAdbricksType type = eAdbricksType.EnterStage;
+            eAdbrixType type = eAdbrixType.EnterStage;
             // The EnterStage name holds a {0} placeholder, so stage 41 becomes "Stage(N) 41
             // Start".
             string activityName = string.Format(activityNames[type], stageNumber);
@@ -125,7 +125,7 @@ public class AdbricksManager : MonoBehaviour
         }
     }
 
-    public void SendPlayInfo(eAdbricksType type)
+    public void SendPlayInfo(eAdbrixType type)
     {
         if(false == PhoneInfo.IsEnableNetwork){
             return;
@@ -138,56 +138,56 @@ public class AdbricksManager : MonoBehaviour
         switch(type)
         {
             // These types go through firstTimeExperience; the rest go through retention.
-            case eAdbricksType.GameTitle:
-            case eAdbricksType.GameServiceTryLogin:
-            case eAdbricksType.InGameMain:
-            case eAdbricksType.TutoZombieProduct:
-            case eAdbricksType.TutoZombieCombine:
-            case eAdbricksType.TutoZombieLevelUp:
-            case eAdbricksType.TutoProductResearch:
-            case eAdbricksType.FirstPurchaseTry:
-            case eAdbricksType.FirstPurchaseComplete:
+            case eAdbrixType.GameTitle:
+            case eAdbrixType.GameServiceTryLogin:
+            case eAdbrixType.InGameMain:
+            case eAdbrixType.TutoZombieProduct:
+            case eAdbrixType.TutoZombieCombine:
+            case eAdbrixType.TutoZombieLevelUp:
+            case eAdbrixType.TutoProductResearch:
+            case eAdbrixType.FirstPurchaseTry:
+            case eAdbrixType.FirstPurchaseComplete:
             {
                 IgaworksUnityAOS.IgaworksUnityPluginAOS.Adbrix.firstTimeExperience(activityName);
             }break;
-            case eAdbricksType.OpenShop:
-            case eAdbricksType.BuyItemInShop:
-            case eAdbricksType.CloseShop:
-            case eAdbricksType.DispatchUIOpen:
-            case eAdbricksType.ShowdownUIOpen:
-            case eAdbricksType.ZombieResearchUIOpen:
-            case eAdbricksType.ZombieResearchLevelUp:
-            case eAdbricksType.ZombieTraitChange:
-            case eAdbricksType.WaitingRoomUpgrade:
-            case eAdbricksType.DeadlyMachineSpeedUpgrade:
-            case eAdbricksType.DeadlyMachineCapacityUpgrade:
-            case eAdbricksType.AutoMergeRetraining:
-            case eAdbricksType.AutoAddProduction:
-            case eAdbricksType.Jackpot:
-            case eAdbricksType.Overclock:
-            case eAdbricksType.AttackIncreaseFromGold:
-            case eAdbricksType.CriticalPerIncreaseFromGold:
-            case eAdbricksType.CriticalDamageIncreaseFromGold:
-            case eAdbricksType.AcquireGoldIncreaseFromGold:
-            case eAdbricksType.AutoLaunchTimeDecreasedFromCandy:
-            case eAdbricksType.AttackIncreaseFromCandy:
-            case eAdbricksType.CriticalPerIncreaseFromCandy:
-            case eAdbricksType.CriticalDamageIncreaseFromCandy:
-            case eAdbricksType.AcquiredGoldBonusCandy:
-            case eAdbricksType.InventionUIOpen:
-            case eAdbricksType.StageClear:
-            case eAdbricksType.ADGoldBuff:
-            case eAdbricksType.ADATKBuff:
-            case eAdbricksType.ADSpeedBuff:
-            case eAdbricksType.ADCandyBuff:
-            case eAdbricksType.ADInterstitial:
-            case eAdbricksType.ADLevelUp:
+            case eAdbrixType.OpenShop:
+            case eAdbrixType.BuyItemInShop:
+            case eAdbrixType.CloseShop:
+            case eAdbrixType.DispatchUIOpen:
+            case eAdbrixType.ShowdownUIOpen:
+            case eAdbrixType.ZombieResearchUIOpen:
+            case eAdbrixType.ZombieResearchLevelUp:
+            case eAdbrixType.ZombieTraitChange:
+            case eAdbrixType.WaitingRoomUpgrade:
+            case eAdbrixType.DeadlyMachineSpeedUpgrade:
+            case eAdbrixType.DeadlyMachineCapacityUpgrade:
+            case eAdbrixType.AutoMergeRetraining:
+            case eAdbrixType.AutoAddProduction:
+            case eAdbrixType.Jackpot:
+            case eAdbrixType.Overclock:
+            case eAdbrixType.AttackIncreaseFromGold:
+            case eAdbrixType.CriticalPerIncreaseFromGold:
+            case eAdbrixType.CriticalDamageIncreaseFromGold:
+            case eAdbrixType.AcquireGoldIncreaseFromGold:
+            case eAdbrixType.AutoLaunchTimeDecreasedFromCandy:
+            case eAdbrixType.AttackIncreaseFromCandy:
+            case eAdbrixType.CriticalPerIncreaseFromCandy:
+            case eAdbrixType.CriticalDamageIncreaseFromCandy:
+            case eAdbrixType.AcquiredGoldBonusCandy:
+            case eAdbrixType.InventionUIOpen:
+            case eAdbrixType.StageClear:
+            case eAdbrixType.ADGoldBuff:
+            case eAdbrixType.ADATKBuff:
+            case eAdbrixType.ADSpeedBuff:
+            case eAdbrixType.ADCandyBuff:
+            case eAdbrixType.ADInterstitial:
+            case eAdbrixType.ADLevelUp:
             {
                 CallRetention(activityName);
             }break;
             // Sends one retention event for every 10 productions; the count is kept in
             // PlayerPrefs, so it carries across sessions and any remainder under 10 is never sent.
-            case eAdbricksType.ZombieProduction:
+            case eAdbrixType.ZombieProduction:
             {
                 // 리텐션은 10번 일때마다 보내자!
                 int count = PlayerPrefs.GetInt("ADB_ZombieProduct");
@@ -200,7 +200,7 @@ public class AdbricksManager : MonoBehaviour
             }break;
             // Same every-10th rule as ZombieProduction, with its own PlayerPrefs counter, so the
             // two never share a count.
-            case eAdbricksType.ZombieCombine:
+            case eAdbrixType.ZombieCombine:
             {
                 int count = PlayerPrefs.GetInt("ADB_ZombieCombine");
                 count++;
@@ -312,7 +312,7 @@ public class AdbricksManager : MonoBehaviour
     
     // ISO 4217 화폐코드
     // 각국 화폐코드 참고 - http://ko.wikipedia.org/wiki/ISO_4217
-    private string GetAdbricxCurrencyCode(string isoCurrenyCode)
+    private string GetAdbrixCurrencyCode(string isoCurrenyCode)
     {
         // Maps ISO 4217 codes to the plugin's currency constants; anything not listed, including
         // null, falls to the default.
